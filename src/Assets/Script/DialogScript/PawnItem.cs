@@ -1,0 +1,40 @@
+using UnityEngine;
+using EnhancedUI;
+using UnityEngine.UI;
+
+public class PawnItem : ListItemBase {
+
+    public Image GiftImage;
+    public Text CountText;
+    public Text PriceText;
+    public InputField AccountInput;
+
+    private S_PawnItem _itemData;
+
+    public override void SetData(object objectData) {
+        base.SetData(objectData);
+        _itemData = objectData as S_PawnItem;
+        GiftImage.sprite = Resources.Load<Sprite>(string.Format("Gift/{0}", _itemData.id));
+        CountText.text = _itemData.count.ToString();
+        PriceText.text = _itemData.price.ToString();
+        AccountInput.text = "1";
+    }
+
+    public void OnPawnClick() {
+        Pawn.Instance.PawnGift(_itemData, System.Convert.ToInt32(AccountInput.text));
+    }
+
+    public void OnIncreaseButtonClicked() {
+        int AccountOld = System.Convert.ToInt32(AccountInput.text);
+        AccountOld++;
+        AccountOld = Mathf.Clamp(AccountOld, 1, _itemData.count);
+        AccountInput.text = AccountOld.ToString();
+    }
+
+    public void OnDecreaseButtonClicked() {
+        int AccountOld = System.Convert.ToInt32(AccountInput.text);
+        AccountOld--;
+        AccountOld = Mathf.Clamp(AccountOld, 1, _itemData.count);
+        AccountInput.text = AccountOld.ToString();
+    }
+}

@@ -1,0 +1,6 @@
+public enum ActionStateEnum
+{
+    Default,
+    PreWarm,
+    Action
+}

@@ -1,0 +1,7 @@
+using System;
+
+[Flags]
+public enum AppMaskEnum
+{
+    EnterCasionWithoutCheck = 0x01,
+}

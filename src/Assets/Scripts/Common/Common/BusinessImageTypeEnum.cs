@@ -1,0 +1,5 @@
+public enum BusinessTypeEnum
+{
+    ActivityImage = 0,
+    HeaderImage = 1,
+}

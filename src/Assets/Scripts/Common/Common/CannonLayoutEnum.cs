@@ -1,0 +1,5 @@
+public enum CannonLayoutEnum
+{
+    Up,
+    Down,
+}

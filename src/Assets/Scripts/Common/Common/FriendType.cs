@@ -1,0 +1,6 @@
+public enum FriendType
+{
+    ApplyList,
+    GoodFriend,
+    BlackList,
+}

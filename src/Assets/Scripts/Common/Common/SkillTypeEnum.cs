@@ -1,0 +1,11 @@
+public enum SkillTypeEnum
+{
+    Start,
+    Locking,
+    Frozen,
+    Lamp,
+    Bomb,
+    Crazy,
+    GoldFinger,
+    Max,
+}

@@ -1,0 +1,13 @@
+public delegate void GenericDelegate();
+
+public delegate void GenericDelegate<T1>(T1 t1);
+
+public delegate void GenericDelegate<T1, T2>(T1 t1, T2 t2);
+
+public delegate void GenericDelegate<T1, T2, T3>(T1 t1, T2 t2, T3 t3);
+
+public delegate void GenericDelegate<T1, T2, T3, T4>(T1 t1, T2 t2, T3 t3, T4 t4);
+
+public delegate void GenericDelegate<T1, T2, T3, T4, T5>(T1 t1, T2 t2, T3 t3, T4 t4, T5 t5);
+
+public delegate void GenericDelegate<T1, T2, T3, T4, T5, T6>(T1 t1, T2 t2, T3 t3, T4 t4, T5 t5, T6 t6);

@@ -1,0 +1,9 @@
+public enum FishMaterialType
+{
+    Normal,
+    Shadow,
+    Hurt,
+    Die,
+    DieShadow,//DieShadow依赖Hurt Shaer
+    Max,
+}

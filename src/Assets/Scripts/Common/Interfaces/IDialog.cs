@@ -1,0 +1,4 @@
+public interface IDialog
+{
+    void Close();
+}

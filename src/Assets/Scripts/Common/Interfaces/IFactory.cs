@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public interface IFactory
+{
+	Transform Spwan(int type);
+	void DeSpwan(Transform instance);
+}

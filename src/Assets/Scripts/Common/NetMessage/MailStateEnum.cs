@@ -1,0 +1,6 @@
+public enum  MailStateEnum
+{
+    UnRead,
+    Read,
+    AlreadReceiveAttachment,
+}

@@ -1,0 +1,6 @@
+public enum PickHeaderEnum
+{
+	SystemHeader,
+	FromAlbumb,
+	FromCamera,
+}

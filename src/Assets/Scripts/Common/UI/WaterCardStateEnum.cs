@@ -1,0 +1,11 @@
+public enum WaterCardStateEnum
+{
+    Invalid,
+    Init,
+    RandomScroll,
+    Appear,
+    BeChosen,
+    DisplayAnimation,
+    ShowResult,
+    Normal,
+}

@@ -1,0 +1,15 @@
+using UnityEngine;
+
+public class SpeciesInstructions : DialogBase {
+
+    protected override void OnCreate()
+    {
+        
+    }
+
+    protected override void OnDispose()
+    {
+        
+    }
+	
+}

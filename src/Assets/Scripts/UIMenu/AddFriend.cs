@@ -1,0 +1,63 @@
+using UnityEngine;
+using UnityEngine.UI;
+using UnityEngine.EventSystems;
+using SimpleJson;
+using System;
+
+public class AddFriend : DialogBase {
+    public InputField UIDInput;
+    protected override void OnCreate() {
+        UIDInput.text = string.Empty;
+    }
+
+    protected override void OnDispose() {
+        UIDInput.text = string.Empty;
+    }
+
+    public void OnClickOK() {
+        if(string.IsNullOrEmpty(UIDInput.text)) {
+            MessageBox.ShowDialog(Word.AddFriendUIDNull, MessageBox.StyleEnum.OK);
+            return;
+        }
+        int uid = 0;
+        if(!int.TryParse(UIDInput.text, out uid) && uid == 0) {
+            MessageBox.ShowDialog(Word.InvalideUID, MessageBox.StyleEnum.OK);
+            return;
+        }
+        Requiredsocial(uid);
+    }
+
+    protected override void RequiredsocialCallBack(JsonObject json) {
+        bool error = Convert.ToBoolean(json["error"].ToString());
+        if (!error) {
+            MessageBox.ShowDialog(Word.AddFriendSuccess, MessageBox.StyleEnum.OK, delegate (bool isok) {
+                Close();
+            });
+        }
+        else {
+            int code = Convert.ToInt32(json["code"].ToString());
+            string msg = null;
+            switch (code) {
+                case 50000:
+                    msg = Word.HAS_SOCIAL_ALREADY;
+                    break;
+                case 50002:
+                    msg = Word.SOCIAL_STATUS_NO_ALLOW_THIS;
+                    break;
+                case 50004:
+                    msg = Word.YOU_CAN_NOT_OP_SELF;
+                    break;
+                case 50005:
+                    msg = Word.CAN_FIND_SUCH_PLAYER;
+                    break;
+                case 50006:
+                    msg = Word.HAVE_SOCIAL_IGNORE;
+                    break;
+                default:
+                    msg = string.Format(Word.UNKNOWN_ERROR, code);
+                    break;
+            }
+            MessageBox.ShowDialog(msg, MessageBox.StyleEnum.OK);
+        }
+    }
+} 

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class WaterSlotDialog : MonoBehaviour
+{
+    public void OnCloseButtonClose()
+    {
+        Destroy(gameObject);
+    }
+}
