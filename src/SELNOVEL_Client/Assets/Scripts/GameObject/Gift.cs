@@ -3,7 +3,6 @@ using UnityEngine;
 using SimpleJson;
 using Newtonsoft.Json;
 using UniRx;
-using DG.Tweening;
 using UnityEngine.UI;
 
 public class Gift2PlayerControl

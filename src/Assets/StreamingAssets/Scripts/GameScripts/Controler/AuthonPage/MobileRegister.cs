@@ -1,4 +1,3 @@
-using ProtocolBuffer;
 using SimpleJson;
 using System.Collections;
 using System.Collections.Generic;

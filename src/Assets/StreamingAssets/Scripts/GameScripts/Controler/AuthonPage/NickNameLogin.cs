@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using ProtocolBuffer;
 using SimpleJson;
 using Newtonsoft.Json;
 public class NickNameLogin : DialogBase

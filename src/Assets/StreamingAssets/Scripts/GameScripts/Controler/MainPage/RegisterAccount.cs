@@ -2,7 +2,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using ProtocolBuffer;
 using SimpleJson;
 using System.Text;
 using Newtonsoft.Json;
