@@ -20,6 +20,9 @@ namespace HTTP
             }
         }
 
+        /// The answer's HTTP status; 0 when no answer came.
+        public int status { get; private set; }
+
         public void AddHeader(string name, string value)
         {
             if (name.Equals("content-type", StringComparison.OrdinalIgnoreCase) && _message.Content != null)
@@ -41,7 +44,10 @@ namespace HTTP
         {
             try
             {
-                (await _client.SendAsync(_message)).Dispose();
+                using (HttpResponseMessage response = await _client.SendAsync(_message))
+                {
+                    status = (int)response.StatusCode;
+                }
             }
             catch (HttpRequestException e)
             {

@@ -61,7 +61,6 @@ namespace Pomelo.DotNetClient
             public int id;
             public string route;
             public JsonObject body;
-            public string kick;
         }
 
         readonly object _lock = new object();

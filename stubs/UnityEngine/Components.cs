@@ -7,6 +7,29 @@ namespace UnityEngine
 {
     public class Sprite : Object
     {
+        public Texture2D texture { get; private set; }
+        public Rect rect { get; private set; }
+
+        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot)
+        {
+            return new Sprite { texture = texture, rect = rect };
+        }
+    }
+
+    /// An image's bytes; the size is read from a PNG header, nothing is decoded further.
+    public class Texture2D : Object
+    {
+        public int width { get; private set; }
+        public int height { get; private set; }
+
+        internal Texture2D(byte[] data)
+        {
+            if (data.Length >= 24 && data[1] == 'P' && data[2] == 'N' && data[3] == 'G')
+            {
+                width = data[16] << 24 | data[17] << 16 | data[18] << 8 | data[19];
+                height = data[20] << 24 | data[21] << 16 | data[22] << 8 | data[23];
+            }
+        }
     }
 
     public class Material : Object
@@ -17,6 +40,33 @@ namespace UnityEngine
 
     public class Font : Object
     {
+    }
+
+    public class AudioClip : Object
+    {
+    }
+
+    /// No sound device here: a source only keeps what it would play.
+    public class AudioSource : Behaviour
+    {
+        public AudioClip clip { get; set; }
+        public float volume { get; set; } = 1f;
+        public bool loop { get; set; }
+        public bool isPlaying { get; private set; }
+
+        public void Play()
+        {
+            isPlaying = clip != null;
+        }
+
+        public void Stop()
+        {
+            isPlaying = false;
+        }
+
+        public void PlayOneShot(AudioClip clip, float volumeScale)
+        {
+        }
     }
 
     public class Camera : Behaviour

@@ -9,7 +9,6 @@ namespace UnityEngine
     internal static class Scene
     {
         internal static readonly List<Transform> roots = new List<Transform>();
-        internal static bool building;
 
         internal static IEnumerable<GameObject> AllObjects()
         {

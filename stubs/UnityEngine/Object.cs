@@ -149,7 +149,7 @@ namespace UnityEngine
         {
         }
 
-        public GameObject(string name) : this(name, Scene.building)
+        public GameObject(string name) : this(name, false)
         {
         }
 

@@ -15,6 +15,12 @@ namespace UnityEngine
         public static int targetFrameRate { get; set; }
         public static string loadedLevelName { get; internal set; } = "";
 
+        /// The stand-in device is on a local network.
+        public static NetworkReachability internetReachability
+        {
+            get { return NetworkReachability.ReachableViaLocalAreaNetwork; }
+        }
+
         public static string persistentDataPath
         {
             get { return Directory.GetCurrentDirectory(); }
@@ -47,6 +53,13 @@ namespace UnityEngine
                 quitting();
             }
         }
+    }
+
+    public enum NetworkReachability
+    {
+        NotReachable,
+        ReachableViaCarrierDataNetwork,
+        ReachableViaLocalAreaNetwork
     }
 
     public static class Debug

@@ -389,7 +389,7 @@ namespace UnityEngine
             {
                 foreach (FieldInfo f in t.GetFields(Flags))
                 {
-                    if (f.IsInitOnly || f.IsLiteral || f.IsNotSerialized)
+                    if (f.IsInitOnly || f.IsLiteral || f.IsDefined(typeof(NonSerializedAttribute), false))
                     {
                         continue;
                     }
@@ -420,7 +420,7 @@ namespace UnityEngine
             {
                 return true;
             }
-            return t.IsSerializable && !typeof(Delegate).IsAssignableFrom(t) && (t.Namespace == null || !t.Namespace.StartsWith("System"));
+            return t.IsDefined(typeof(SerializableAttribute), false) && !typeof(Delegate).IsAssignableFrom(t) && (t.Namespace == null || !t.Namespace.StartsWith("System"));
         }
 
         internal static void Fill(Component c, List<Type> chain)

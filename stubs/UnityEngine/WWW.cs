@@ -92,6 +92,11 @@ namespace UnityEngine
             get { return Encoding.UTF8.GetString(bytes); }
         }
 
+        public Texture2D texture
+        {
+            get { return new Texture2D(bytes); }
+        }
+
         public void Dispose()
         {
         }

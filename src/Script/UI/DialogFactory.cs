@@ -91,6 +91,7 @@ public class DialogFactory : MonoBehaviour
         HighDiamonQuickPay,     //高级钻石快捷支付
         PreferentialRecharge,   //优惠充值
         MobileRegister,     //手机注册换行界面
+        MobileRegisterAccount,
         MobileFastCreate,   //手机快速创建界面
         RegisterAccount,    //注册帐号
         ImageAuthenCode,    //图形验证码

@@ -3,7 +3,6 @@ using Newtonsoft.Json;
 using System.Collections.Generic;
 using SimpleJson;
 
-using Utility = FW.Utility;
 
 public class CannonsControl {
     List<Cannon>      Cannons;

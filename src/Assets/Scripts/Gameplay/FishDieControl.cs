@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using Newtonsoft.Json;
 using UnityEngine;
 using UnityEngine.UI;
-using Utility = FW.Utility;
 using UniRx;
 
 public class FishDieControl

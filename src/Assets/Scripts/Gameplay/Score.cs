@@ -9,6 +9,8 @@ public class Score : MonoBehaviour {
     {
         Gold = 0,
         Silver = 1,
+        INDEX1 = Gold,
+        INDEX2 = Silver,
         
     }
     private float FontSize = 40.0f;

@@ -10,7 +10,11 @@ public class MessageBox : MonoBehaviour
         DeleteOrGet = 2,
         ReconnectOrReturn = 3,
         Update = 4,
-        UpdateOrGoOnGame = 5
+        UpdateOrGoOnGame = 5,
+        YES = OK,
+        YESNO = OKCancel,
+        Forceupdate = Update,
+        OptionalUpdate = UpdateOrGoOnGame
     }
 
     //OKCancle 按钮位置
@@ -110,7 +114,7 @@ public class MessageBox : MonoBehaviour
         }
     }
 
-    public static void ShowDialog(string text, StyleEnum style, GenericDelegate<bool> handler)
+    public static void ShowDialog(string text, StyleEnum style = StyleEnum.OK, GenericDelegate<bool> handler = null)
     {
         var go = (GameObject)Instantiate(ResourcesManager.MessageBoxPrefab, new Vector3(0,0,0), Quaternion.identity);
         go.GetComponent<MessageBox>().Show(text, style, handler);

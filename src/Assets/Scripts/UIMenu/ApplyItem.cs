@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using EnhancedUI.EnhancedScroller;
 using System.Collections.Generic;
 
 public class ApplyItem : EnhancedUI.ListItemBase {

@@ -37,7 +37,7 @@ public class Gift2PlayerControl
         Vector3 bindVector = Vector3.zero;
         if (fromChairID + targetChairID == 1 || fromChairID + targetChairID == 5)
         {
-            if (SelfSeatCalibration.Instance.GetCannonLayoutByID(fromChairID) == SelfSeatCalibration.CannonLayout.Bottom)
+            if (SelfSeatCalibration.Instance.GetCannonLayoutByID(fromChairID) == CannonLayoutEnum.Down)
             {
                 bindVector = Vector3.down * 250;
             }

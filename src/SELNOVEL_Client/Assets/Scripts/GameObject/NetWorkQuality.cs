@@ -2,6 +2,7 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using Pomelo.DotNetClient;
+using UniRx;
 
 public class NetWorkQualityControl
 {

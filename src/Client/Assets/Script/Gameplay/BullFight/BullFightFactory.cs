@@ -35,7 +35,8 @@ public class BullFightFactory: MonoBehaviour
         BullFightRedPacketButton,
         SpecialPlayerDetail,
         VIPQuickPay,
-        Shop
+        Shop,
+        Back1
     }
 
 

@@ -1,0 +1,186 @@
+// The start: a stand-in for Unity's player. It loads the first scene and runs frames; typed
+// commands on standard input stand for the user's finger and eyes (see README):
+//   press [OBJECT] METHOD [ARG]   call a public method of a component (a wired button)
+//   type OBJECT TEXT              type into the InputField on an object
+//   key esc|enter                 press a key
+//   wait SECONDS                  let the game run
+//   show                          print the screen: the active objects and their texts
+//   quit
+using System;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using System.Text;
+using System.Threading;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+
+public static class Program
+{
+    static readonly BlockingCollection<string> _commands = new BlockingCollection<string>();
+    static bool _quit;
+
+    public static void Main(string[] args)
+    {
+        Console.OutputEncoding = Encoding.UTF8;
+        Application.quitting += () => _quit = true;
+        new Thread(() =>
+        {
+            string line;
+            while ((line = Console.ReadLine()) != null)
+            {
+                _commands.Add(line);
+            }
+            _commands.CompleteAdding();
+        }) { IsBackground = true }.Start();
+
+        Application.LoadLevel(args.Length > 0 ? args[0] : "Login");
+        float waitUntil = 0;
+        while (!_quit)
+        {
+            EngineLoop.Step();
+            Thread.Sleep((int)(EngineLoop.FrameTime * 1000));
+            string command;
+            if (Time.time < waitUntil || !_commands.TryTake(out command))
+            {
+                if (_commands.IsCompleted && Time.time >= waitUntil)
+                {
+                    break;
+                }
+                continue;
+            }
+            Console.WriteLine("> " + command);
+            try
+            {
+                waitUntil = Run(command.Trim().Split(new[] { ' ' }, 3, StringSplitOptions.RemoveEmptyEntries));
+            }
+            catch (Exception e)
+            {
+                Console.WriteLine("! " + e.Message);
+            }
+        }
+    }
+
+    /// Runs one command; returns the time until which the next one waits.
+    static float Run(string[] words)
+    {
+        switch (words.Length == 0 ? "" : words[0])
+        {
+            case "":
+                break;
+            case "press":
+                Press(words.Skip(1).ToArray());
+                break;
+            case "type":
+                Find(words[1]).GetComponent<InputField>().text = words.Length > 2 ? words[2] : "";
+                break;
+            case "key":
+                Input.PressKey(words[1] == "esc" ? KeyCode.Escape : KeyCode.Return);
+                break;
+            case "wait":
+                return Time.time + float.Parse(words[1]);
+            case "show":
+                Console.Write(ScreenText());
+                break;
+            case "quit":
+                _quit = true;
+                break;
+            default:
+                Console.WriteLine("! unknown command " + words[0]);
+                break;
+        }
+        return 0;
+    }
+
+    static void Press(string[] words)
+    {
+        words = string.Join(" ", words).Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+        bool named = words.Length > 1 && Active().Any(go => go.name == words[0] || Path(go).EndsWith("/" + words[0]));
+        string method = named ? words[1] : words[0];
+        string arg = words.Skip(named ? 2 : 1).FirstOrDefault();
+        foreach (GameObject go in (named ? new[] { Find(words[0]) } : Active()).Reverse())
+        {
+            foreach (Component c in go.GetComponents<Component>())
+            {
+                MethodInfo m = c.GetType().GetMethods().FirstOrDefault(x => x.Name == method && x.GetParameters().Length == (arg == null ? 0 : 1));
+                if (m != null)
+                {
+                    EventSystem.current.currentSelectedGameObject = go;
+                    object[] args = arg == null ? null : new[] { Convert.ChangeType(arg, m.GetParameters()[0].ParameterType) };
+                    m.Invoke(c, args);
+                    return;
+                }
+            }
+        }
+        Console.WriteLine("! nothing on the screen answers " + method);
+    }
+
+    static IEnumerable<GameObject> Active()
+    {
+        return EngineLoop.RootObjects.SelectMany(Walk).Where(go => go.activeInHierarchy);
+    }
+
+    static IEnumerable<GameObject> Walk(GameObject go)
+    {
+        yield return go;
+        for (int i = 0; i < go.transform.childCount; i++)
+        {
+            foreach (GameObject child in Walk(go.transform.GetChild(i).gameObject))
+            {
+                yield return child;
+            }
+        }
+    }
+
+    static string Path(GameObject go)
+    {
+        return go.transform.parent == null ? go.name : Path(go.transform.parent.gameObject) + "/" + go.name;
+    }
+
+    /// The active object of that name or path; the newest when several share it.
+    static GameObject Find(string name)
+    {
+        GameObject found = Active().LastOrDefault(go => go.name == name || Path(go).EndsWith("/" + name));
+        if (found == null)
+        {
+            throw new ArgumentException("no active object " + name);
+        }
+        return found;
+    }
+
+    static string ScreenText()
+    {
+        var text = new StringBuilder();
+        foreach (GameObject root in EngineLoop.RootObjects.Where(go => go.activeSelf))
+        {
+            Describe(root, 0, text);
+        }
+        return text.ToString();
+    }
+
+    static void Describe(GameObject go, int depth, StringBuilder text)
+    {
+        text.Append(new string(' ', depth * 2)).Append(go.name);
+        Text label = go.GetComponent<Text>();
+        InputField input = go.GetComponent<InputField>();
+        if (label != null && label.text.Length > 0)
+        {
+            text.Append(" \"").Append(label.text).Append('"');
+        }
+        if (input != null)
+        {
+            text.Append(" [").Append(input.text).Append(']');
+        }
+        text.AppendLine();
+        for (int i = 0; i < go.transform.childCount; i++)
+        {
+            GameObject child = go.transform.GetChild(i).gameObject;
+            if (child.activeSelf)
+            {
+                Describe(child, depth + 1, text);
+            }
+        }
+    }
+}

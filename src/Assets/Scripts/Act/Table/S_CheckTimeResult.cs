@@ -1,0 +1,4 @@
+public class S_CheckTimeResult
+{
+    public long serverTime;
+}

@@ -1,0 +1,5 @@
+public class S_RoomCache
+{
+    public int chairId;
+    public S_Table table;
+}

@@ -1,0 +1,8 @@
+using System.Collections.Generic;
+
+public class DropInfo
+{
+    public List<DropItem> items;
+    public long gold;
+    public int jewel;
+}

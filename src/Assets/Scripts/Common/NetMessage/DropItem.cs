@@ -1,0 +1,5 @@
+public class DropItem
+{
+    public int id;
+    public int count;
+}

@@ -1,0 +1,7 @@
+public class S_SendBulletResult
+{
+    public bool error;
+    public int code;
+    public int chairId;
+    public ulong bulletId;
+}

@@ -1,0 +1,6 @@
+using System.Collections.Generic;
+
+public class S_CatchFish
+{
+    public List<S_CatchFishItem> catchFish;
+}

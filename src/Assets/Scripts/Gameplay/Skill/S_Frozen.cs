@@ -1,0 +1,7 @@
+public class S_Frozen
+{
+    public int chairId;
+    public long FrozenTime;
+    public long endTime;
+    public long jewel;
+}

@@ -1,0 +1,5 @@
+public class S_ForgingMaterial
+{
+    public int need;
+    public int hold;
+}

@@ -1,0 +1,5 @@
+public class S_WeChatStartInfo
+{
+    public string nickname;
+    public string password;
+}

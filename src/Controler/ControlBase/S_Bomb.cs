@@ -1,0 +1,7 @@
+public class S_Bomb
+{
+    public int chairId;
+    public Point position;
+    public int multi;
+    public long jewel;
+}

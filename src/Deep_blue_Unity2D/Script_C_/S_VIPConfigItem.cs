@@ -1,0 +1,4 @@
+public class S_VIPConfigItem
+{
+    public DropInfo reward;
+}

@@ -1,0 +1,5 @@
+public class S_TableConfig
+{
+    public int minMulti;
+    public int maxMulti;
+}

@@ -1,0 +1,7 @@
+public class S_Finger
+{
+    public int chairId;
+    public int targetId;
+    public int multi;
+    public long jewel;
+}

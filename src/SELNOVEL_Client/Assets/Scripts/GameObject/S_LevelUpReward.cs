@@ -1,0 +1,6 @@
+public class S_LevelUpReward
+{
+    public int cid;
+    public int level;
+    public DropInfo reward;
+}

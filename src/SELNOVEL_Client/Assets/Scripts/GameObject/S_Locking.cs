@@ -1,0 +1,7 @@
+public class S_Locking
+{
+    public int chairId;
+    public long LockTime;
+    public long endTime;
+    public long jewel;
+}

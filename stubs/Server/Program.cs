@@ -1,0 +1,35 @@
+// The stand-in servers of the game, in one console program: the account web service (HTTP)
+// and the game server (the socket the client's ServerProxy talks to), both on 127.0.0.1.
+// They are stand-ins: they keep everything in memory and keep rules they cannot know simple.
+using System;
+using System.Threading;
+
+namespace StandInServer
+{
+    public static class Program
+    {
+        /// Options: --http PORT (5080), --game PORT (5090), --version N (the newest client
+        /// version, 1), --min-version N (the oldest one still allowed, 1), --closed TEXT (the
+        /// service is closed for maintenance, with this notice).
+        public static void Main(string[] args)
+        {
+            int httpPort = 5080, gamePort = 5090;
+            var server = new StandIn();
+            for (int i = 0; i + 1 < args.Length; i += 2)
+            {
+                switch (args[i])
+                {
+                    case "--http": httpPort = int.Parse(args[i + 1]); break;
+                    case "--game": gamePort = int.Parse(args[i + 1]); break;
+                    case "--version": server.State.LatestVersion = int.Parse(args[i + 1]); break;
+                    case "--min-version": server.State.MinVersion = int.Parse(args[i + 1]); break;
+                    case "--closed": server.State.ClosedNotice = args[i + 1]; break;
+                    default: throw new ArgumentException("unknown option " + args[i]);
+                }
+            }
+            server.Start(httpPort, gamePort);
+            Console.WriteLine("account service on http://127.0.0.1:{0}, game server on 127.0.0.1:{1}", server.HttpPort, server.GamePort);
+            Thread.Sleep(Timeout.Infinite);
+        }
+    }
+}
