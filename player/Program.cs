@@ -54,7 +54,7 @@ public static class Program
             Console.WriteLine("> " + command);
             try
             {
-                waitUntil = Run(command.Trim().Split(new[] { ' ' }, 3, StringSplitOptions.RemoveEmptyEntries));
+                waitUntil = Run(command);
             }
             catch (Exception e)
             {
@@ -64,8 +64,9 @@ public static class Program
     }
 
     /// Runs one command; returns the time until which the next one waits.
-    static float Run(string[] words)
+    public static float Run(string command)
     {
+        string[] words = command.Trim().Split(new[] { ' ' }, 3, StringSplitOptions.RemoveEmptyEntries);
         switch (words.Length == 0 ? "" : words[0])
         {
             case "":
@@ -140,7 +141,7 @@ public static class Program
     }
 
     /// The active object of that name or path; the newest when several share it.
-    static GameObject Find(string name)
+    public static GameObject Find(string name)
     {
         GameObject found = Active().LastOrDefault(go => go.name == name || Path(go).EndsWith("/" + name));
         if (found == null)
@@ -150,7 +151,7 @@ public static class Program
         return found;
     }
 
-    static string ScreenText()
+    public static string ScreenText()
     {
         var text = new StringBuilder();
         foreach (GameObject root in EngineLoop.RootObjects.Where(go => go.activeSelf))

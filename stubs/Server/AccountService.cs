@@ -109,9 +109,15 @@ namespace StandInServer
                 context.Response.StatusCode = 500;
                 answer = new byte[0];
             }
-            context.Response.ContentType = type;
-            context.Response.OutputStream.Write(answer, 0, answer.Length);
-            context.Response.Close();
+            try
+            {
+                context.Response.ContentType = type;
+                context.Response.OutputStream.Write(answer, 0, answer.Length);
+                context.Response.Close();
+            }
+            catch (Exception e) when (e is ObjectDisposedException || e is HttpListenerException)
+            {
+            }
         }
 
         static object Error(int code)
@@ -153,6 +159,7 @@ namespace StandInServer
             }
             Account account = _state.CreateAccount(null, _state.NewPassword(), simId);
             account.token = _state.NewToken();
+            Console.WriteLine("account service: guest {0} {1}, password {2}", account.uid, account.username, account.password);
             return new
             {
                 error = false,

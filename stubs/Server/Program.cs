@@ -10,7 +10,8 @@ namespace StandInServer
     {
         /// Options: --http PORT (5080), --game PORT (5090), --version N (the newest client
         /// version, 1), --min-version N (the oldest one still allowed, 1), --closed TEXT (the
-        /// service is closed for maintenance, with this notice).
+        /// service is closed for maintenance, with this notice). Typing "drop" on standard
+        /// input closes every game connection, as when the network goes down.
         public static void Main(string[] args)
         {
             int httpPort = 5080, gamePort = 5090;
@@ -29,6 +30,15 @@ namespace StandInServer
             }
             server.Start(httpPort, gamePort);
             Console.WriteLine("account service on http://127.0.0.1:{0}, game server on 127.0.0.1:{1}", server.HttpPort, server.GamePort);
+            string line;
+            while ((line = Console.ReadLine()) != null)
+            {
+                if (line.Trim() == "drop")
+                {
+                    server.Game.DropAll();
+                    Console.WriteLine("dropped every game connection");
+                }
+            }
             Thread.Sleep(Timeout.Infinite);
         }
     }

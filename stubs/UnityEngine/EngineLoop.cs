@@ -1,6 +1,6 @@
 // Stand-in for Unity's player loop, on one main thread: each Step() is one frame (scene load,
-// Start, Update, coroutines, Invoke, LateUpdate, OnGUI, deferred Destroy). The start (player/)
-// and the tests drive the game through Step, Run and RunUntil.
+// Start, Update, coroutines, Invoke, LateUpdate, OnGUI, deferred Destroy); game time follows
+// the clock. The start (player/) and the tests drive the game through Step and RunUntil.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -67,7 +67,7 @@ namespace UnityEngine
 
     public static class EngineLoop
     {
-        /// Simulated time of one frame.
+        /// The time a frame takes at the player's pace (30 frames a second).
         public const float FrameTime = 1f / 30f;
 
         class Invocation
@@ -83,6 +83,7 @@ namespace UnityEngine
         static readonly List<KeyValuePair<Object, float>> _destroys = new List<KeyValuePair<Object, float>>();
         static readonly List<Action> _hooks = new List<Action>();
         static AsyncOperation _pendingScene;
+        static float _lastFrame;
 
         public static int MainThreadId { get; private set; } = Thread.CurrentThread.ManagedThreadId;
 
@@ -105,9 +106,11 @@ namespace UnityEngine
         public static void Step()
         {
             MainThreadId = Thread.CurrentThread.ManagedThreadId;
+            float now = Time.realtimeSinceStartup;
             Time.frameCount++;
-            Time.deltaTime = FrameTime;
-            Time.time += FrameTime;
+            Time.deltaTime = Math.Min(Math.Max(now - _lastFrame, 0.001f), 0.1f);
+            Time.time += Time.deltaTime;
+            _lastFrame = now;
 
             if (_pendingScene != null && _pendingScene.allowSceneActivation)
             {
@@ -152,20 +155,6 @@ namespace UnityEngine
             }
             StepDestroys();
             Input.EndFrame();
-        }
-
-        /// Runs frames for the given simulated seconds; in real time the frames are paced by the clock.
-        public static void Run(float seconds, bool realTime)
-        {
-            int frames = Math.Max(1, (int)Math.Round(seconds / FrameTime));
-            for (int i = 0; i < frames; i++)
-            {
-                Step();
-                if (realTime)
-                {
-                    Thread.Sleep((int)(FrameTime * 1000));
-                }
-            }
         }
 
         /// Runs frames until the condition holds or the real timeout passes.

@@ -107,6 +107,7 @@ namespace UnityEngine
         class ObjectSpec
         {
             public string Name;
+            public bool Inactive;
             public int Indent;
             public readonly List<string> Components = new List<string>();
             public readonly List<KeyValuePair<string, string>> Fields = new List<KeyValuePair<string, string>>();
@@ -165,6 +166,11 @@ namespace UnityEngine
                 var spec = new ObjectSpec { Indent = indent };
                 int colon = trimmed.IndexOf(':');
                 spec.Name = (colon < 0 ? trimmed : trimmed.Substring(0, colon)).Trim();
+                if (spec.Name.EndsWith(" (inactive)"))
+                {
+                    spec.Inactive = true;
+                    spec.Name = spec.Name.Substring(0, spec.Name.Length - " (inactive)".Length);
+                }
                 if (colon >= 0)
                 {
                     foreach (string c in trimmed.Substring(colon + 1).Split(','))
@@ -238,6 +244,10 @@ namespace UnityEngine
         static GameObject Build(ObjectSpec spec, GameObject parent, List<KeyValuePair<ObjectSpec, GameObject>> built)
         {
             GameObject go = new GameObject(spec.Name, true);
+            if (spec.Inactive)
+            {
+                go.SetActive(false);
+            }
             if (parent != null)
             {
                 go.transform._parent = parent.transform;
@@ -306,6 +316,22 @@ namespace UnityEngine
 
         static object Convert(Type type, string value, List<GameObject> roots, GameObject owner, string name)
         {
+            if ((type.IsArray || type.IsGenericType) && value.StartsWith("@"))
+            {
+                Type element = type.IsArray ? type.GetElementType() : type.GetGenericArguments()[0];
+                IList list = (IList)Activator.CreateInstance(typeof(List<>).MakeGenericType(element));
+                foreach (string item in value.Split(','))
+                {
+                    list.Add(Convert(element, item.Trim(), roots, owner, name));
+                }
+                if (!type.IsArray)
+                {
+                    return list;
+                }
+                Array array = Array.CreateInstance(element, list.Count);
+                list.CopyTo(array, 0);
+                return array;
+            }
             if (value.StartsWith("[") && value.EndsWith("]"))
             {
                 int count = int.Parse(value.Substring(1, value.Length - 2), CultureInfo.InvariantCulture);
@@ -365,7 +391,8 @@ namespace UnityEngine
         }
     }
 
-    /// Blank placeholders for inspector fields that no view sets.
+    /// Blank placeholders for inspector fields that no view sets ([HideInInspector] fields are
+    /// not wired by a scene and stay as the code left them).
     internal static class Placeholders
     {
         const BindingFlags Flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
@@ -432,7 +459,7 @@ namespace UnityEngine
             chain.Add(c.GetType());
             foreach (FieldInfo f in SerializedFields(c.GetType()))
             {
-                if (f.GetValue(c) == null && !chain.Contains(f.FieldType) && chain.Count < 5)
+                if (f.GetValue(c) == null && !chain.Contains(f.FieldType) && chain.Count < 5 && !f.IsDefined(typeof(HideInInspector), false))
                 {
                     f.SetValue(c, Make(f.FieldType, c.gameObject, f.Name, chain));
                 }

@@ -30,7 +30,7 @@ public class Global
     public bool IsSwitch2AiPay;
     public bool IsPayProcessClose;
     public string WebPayUrl;
-    public bool? loginAuth;
+    public bool? loginAuth = false;
     public int AppMask;
     public int MiniMask;
     public int CasinoVIPLimit;

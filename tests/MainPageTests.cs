@@ -1,0 +1,33 @@
+using Xunit;
+
+public class MainPageTests : GameTest
+{
+    [Fact]
+    public void BackClosesTheTopDialog()
+    {
+        EnterAsGuest();
+
+        Do("key esc");
+        Until(() => DialogFactory.Instance.DialogStack.Count == 0);
+        Assert.Null(The<NewActivity>());
+        Assert.NotNull(The<MainPageControler>());
+        Assert.Null(Message());
+    }
+
+    [Fact]
+    public void LostConnectionOffersReconnectOrReturn()
+    {
+        EnterAsGuest();
+
+        Server.Game.DropAll();
+        Until(() => Message() == Word.RequestTimeOut);
+        Do("press MessageBox(Clone) OnOKButtonClicked");
+        Until(() => ServerProxy.IsServerAvailiable && The<MainPageControler>() != null);
+
+        Server.Game.DropAll();
+        Until(() => Message() == Word.RequestTimeOut);
+        Do("press MessageBox(Clone) OnCalcelButtonClicked");
+        Until(() => The<LoginEx>() != null);
+        Assert.False(ServerProxy.IsServerAvailiable);
+    }
+}
