@@ -4,7 +4,7 @@ using UnityEngine.EventSystems;
 /// <summary>
 /// 按下/抬起事件监听，挂在按钮上
 /// </summary>
-public class EventTriggerListener : MonoBehaviour, IPointerDownHandler
+public class EventTriggerListener : MonoBehaviour, IPointerDownHandler, IPointerUpHandler
 {
     public delegate void VoidDelegate(GameObject go);
 
