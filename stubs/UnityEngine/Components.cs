@@ -100,12 +100,6 @@ namespace UnityEngine
             Vector3 p = transform.position;
             return new Vector3(p.x + x, p.y + y, position.z + p.z);
         }
-
-        public Vector3 WorldToScreenPoint(Vector3 position)
-        {
-            Vector3 p = position - transform.position;
-            return new Vector3((p.x / (orthographicSize * aspect) + 1f) / 2f * Screen.width, (p.y / orthographicSize + 1f) / 2f * Screen.height, p.z);
-        }
     }
 
     public class Canvas : Behaviour
@@ -147,12 +141,6 @@ namespace UnityEngine
             _integers[name] = value;
         }
 
-        public int GetInteger(string name)
-        {
-            int value;
-            return _integers.TryGetValue(name, out value) ? value : 0;
-        }
-
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
         {
             return new AnimatorStateInfo();
@@ -191,9 +179,6 @@ namespace UnityEngine
         {
         }
 
-        public void Stop()
-        {
-        }
     }
 
     /// A collider is a circle of the given radius around its object's position.

@@ -56,7 +56,6 @@ namespace UnityEngine
         public static float time { get; internal set; }
         public static float deltaTime { get; internal set; }
         public static float fixedDeltaTime { get; set; } = 0.02f;
-        public static float timeScale { get; set; } = 1f;
         public static int frameCount { get; internal set; }
 
         public static float realtimeSinceStartup
@@ -75,7 +74,6 @@ namespace UnityEngine
             public MonoBehaviour owner;
             public string method;
             public float time;
-            public float repeat;
         }
 
         static readonly List<Coroutine> _coroutines = new List<Coroutine>();
@@ -338,9 +336,9 @@ namespace UnityEngine
             }
         }
 
-        internal static void ScheduleInvoke(MonoBehaviour owner, string method, float time, float repeat)
+        internal static void ScheduleInvoke(MonoBehaviour owner, string method, float time)
         {
-            _invokes.Add(new Invocation { owner = owner, method = method, time = Time.time + time, repeat = repeat });
+            _invokes.Add(new Invocation { owner = owner, method = method, time = Time.time + time });
         }
 
         internal static void CancelInvoke(MonoBehaviour owner, string method)
@@ -348,10 +346,6 @@ namespace UnityEngine
             _invokes.RemoveAll(i => i.owner == (object)owner && (method == null || i.method == method));
         }
 
-        internal static bool IsInvoking(MonoBehaviour owner, string method)
-        {
-            return _invokes.Exists(i => i.owner == (object)owner && i.method == method);
-        }
 
         static void StepInvokes()
         {
@@ -366,14 +360,7 @@ namespace UnityEngine
                 {
                     continue;
                 }
-                if (i.repeat >= 0)
-                {
-                    i.time += Math.Max(i.repeat, FrameTime);
-                }
-                else
-                {
-                    _invokes.Remove(i);
-                }
+                _invokes.Remove(i);
                 if (Lifecycle.Call(i.owner, i.method) == null && Lifecycle.FindMethod(i.owner.GetType(), i.method) == null)
                 {
                     Debug.LogError("Trying to Invoke method: " + i.owner.GetType().Name + "." + i.method + " couldn't be called.");

@@ -92,14 +92,6 @@ namespace UnityEngine
             EngineLoop.ScheduleDestroy(obj, t);
         }
 
-        public static void DestroyImmediate(Object obj)
-        {
-            if (!IsNull(obj))
-            {
-                Lifecycle.DestroyNow(obj);
-            }
-        }
-
         public static void DontDestroyOnLoad(Object target)
         {
             GameObject go = target is Component ? ((Component)target).gameObject : target as GameObject;
@@ -341,8 +333,6 @@ namespace UnityEngine
             set { _gameObject.name = value; }
         }
 
-        public string tag { get; set; }
-
         public T GetComponent<T>()
         {
             return _gameObject.GetComponent<T>();
@@ -356,24 +346,6 @@ namespace UnityEngine
         public T[] GetComponents<T>()
         {
             return _gameObject.GetComponents<T>();
-        }
-
-        public T GetComponentInChildren<T>()
-        {
-            T own = _gameObject.GetComponent<T>();
-            if (own != null)
-            {
-                return own;
-            }
-            foreach (Transform child in transform.children)
-            {
-                T found = child.GetComponentInChildren<T>();
-                if (found != null)
-                {
-                    return found;
-                }
-            }
-            return default(T);
         }
 
         public void SendMessage(string methodName)
@@ -408,10 +380,6 @@ namespace UnityEngine
             }
         }
 
-        public bool isActiveAndEnabled
-        {
-            get { return _enabled && gameObject.activeInHierarchy; }
-        }
     }
 
     public class MonoBehaviour : Behaviour
@@ -425,14 +393,6 @@ namespace UnityEngine
             return EngineLoop.StartCoroutine(this, routine);
         }
 
-        public void StopCoroutine(Coroutine routine)
-        {
-            if (routine != null)
-            {
-                routine.done = true;
-            }
-        }
-
         public void StopAllCoroutines()
         {
             EngineLoop.StopCoroutines(this);
@@ -440,27 +400,12 @@ namespace UnityEngine
 
         public void Invoke(string methodName, float time)
         {
-            EngineLoop.ScheduleInvoke(this, methodName, time, -1f);
-        }
-
-        public void InvokeRepeating(string methodName, float time, float repeatRate)
-        {
-            EngineLoop.ScheduleInvoke(this, methodName, time, repeatRate);
-        }
-
-        public void CancelInvoke()
-        {
-            EngineLoop.CancelInvoke(this, null);
+            EngineLoop.ScheduleInvoke(this, methodName, time);
         }
 
         public void CancelInvoke(string methodName)
         {
             EngineLoop.CancelInvoke(this, methodName);
-        }
-
-        public bool IsInvoking(string methodName)
-        {
-            return EngineLoop.IsInvoking(this, methodName);
         }
 
         public static void print(object message)

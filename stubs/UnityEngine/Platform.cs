@@ -21,11 +21,6 @@ namespace UnityEngine
             get { return NetworkReachability.ReachableViaLocalAreaNetwork; }
         }
 
-        public static string persistentDataPath
-        {
-            get { return Directory.GetCurrentDirectory(); }
-        }
-
         public static event Action quitting;
 
         public static void LoadLevel(string name)
@@ -69,11 +64,6 @@ namespace UnityEngine
         public static void Log(object message)
         {
             Write(message == null ? "Null" : message.ToString());
-        }
-
-        public static void LogWarning(object message)
-        {
-            Write("Warning: " + message);
         }
 
         public static void LogError(object message)
@@ -163,11 +153,6 @@ namespace UnityEngine
             Set(key, (double)value);
         }
 
-        public static bool HasKey(string key)
-        {
-            return Values.ContainsKey(key);
-        }
-
         public static void DeleteAll()
         {
             _values = new Dictionary<string, object>();
@@ -185,7 +170,6 @@ namespace UnityEngine
     public static class SleepTimeout
     {
         public const int NeverSleep = -1;
-        public const int SystemSetting = -2;
     }
 
     public static class SystemInfo
@@ -213,11 +197,6 @@ namespace UnityEngine
         public static Vector3 mousePosition { get; set; }
 
         public static bool GetKeyDown(KeyCode key)
-        {
-            return _down.Contains(key);
-        }
-
-        public static bool GetKey(KeyCode key)
         {
             return _down.Contains(key);
         }

@@ -20,12 +20,6 @@ namespace UnityEngine
             set { _localPosition = value; }
         }
 
-        public Quaternion localRotation
-        {
-            get { return _localRotation; }
-            set { _localRotation = value; }
-        }
-
         public Vector3 localScale
         {
             get { return _localScale; }
@@ -59,16 +53,6 @@ namespace UnityEngine
         public Vector3 lossyScale
         {
             get { return _parent == null ? _localScale : Vector3.Scale(_parent.lossyScale, _localScale); }
-        }
-
-        public Vector3 up
-        {
-            get { return rotation * Vector3.up; }
-        }
-
-        public Vector3 right
-        {
-            get { return rotation * Vector3.right; }
         }
 
         public Vector3 TransformPoint(Vector3 point)
@@ -183,33 +167,6 @@ namespace UnityEngine
             return Find(path);
         }
 
-        public void SetAsLastSibling()
-        {
-            SetSiblingIndex(int.MaxValue);
-        }
-
-        public void SetAsFirstSibling()
-        {
-            SetSiblingIndex(0);
-        }
-
-        public void SetSiblingIndex(int index)
-        {
-            List<Transform> siblings = _parent != null ? _parent.children : Scene.roots;
-            siblings.Remove(this);
-            siblings.Insert(Math.Max(0, Math.Min(index, siblings.Count)), this);
-        }
-
-        public int GetSiblingIndex()
-        {
-            return (_parent != null ? _parent.children : Scene.roots).IndexOf(this);
-        }
-
-        public void Translate(Vector3 translation)
-        {
-            position = position + rotation * translation;
-        }
-
         public void Rotate(Vector3 eulers)
         {
             _localRotation = _localRotation * Quaternion.Euler(eulers);
@@ -237,9 +194,5 @@ namespace UnityEngine
             set { localPosition = new Vector3(value.x, value.y, localPosition.z); }
         }
 
-        public Rect rect
-        {
-            get { return new Rect(-_sizeDelta.x / 2, -_sizeDelta.y / 2, _sizeDelta.x, _sizeDelta.y); }
-        }
     }
 }

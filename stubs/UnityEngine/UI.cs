@@ -92,9 +92,7 @@ namespace UnityEngine.UI
 
     public struct SpriteState
     {
-        public Sprite highlightedSprite { get; set; }
         public Sprite pressedSprite { get; set; }
-        public Sprite disabledSprite { get; set; }
     }
 
     public class Selectable : UIBehaviour
@@ -116,13 +114,10 @@ namespace UnityEngine.UI
     {
         float _value;
 
-        public float minValue { get; set; }
-        public float maxValue { get; set; } = 1f;
-
         public float value
         {
             get { return _value; }
-            set { _value = Mathf.Clamp(value, minValue, maxValue); }
+            set { _value = Mathf.Clamp01(value); }
         }
     }
 }

@@ -145,10 +145,10 @@ public static class Utility
     {
         if (dices[0] == dices[1] && dices[1] == dices[2])
         {
-            return "豹子";
+            return Word.GetDiceTypeName(4);
         }
         int total = dices[0] + dices[1] + dices[2];
-        return total >= 11 ? "大" : "小";
+        return Word.GetDiceTypeName(total >= 11 ? 1 : 0);
     }
 
     /// <summary>
