@@ -1,10 +1,11 @@
 // The start: a stand-in for Unity's player. It loads the first scene and runs frames; typed
 // commands on standard input stand for the user's finger and eyes (see README):
-//   press [OBJECT] METHOD [ARG]   call a public method of a component (a wired button)
+//   press [OBJECT] METHOD [ARG]   call a public method of a component (a wired button);
+//                                 OBJECT#N is the Nth object of that name on the screen
 //   type OBJECT TEXT              type into the InputField on an object
 //   key esc|enter                 press a key
 //   wait SECONDS                  let the game run
-//   show                          print the screen: the active objects and their texts
+//   show                          print the screen: the active objects, their texts and pictures
 //   quit
 using System;
 using System.Collections.Concurrent;
@@ -98,7 +99,7 @@ public static class Program
     static void Press(string[] words)
     {
         words = string.Join(" ", words).Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
-        bool named = words.Length > 1 && Active().Any(go => go.name == words[0] || Path(go).EndsWith("/" + words[0]));
+        bool named = words.Length > 1 && Named(words[0]).Any();
         string method = named ? words[1] : words[0];
         string arg = words.Skip(named ? 2 : 1).FirstOrDefault();
         foreach (GameObject go in (named ? new[] { Find(words[0]) } : Active()).Reverse())
@@ -140,10 +141,21 @@ public static class Program
         return go.transform.parent == null ? go.name : Path(go.transform.parent.gameObject) + "/" + go.name;
     }
 
+    /// The active objects of that name or path; NAME#N is the Nth of them on the screen.
+    static IEnumerable<GameObject> Named(string name)
+    {
+        int hash = name.LastIndexOf('#'), nth;
+        if (hash > 0 && int.TryParse(name.Substring(hash + 1), out nth))
+        {
+            return Named(name.Substring(0, hash)).Skip(nth - 1).Take(1);
+        }
+        return Active().Where(go => go.name == name || Path(go).EndsWith("/" + name));
+    }
+
     /// The active object of that name or path; the newest when several share it.
     public static GameObject Find(string name)
     {
-        GameObject found = Active().LastOrDefault(go => go.name == name || Path(go).EndsWith("/" + name));
+        GameObject found = Named(name).LastOrDefault();
         if (found == null)
         {
             throw new ArgumentException("no active object " + name);
@@ -166,9 +178,14 @@ public static class Program
         text.Append(new string(' ', depth * 2)).Append(go.name);
         Text label = go.GetComponent<Text>();
         InputField input = go.GetComponent<InputField>();
+        Image image = go.GetComponent<Image>();
         if (label != null && label.text.Length > 0)
         {
             text.Append(" \"").Append(label.text).Append('"');
+        }
+        if (image != null && image.sprite != null)
+        {
+            text.Append(" <").Append(image.sprite.name).Append('>');
         }
         if (input != null)
         {

@@ -1,15 +1,18 @@
 // Stand-in for the game's account web service (HTTP, JSON): version check, guest quick start,
-// login, and the configuration and images the client downloads. A stand-in: accounts live in
-// memory and rules it cannot know are kept simple.
+// login, sign-up (by name, by phone with an SMS code), WeChat and channel SDK login, and the
+// configuration and images the client downloads. A stand-in: accounts live in memory and rules
+// it cannot know are kept simple. Its SMS gateway prints each code it sends on the output.
 using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Net;
+using System.Security.Cryptography;
 using System.Text;
 using System.Threading;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
+using SignIn;
 
 namespace StandInServer
 {
@@ -32,6 +35,12 @@ namespace StandInServer
             _posts["/version/check"] = CheckVersion;
             _posts["/account/fastcreate"] = FastCreate;
             _posts["/login"] = Login;
+            _posts["/login/wechat"] = WeChatLogin;
+            _posts["/login/channel"] = ChannelLogin;
+            _posts["/account/register"] = input => Register(input, false);
+            _posts["/account/phoneregister"] = input => Register(input, true);
+            _posts["/account/phonefastcreate"] = PhoneFastCreate;
+            _posts["/account/smscode"] = SendSmsCode;
             _gets["/config/activity"] = ActivityConfig;
             _gets["/config/fragment"] = FragmentConfig;
         }
@@ -105,6 +114,10 @@ namespace StandInServer
             }
             catch (Exception e)
             {
+                if (!_listener.IsListening)
+                {
+                    return;
+                }
                 Console.WriteLine("account service: " + path + ": " + e);
                 context.Response.StatusCode = 500;
                 answer = new byte[0];
@@ -142,7 +155,7 @@ namespace StandInServer
                 miniMoney = 0,
                 appMask = 0,
                 miniMask = 15,
-                loginAuth = false
+                loginAuth = _state.LoginAuth
             };
         }
 
@@ -157,9 +170,21 @@ namespace StandInServer
             {
                 return Error(4007);
             }
-            Account account = _state.CreateAccount(null, _state.NewPassword(), simId);
-            account.token = _state.NewToken();
+            return QuickStart(NewAccount(null, simId, ""));
+        }
+
+        /// An account with a password of the service's making, printed for its player.
+        Account NewAccount(string username, string simId, string phone)
+        {
+            Account account = _state.CreateAccount(username, _state.NewPassword(), simId);
+            account.phone = phone;
             Console.WriteLine("account service: guest {0} {1}, password {2}", account.uid, account.username, account.password);
+            return account;
+        }
+
+        object QuickStart(Account account)
+        {
+            account.token = _state.NewToken();
             return new
             {
                 error = false,
@@ -172,6 +197,73 @@ namespace StandInServer
                 port = _gamePort,
                 isOpen = true
             };
+        }
+
+        /// The account of that phone, made on its first time; the phone's SMS code is asked for.
+        object PhoneFastCreate(JObject input)
+        {
+            string phone = (string)input["phone"] ?? "";
+            int error = _state.CheckSmsCode(phone, (string)input["code"]);
+            if (error != 0)
+            {
+                return Error(error);
+            }
+            return QuickStart(_state.Accounts.Find(a => a.phone == phone) ?? NewAccount(phone, (string)input["sim_id"], phone));
+        }
+
+        object SendSmsCode(JObject input)
+        {
+            string phone = (string)input["phone"] ?? "";
+            if (phone.Length == 0)
+            {
+                return Error(4014);
+            }
+            if ((string)input["sign"] != Md5(phone + (string)input["code"] + (string)input["timeTmp"]))
+            {
+                return Error(4018);
+            }
+            KeyValuePair<string, DateTime> sent;
+            if (_state.SmsCodes.TryGetValue(phone, out sent))
+            {
+                int left = _state.SmsInterval - (int)(DateTime.UtcNow - sent.Value).TotalMilliseconds;
+                if (left > 0)
+                {
+                    return new { error = false, code = 4021, timer = left };
+                }
+            }
+            string code = _state.NewPassword();
+            _state.SmsCodes[phone] = new KeyValuePair<string, DateTime>(code, DateTime.UtcNow);
+            Console.WriteLine("account service: SMS to {0}: code {1}", phone, code);
+            return new { error = false, code = 0, timer = _state.SmsInterval };
+        }
+
+        static string Md5(string text)
+        {
+            using (var md5 = MD5.Create())
+            {
+                return BitConverter.ToString(md5.ComputeHash(Encoding.UTF8.GetBytes(text))).Replace("-", "").ToLower();
+            }
+        }
+
+        object Register(JObject input, bool byPhone)
+        {
+            string username = (string)input["username"], password = (string)input["password"], phone = (string)input["phone"] ?? "";
+            if (string.IsNullOrEmpty(username) || string.IsNullOrEmpty(password))
+            {
+                return Error(4001);
+            }
+            if (_state.FindAccount(username) != null)
+            {
+                return Error(4012);
+            }
+            int error = byPhone ? _state.CheckSmsCode(phone, (string)input["code"]) : 0;
+            if (error != 0)
+            {
+                return Error(error);
+            }
+            Account account = _state.CreateAccount(username, password, (string)input["sim_id"]);
+            account.phone = phone;
+            return LoginReply(account);
         }
 
         object Login(JObject input)
@@ -190,6 +282,11 @@ namespace StandInServer
             {
                 return Error(10001);
             }
+            return LoginReply(account);
+        }
+
+        object LoginReply(Account account)
+        {
             account.token = _state.NewToken();
             return new
             {
@@ -203,6 +300,46 @@ namespace StandInServer
                 webPayUrl = _state.HttpBase + "/pay",
                 phone = account.phone
             };
+        }
+
+        /// A WeChat code, or the tokens of the last WeChat login, turned into the account of
+        /// that openid (made on its first time) and new tokens. The client keeps the account
+        /// when its password says it is one, so these passwords start with "password".
+        object WeChatLogin(JObject input)
+        {
+            string code = (string)input["code"];
+            bool byToken = code == "0";
+            string openid = byToken ? (string)input["openid"] : SignInStandIn.OpenIdOf(code);
+            Account account = _state.Accounts.Find(a => a.openid != null && a.openid == openid);
+            if (openid == null || byToken && (account == null || account.access_token != (string)input["access_token"] || account.refresh_token != (string)input["refresh_token"]))
+            {
+                return Error(4005);
+            }
+            if (account == null)
+            {
+                account = _state.CreateAccount("微信" + openid.Substring(2, 6), "password" + _state.NewPassword(), null);
+                account.openid = openid;
+            }
+            account.access_token = _state.NewToken();
+            account.refresh_token = _state.NewToken();
+            JObject reply = JObject.FromObject(LoginReply(account));
+            reply["access_token"] = account.access_token;
+            reply["refresh_token"] = account.refresh_token;
+            reply["openid"] = openid;
+            reply["nickname"] = account.username;
+            reply["password"] = account.password;
+            return reply;
+        }
+
+        /// The channel SDK's token for its user, checked; the user's account is made on its first time.
+        object ChannelLogin(JObject input)
+        {
+            int userId = (int?)input["uid"] ?? 0;
+            if (!SignInStandIn.IsChannelToken(userId, (string)input["vkey"]))
+            {
+                return Error(4005);
+            }
+            return LoginReply(_state.FindAccount("hg" + userId) ?? _state.CreateAccount("hg" + userId, _state.NewPassword(), null));
         }
 
         object ActivityConfig()

@@ -13,6 +13,10 @@ namespace StandInServer
         public string simId;
         public string phone = "";
         public bool banned;
+        /// A WeChat account's openid and the tokens its next login may use instead of a code.
+        public string openid;
+        public string access_token;
+        public string refresh_token;
     }
 
     /// The player's data, with the field names of the client's S_Player.
@@ -50,6 +54,13 @@ namespace StandInServer
         /// Set when the service is closed for maintenance: the notice shown to players.
         public string ClosedNotice;
 
+        /// Whether a phone number and its SMS code are asked for when signing up.
+        public bool LoginAuth;
+
+        /// The SMS codes sent to each phone, and how long (ms) a phone waits to ask again.
+        public readonly Dictionary<string, KeyValuePair<string, DateTime>> SmsCodes = new Dictionary<string, KeyValuePair<string, DateTime>>();
+        public int SmsInterval = 60000;
+
         /// The account service's own address, for the links it hands out.
         public string HttpBase;
 
@@ -73,6 +84,17 @@ namespace StandInServer
                 avatar = HttpBase + "/avatar/default/1"
             };
             return account;
+        }
+
+        /// 0 when the code is the one last sent to the phone by SMS, else the client's error code.
+        public int CheckSmsCode(string phone, string code)
+        {
+            KeyValuePair<string, DateTime> sent;
+            if (string.IsNullOrEmpty(phone))
+            {
+                return 4014;
+            }
+            return SmsCodes.TryGetValue(phone, out sent) && sent.Key == code ? 0 : 4018;
         }
 
         public string NewToken()

@@ -10,7 +10,9 @@ namespace StandInServer
     {
         /// Options: --http PORT (5080), --game PORT (5090), --version N (the newest client
         /// version, 1), --min-version N (the oldest one still allowed, 1), --closed TEXT (the
-        /// service is closed for maintenance, with this notice). Typing "drop" on standard
+        /// service is closed for maintenance, with this notice), --login-auth 1 (signing up asks
+        /// for a phone and its SMS code), --sms-interval MS (how long a phone waits before it may
+        /// ask for another SMS code, 60000). Typing "drop" on standard
         /// input closes every game connection, as when the network goes down.
         public static void Main(string[] args)
         {
@@ -25,6 +27,8 @@ namespace StandInServer
                     case "--version": server.State.LatestVersion = int.Parse(args[i + 1]); break;
                     case "--min-version": server.State.MinVersion = int.Parse(args[i + 1]); break;
                     case "--closed": server.State.ClosedNotice = args[i + 1]; break;
+                    case "--login-auth": server.State.LoginAuth = args[i + 1] == "1"; break;
+                    case "--sms-interval": server.State.SmsInterval = int.Parse(args[i + 1]); break;
                     default: throw new ArgumentException("unknown option " + args[i]);
                 }
             }

@@ -1,11 +1,13 @@
 // Stand-in for Unity's platform services: Application (scene loading), Debug (prints),
 // PlayerPrefs (kept in a file), Screen, SystemInfo, Input (set by the start's typed commands),
-// and AndroidJavaClass/AndroidJavaObject (no Android device here: calls are logged and answer
-// nothing).
+// and AndroidJavaClass/AndroidJavaObject (no Android device here: calls are logged; the sign-ins
+// answer as the native side would, by calling the named method on the named object with the
+// sign-in stand-in's answer, and GameExit quits).
 using System;
 using System.Collections.Generic;
 using System.IO;
 using Newtonsoft.Json;
+using SignIn;
 
 namespace UnityEngine
 {
@@ -245,6 +247,18 @@ namespace UnityEngine
         public void Call(string methodName, params object[] args)
         {
             Debug.Log("No Android device: " + _className + "." + methodName + "(" + string.Join(", ", args) + ")");
+            switch (methodName)
+            {
+                case "WeChatLogin":
+                    GameObject.Find("MobileLogin").SendMessage("WeChatLoginCallBack", SignInStandIn.WeChatCode(SystemInfo.deviceUniqueIdentifier));
+                    break;
+                case "SDKLogin":
+                    GameObject.Find((string)args[0]).SendMessage((string)args[1], SignInStandIn.ChannelLogin(SystemInfo.deviceUniqueIdentifier));
+                    break;
+                case "GameExit":
+                    Application.Quit();
+                    break;
+            }
         }
 
         public T Call<T>(string methodName, params object[] args)

@@ -22,8 +22,17 @@ public class SceneControler
     public static PageEnum PrePage = PageEnum.Null;
     public static PageEnum CurrentPage = PageEnum.Null;
 
+    /// <summary>
+    /// 启动时的登录场景（各渠道包不同）
+    /// </summary>
+    static string _loginScene = "Login";
+
     static void Go2(PageEnum page, string sceneName)
     {
+        if (CurrentPage == PageEnum.Null)
+        {
+            _loginScene = Application.loadedLevelName;
+        }
         PrePage = CurrentPage;
         CurrentPage = page;
         Application.LoadLevel(sceneName);
@@ -31,7 +40,7 @@ public class SceneControler
 
     public static void Go2Login()
     {
-        Go2(PageEnum.Null, "Login");
+        Go2(PageEnum.Null, _loginScene);
     }
 
     public static void Go2MainPage()
