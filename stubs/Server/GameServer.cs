@@ -108,12 +108,50 @@ namespace StandInServer
         readonly GameState _state;
         readonly Dictionary<string, Func<Session, JObject, JObject>> _routes = new Dictionary<string, Func<Session, JObject, JObject>>();
         readonly Dictionary<int, Session> _sessions = new Dictionary<int, Session>();
+        readonly Dictionary<string, Action<string>> _commands = new Dictionary<string, Action<string>>();
         TcpListener _listener;
 
         public GameServer(GameState state)
         {
             _state = state;
+            Command("drop", _ =>
+            {
+                DropAll();
+                Console.WriteLine("dropped every game connection");
+            });
             PlayerRoutes.Register(this, state);
+        }
+
+        /// A command typed on the server's input, for what other players or the operators do:
+        /// its first word names it, the rest of the line is its argument.
+        public void Command(string name, Action<string> run)
+        {
+            _commands[name] = run;
+        }
+
+        /// Runs a line of the server's input; false when no command has its first word.
+        public bool RunCommand(string line)
+        {
+            string[] words = line.Trim().Split(new[] { ' ' }, 2);
+            Action<string> run;
+            if (!_commands.TryGetValue(words[0], out run))
+            {
+                return false;
+            }
+            lock (_state.Lock)
+            {
+                run(words.Length > 1 ? words[1] : "");
+            }
+            return true;
+        }
+
+        /// A push on the world channel to every player in the world.
+        public void PushWorldToAll(string command, JObject body)
+        {
+            foreach (Session session in new List<Session>(_sessions.Values))
+            {
+                session.PushWorld(command, (JObject)body.DeepClone());
+            }
         }
 
         public void Route(string route, Func<Session, JObject, JObject> handler)

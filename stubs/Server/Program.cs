@@ -12,8 +12,9 @@ namespace StandInServer
         /// version, 1), --min-version N (the oldest one still allowed, 1), --closed TEXT (the
         /// service is closed for maintenance, with this notice), --login-auth 1 (signing up asks
         /// for a phone and its SMS code), --sms-interval MS (how long a phone waits before it may
-        /// ask for another SMS code, 60000). Typing "drop" on standard
-        /// input closes every game connection, as when the network goes down.
+        /// ask for another SMS code, 60000). Each line on standard input is a command
+        /// of the game server (GameServer.Command): "drop" closes every game connection, as when
+        /// the network goes down.
         public static void Main(string[] args)
         {
             int httpPort = 5080, gamePort = 5090;
@@ -37,10 +38,9 @@ namespace StandInServer
             string line;
             while ((line = Console.ReadLine()) != null)
             {
-                if (line.Trim() == "drop")
+                if (line.Trim().Length > 0 && !server.Game.RunCommand(line))
                 {
-                    server.Game.DropAll();
-                    Console.WriteLine("dropped every game connection");
+                    Console.WriteLine("no command " + line.Trim());
                 }
             }
             Thread.Sleep(Timeout.Infinite);
