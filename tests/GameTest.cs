@@ -59,13 +59,23 @@ public abstract class GameTest : IDisposable
         return UnityEngine.Object.FindObjectOfType<T>();
     }
 
-    /// Starts the game on the login page and enters the main page as a new guest; the main
-    /// page opens the activities dialog on entering.
+    /// Starts the game on the login page and enters the main page as a new guest.
     protected void EnterAsGuest()
     {
         Application.LoadLevel("Login");
         Until(() => The<LoginEx>() != null);
         Do("press OnQuicklyStartButtonClicked");
-        Until(() => The<MainPageControler>() != null && The<MainPageControler>().NickText.text.Length > 0 && The<NewActivity>() != null);
+        Until(() => The<MainPageControler>() != null && The<MainPageControler>().NickText.text.Length > 0 && Prompted());
+    }
+
+    /// Whether the activities dialog, which the main page opens on entering, is up; the login
+    /// prompts before it (the notices, the weekly sign-in) are closed with Back.
+    protected static bool Prompted()
+    {
+        if (The<Activity>() != null || The<WeeklySignIn>() != null)
+        {
+            Do("key esc");
+        }
+        return The<NewActivity>() != null;
     }
 }

@@ -76,7 +76,7 @@ public class LoginTests : GameTest
 
     void Entered(string nickname)
     {
-        Until(() => The<MainPageControler>() != null && The<MainPageControler>().NickText.text == nickname);
+        Until(() => The<MainPageControler>() != null && The<MainPageControler>().NickText.text == nickname && Prompted());
     }
 
     /// Reads the picture code off the ImageAuthenCode dialog, as the player's eyes would, and answers it.

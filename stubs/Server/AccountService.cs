@@ -344,15 +344,7 @@ namespace StandInServer
 
         object ActivityConfig()
         {
-            return Enumerable.Range(1, 2).Select(id => new
-            {
-                id,
-                activated = 1,
-                bigUrl = _state.HttpBase + "/images/activity_big_" + id,
-                smallUrl = _state.HttpBase + "/images/activity_small_" + id,
-                endTime = "2099-12-31",
-                jumpUrl = ""
-            }).ToList();
+            return HallRoutes.ActivityConfig(_state.HttpBase);
         }
 
         object FragmentConfig()

@@ -111,6 +111,9 @@ namespace StandInServer
         readonly Dictionary<string, Action<string>> _commands = new Dictionary<string, Action<string>>();
         TcpListener _listener;
 
+        /// A player has entered the world (under the state's lock, while answering the entry).
+        public event Action<Session> Entered;
+
         public GameServer(GameState state)
         {
             _state = state;
@@ -120,6 +123,7 @@ namespace StandInServer
                 Console.WriteLine("dropped every game connection");
             });
             PlayerRoutes.Register(this, state);
+            HallRoutes.Register(this, state);
         }
 
         /// A command typed on the server's input, for what other players or the operators do:
@@ -175,6 +179,10 @@ namespace StandInServer
             if (old != null && old != session)
             {
                 old.Kick("elsewhere");
+            }
+            if (Entered != null)
+            {
+                Entered(session);
             }
         }
 

@@ -27,16 +27,6 @@ namespace StandInServer
                 var reply = GameServer.Ok();
                 reply["serverTime"] = Now();
                 reply["player"] = JObject.FromObject(state.Players[uid]);
-                session.PushWorld("onSignInNotify", new JObject
-                {
-                    ["request"] = false,
-                    ["isNoble"] = false,
-                    ["needNobleReward"] = false,
-                    ["isDiscount"] = false,
-                    ["isNewQuest"] = false,
-                    ["isNewNotice"] = false,
-                    ["isNeed"] = false
-                });
                 return reply;
             });
 
@@ -54,15 +44,6 @@ namespace StandInServer
             });
 
             server.Route("object.playerHandler.onPlayerLostOrder", (session, body) => GameServer.Ok());
-
-            server.Route("quest.questHandler.onGetPlayerQuests", (session, body) =>
-            {
-                var quests = new JArray(
-                    new JObject { ["id"] = 1, ["title"] = "捕鱼大赛", ["content"] = "", ["jump"] = 1, ["flags"] = 1 },
-                    new JObject { ["id"] = 2, ["title"] = "充值优惠", ["content"] = "", ["jump"] = 2, ["flags"] = 3 });
-                session.PushWorld("onGetPlayerQuests", new JObject { ["questList"] = quests });
-                return GameServer.Ok();
-            });
         }
 
         public static long Now()

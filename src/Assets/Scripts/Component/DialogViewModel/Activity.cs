@@ -158,7 +158,7 @@ public class Activity : DialogBase
     {
         ContentText.text = string.Empty;
         ContentImage.sprite = TransParentSprite;
-        if (Regex.IsMatch(content, @"^http://([\w-]+\.)+[\w-]+(/[\w-./?%&=]*)?$"))
+        if (Regex.IsMatch(content, @"^http://([\w-]+\.)+[\w-]+(:\d+)?(/[\w-./?%&=]*)?$"))
         {
               AsyncImageDownload.CreateSingleton().SetAsyncImage(content,
                         ContentImage,
