@@ -59,13 +59,21 @@ public abstract class GameTest : IDisposable
         return UnityEngine.Object.FindObjectOfType<T>();
     }
 
-    /// Starts the game on the login page and enters the main page as a new guest.
+    /// Enters the main page as a new guest.
     protected void EnterAsGuest()
     {
-        Application.LoadLevel("Login");
-        Until(() => The<LoginEx>() != null);
-        Do("press OnQuicklyStartButtonClicked");
+        QuickStart();
         Until(() => The<MainPageControler>() != null && The<MainPageControler>().NickText.text.Length > 0 && Prompted());
+    }
+
+    /// Starts the game on the login page and, once its version check has answered, presses
+    /// quick start.
+    protected static void QuickStart()
+    {
+        Global.Instance.IsOpen = false;
+        Application.LoadLevel("Login");
+        Until(() => Global.Instance.IsOpen);
+        Do("press OnQuicklyStartButtonClicked");
     }
 
     /// Whether the activities dialog, which the main page opens on entering, is up; the login

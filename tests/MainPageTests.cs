@@ -22,7 +22,7 @@ public class MainPageTests : GameTest
         Server.Game.DropAll();
         Until(() => Message() == Word.RequestTimeOut);
         Do("press MessageBox(Clone) OnOKButtonClicked");
-        Until(() => ServerProxy.IsServerAvailiable && The<MainPageControler>() != null);
+        Until(() => ServerProxy.IsServerAvailiable && The<MainPageControler>() != null && Prompted());
 
         Server.Game.DropAll();
         Until(() => Message() == Word.RequestTimeOut);
