@@ -5,7 +5,7 @@
 //   type OBJECT TEXT              type into the InputField on an object
 //   key esc|enter                 press a key
 //   wait SECONDS                  let the game run
-//   show                          print the screen: the active objects, their texts and pictures
+//   show                          print the screen: the active objects, their texts, pictures and sliders
 //   quit
 using System;
 using System.Collections.Concurrent;
@@ -110,7 +110,8 @@ public static class Program
                 if (m != null)
                 {
                     EventSystem.current.currentSelectedGameObject = go;
-                    object[] args = arg == null ? null : new[] { Convert.ChangeType(arg, m.GetParameters()[0].ParameterType) };
+                    Type type = arg == null ? null : m.GetParameters()[0].ParameterType;
+                    object[] args = arg == null ? null : new[] { type.IsEnum ? Enum.Parse(type, arg) : Convert.ChangeType(arg, type) };
                     m.Invoke(c, args);
                     return;
                 }
@@ -179,6 +180,7 @@ public static class Program
         Text label = go.GetComponent<Text>();
         InputField input = go.GetComponent<InputField>();
         Image image = go.GetComponent<Image>();
+        Slider slider = go.GetComponent<Slider>();
         if (label != null && label.text.Length > 0)
         {
             text.Append(" \"").Append(label.text).Append('"');
@@ -190,6 +192,10 @@ public static class Program
         if (input != null)
         {
             text.Append(" [").Append(input.text).Append(']');
+        }
+        if (slider != null)
+        {
+            text.Append(" (").Append(slider.value).Append(')');
         }
         text.AppendLine();
         for (int i = 0; i < go.transform.childCount; i++)

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using StandInServer;
 using UnityEngine;
 using Xunit;
@@ -32,6 +33,7 @@ public abstract class GameTest : IDisposable
         EngineLoop.Step();
         EngineLoop.Reset();
         Global.Instance.Dispose();
+        Global.Instance.loginAuth = false;
         SceneControler.PrePage = SceneControler.PageEnum.Null;
         SceneControler.CurrentPage = SceneControler.PageEnum.Null;
         Server.Dispose();
@@ -61,11 +63,37 @@ public abstract class GameTest : IDisposable
 
     /// Starts the game on the login page and enters the main page as a new guest; the main
     /// page opens the activities dialog on entering.
-    protected void EnterAsGuest()
+    protected void EnterAsGuest(string scene = "Login")
     {
-        Application.LoadLevel("Login");
-        Until(() => The<LoginEx>() != null);
+        Global.Instance.IsOpen = false;
+        Application.LoadLevel(scene);
+        Until(() => Global.Instance.IsOpen);
         Do("press OnQuicklyStartButtonClicked");
         Until(() => The<MainPageControler>() != null && The<MainPageControler>().NickText.text.Length > 0 && The<NewActivity>() != null);
+    }
+
+    /// Reads the picture code off the ImageAuthenCode dialog, as the player's eyes would, and answers it.
+    protected void AnswerPictureCode(string dialog)
+    {
+        Do("press " + dialog + " OnClickgetPLCButton");
+        Until(() => The<ImageAuthenCode>() != null);
+        Do("type InputText " + string.Concat(The<ImageAuthenCode>().NumberImages.Select(i => i.sprite.name.Last())));
+        Do("press ImageAuthenCode OnOKButtonClciked");
+    }
+
+    /// The code that the account service's SMS gateway sends to the phone on the picture code.
+    protected string SmsCode(string dialog, string phone)
+    {
+        System.DateTime asked = System.DateTime.UtcNow;
+        AnswerPictureCode(dialog);
+        var sent = new System.Collections.Generic.KeyValuePair<string, System.DateTime>();
+        Until(() =>
+        {
+            lock (Server.State.Lock)
+            {
+                return Server.State.SmsCodes.TryGetValue(phone, out sent) && sent.Value >= asked;
+            }
+        });
+        return sent.Key;
     }
 }

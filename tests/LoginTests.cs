@@ -79,31 +79,6 @@ public class LoginTests : GameTest
         Until(() => The<MainPageControler>() != null && The<MainPageControler>().NickText.text == nickname);
     }
 
-    /// Reads the picture code off the ImageAuthenCode dialog, as the player's eyes would, and answers it.
-    void AnswerPictureCode(string dialog)
-    {
-        Do("press " + dialog + " OnClickgetPLCButton");
-        Until(() => The<ImageAuthenCode>() != null);
-        Do("type InputText " + string.Concat(The<ImageAuthenCode>().NumberImages.Select(i => i.sprite.name.Last())));
-        Do("press ImageAuthenCode OnOKButtonClciked");
-    }
-
-    /// The code that the account service's SMS gateway sends to the phone on the picture code.
-    string SmsCode(string dialog, string phone)
-    {
-        System.DateTime asked = System.DateTime.UtcNow;
-        AnswerPictureCode(dialog);
-        var sent = new System.Collections.Generic.KeyValuePair<string, System.DateTime>();
-        Until(() =>
-        {
-            lock (Server.State.Lock)
-            {
-                return Server.State.SmsCodes.TryGetValue(phone, out sent) && sent.Value >= asked;
-            }
-        });
-        return sent.Key;
-    }
-
     [Fact]
     public void SwitchAccountLogsInAsThePickedAccountAndDeleteForgetsOne()
     {

@@ -1,7 +1,8 @@
 // Stand-in for the game's account web service (HTTP, JSON): version check, guest quick start,
-// login, sign-up (by name, by phone with an SMS code), WeChat and channel SDK login, and the
-// configuration and images the client downloads. A stand-in: accounts live in memory and rules
-// it cannot know are kept simple. Its SMS gateway prints each code it sends on the output.
+// login, sign-up (by name, by phone with an SMS code), WeChat and channel SDK login, password
+// change, the pictures players upload, and the configuration and images the client downloads.
+// A stand-in: accounts live in memory and rules it cannot know are kept simple. Its SMS gateway
+// prints each code it sends on the output.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -26,6 +27,8 @@ namespace StandInServer
         readonly int _gamePort;
         readonly Dictionary<string, Func<JObject, object>> _posts = new Dictionary<string, Func<JObject, object>>();
         readonly Dictionary<string, Func<object>> _gets = new Dictionary<string, Func<object>>();
+        /// The pictures players put to their avatar address, by path.
+        readonly Dictionary<string, byte[]> _pictures = new Dictionary<string, byte[]>();
         HttpListener _listener;
 
         public AccountService(GameState state, int gamePort)
@@ -41,6 +44,7 @@ namespace StandInServer
             _posts["/account/phoneregister"] = input => Register(input, true);
             _posts["/account/phonefastcreate"] = PhoneFastCreate;
             _posts["/account/smscode"] = SendSmsCode;
+            _posts["/account/password"] = ChangePassword;
             _gets["/config/activity"] = ActivityConfig;
             _gets["/config/fragment"] = FragmentConfig;
         }
@@ -83,18 +87,30 @@ namespace StandInServer
             string type = "application/json";
             try
             {
-                if (path.StartsWith("/avatar/") || path.StartsWith("/images/"))
+                if (context.Request.HttpMethod == "PUT" && path.StartsWith("/avatar/"))
                 {
-                    answer = BlankPng;
+                    answer = KeepPicture(path, context.Request.InputStream, context.Response);
+                }
+                else if (path.StartsWith("/avatar/") || path.StartsWith("/images/"))
+                {
+                    lock (_state.Lock)
+                    {
+                        answer = _pictures.ContainsKey(path) ? _pictures[path] : BlankPng;
+                    }
                     type = "image/png";
                 }
                 else if (context.Request.HttpMethod == "POST" && _posts.ContainsKey(path))
                 {
                     string body = new StreamReader(context.Request.InputStream, Encoding.UTF8).ReadToEnd();
+                    JObject input = JObject.Parse(body);
+                    foreach (string header in context.Request.Headers.AllKeys.Where(h => h.StartsWith("x-")))
+                    {
+                        input[header] = context.Request.Headers[header];
+                    }
                     object result;
                     lock (_state.Lock)
                     {
-                        result = _posts[path](JObject.Parse(body));
+                        result = _posts[path](input);
                     }
                     answer = Encoding.UTF8.GetBytes(JsonConvert.SerializeObject(result));
                 }
@@ -136,6 +152,45 @@ namespace StandInServer
         static object Error(int code)
         {
             return new { error = true, code };
+        }
+
+        /// A player's picture put to /avatar/UID, kept and served at that address from then on.
+        byte[] KeepPicture(string path, Stream input, HttpListenerResponse response)
+        {
+            var picture = new MemoryStream();
+            input.CopyTo(picture);
+            int uid;
+            lock (_state.Lock)
+            {
+                if (!int.TryParse(path.Substring("/avatar/".Length), out uid) || !_state.Players.ContainsKey(uid) || picture.Length == 0)
+                {
+                    response.StatusCode = 400;
+                }
+                else
+                {
+                    _pictures[path] = picture.ToArray();
+                }
+            }
+            return new byte[0];
+        }
+
+        /// A new password for the account of the x-user_id header, whose last login gave the x-token.
+        object ChangePassword(JObject input)
+        {
+            int uid;
+            int.TryParse((string)input["x-user_id"], out uid);
+            Account account = _state.Accounts.Find(a => a.uid == uid);
+            if (account == null || account.token == null || account.token != (string)input["x-token"])
+            {
+                return Error(4005);
+            }
+            string password = (string)input["newPassword"];
+            if (string.IsNullOrEmpty(password))
+            {
+                return Error(4001);
+            }
+            account.password = password;
+            return new { error = false, code = 0 };
         }
 
         object CheckVersion(JObject input)

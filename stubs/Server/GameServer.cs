@@ -120,6 +120,7 @@ namespace StandInServer
                 Console.WriteLine("dropped every game connection");
             });
             PlayerRoutes.Register(this, state);
+            ProfileRoutes.Register(this, state);
         }
 
         /// A command typed on the server's input, for what other players or the operators do:

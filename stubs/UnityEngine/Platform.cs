@@ -2,7 +2,8 @@
 // PlayerPrefs (kept in a file), Screen, SystemInfo, Input (set by the start's typed commands),
 // and AndroidJavaClass/AndroidJavaObject (no Android device here: calls are logged; the sign-ins
 // answer as the native side would, by calling the named method on the named object with the
-// sign-in stand-in's answer, and GameExit quits).
+// sign-in stand-in's answer, the picture picker MobileHeadOperation with the file named by
+// $HEAD_PICTURE (none set: an empty answer), and GameExit quits).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -254,6 +255,9 @@ namespace UnityEngine
                     break;
                 case "SDKLogin":
                     GameObject.Find((string)args[0]).SendMessage((string)args[1], SignInStandIn.ChannelLogin(SystemInfo.deviceUniqueIdentifier));
+                    break;
+                case "MobileHeadOperation":
+                    GameObject.Find((string)args[0]).SendMessage((string)args[1], Environment.GetEnvironmentVariable("HEAD_PICTURE") ?? "");
                     break;
                 case "GameExit":
                     Application.Quit();

@@ -32,7 +32,7 @@ public class GameConfig
     {
         get
         {
-            var urls = new string[6];
+            var urls = new string[10];
             for (int i = 0; i < urls.Length; i++)
             {
                 urls[i] = string.Format("{0}/avatar/default/{1}", ServerURL, i + 1);
