@@ -110,7 +110,8 @@ public static class Program
                 if (m != null)
                 {
                     EventSystem.current.currentSelectedGameObject = go;
-                    object[] args = arg == null ? null : new[] { Convert.ChangeType(arg, m.GetParameters()[0].ParameterType) };
+                    Type type = arg == null ? null : m.GetParameters()[0].ParameterType;
+                    object[] args = type == null ? null : new[] { type.IsEnum ? Enum.Parse(type, arg) : Convert.ChangeType(arg, type) };
                     m.Invoke(c, args);
                     return;
                 }

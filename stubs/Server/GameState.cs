@@ -28,6 +28,8 @@ namespace StandInServer
         public long jewel;
         public int level = 1;
         public int vip_level;
+        /// Yuan paid so far: the VIP experience.
+        public int vip_exp;
         public string avatar;
         public int cannon;
         public long energy;
@@ -37,6 +39,10 @@ namespace StandInServer
         public bool firstPay = true;
         public bool isAutoFire;
         public int miniMask = 15;
+        /// The items the player holds: item id -> count.
+        public Dictionary<int, int> bag = new Dictionary<int, int>();
+        /// The private room entries bought.
+        public int privateBought;
     }
 
     public class GameState
@@ -60,6 +66,12 @@ namespace StandInServer
         /// The SMS codes sent to each phone, and how long (ms) a phone waits to ask again.
         public readonly Dictionary<string, KeyValuePair<string, DateTime>> SmsCodes = new Dictionary<string, KeyValuePair<string, DateTime>>();
         public int SmsInterval = 60000;
+
+        /// Orders that the payment provider reported paid; only tests report any.
+        public readonly List<PaidOrder> PaidOrders = new List<PaidOrder>();
+
+        /// The spree codes (printed at start), true once redeemed.
+        public readonly Dictionary<string, bool> SpreeCodes = new Dictionary<string, bool>();
 
         /// The account service's own address, for the links it hands out.
         public string HttpBase;

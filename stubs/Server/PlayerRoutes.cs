@@ -30,7 +30,7 @@ namespace StandInServer
                 session.PushWorld("onSignInNotify", new JObject
                 {
                     ["request"] = false,
-                    ["isNoble"] = false,
+                    ["isNoble"] = state.Players[uid].isAutoFire,
                     ["needNobleReward"] = false,
                     ["isDiscount"] = false,
                     ["isNewQuest"] = false,
@@ -52,8 +52,6 @@ namespace StandInServer
                 session.PushWorld("onGetTableConfig", new JObject { ["tableConfig"] = config });
                 return GameServer.Ok();
             });
-
-            server.Route("object.playerHandler.onPlayerLostOrder", (session, body) => GameServer.Ok());
 
             server.Route("quest.questHandler.onGetPlayerQuests", (session, body) =>
             {

@@ -117,6 +117,10 @@ namespace UnityEngine
     {
         readonly Dictionary<string, int> _integers = new Dictionary<string, int>();
 
+        /// The controller's default state ("Layer.State"), set by the view; with no clips to
+        /// play, the animator stays in it.
+        string defaultState = "";
+
         public float speed { get; set; } = 1f;
 
         public static int StringToHash(string name)
@@ -143,7 +147,7 @@ namespace UnityEngine
 
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
         {
-            return new AnimatorStateInfo();
+            return new AnimatorStateInfo { nameHash = StringToHash(defaultState) };
         }
 
         public void Update(float deltaTime)

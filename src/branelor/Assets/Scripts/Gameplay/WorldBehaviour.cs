@@ -222,7 +222,7 @@ public abstract class WorldBehaviour : MonoBehaviour
         {
             MainThreadDispatcher.Post(() =>
             {
-                SellgiftCallBack(json);   
+                OnSellItemCallBack(json);   
             });
         });
     }
@@ -678,7 +678,7 @@ public abstract class WorldBehaviour : MonoBehaviour
          {
              MainThreadDispatcher.Post(() =>
              {
-                 Utility.HandlerError(json, arg);
+                 SellgiftCallBack(json);
              });
          });
     }
