@@ -61,8 +61,8 @@ public abstract class GameTest : IDisposable
         return UnityEngine.Object.FindObjectOfType<T>();
     }
 
-    /// Starts the game on the login page and enters the main page as a new guest; the main
-    /// page opens the activities dialog on entering.
+    /// Starts the game on the login page and, once its version check is answered, enters the
+    /// main page as a new guest; the main page opens the activities dialog on entering.
     protected void EnterAsGuest(string scene = "Login")
     {
         Global.Instance.IsOpen = false;

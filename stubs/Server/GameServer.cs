@@ -121,6 +121,8 @@ namespace StandInServer
             });
             PlayerRoutes.Register(this, state);
             ProfileRoutes.Register(this, state);
+            ShopRoutes.Register(this, state);
+            BagRoutes.Register(this, state);
         }
 
         /// A command typed on the server's input, for what other players or the operators do:
