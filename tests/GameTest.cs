@@ -63,9 +63,20 @@ public abstract class GameTest : IDisposable
     /// page opens the activities dialog on entering.
     protected void EnterAsGuest()
     {
+        Global.Instance.IsOpen = false;
         Application.LoadLevel("Login");
-        Until(() => The<LoginEx>() != null);
+        Until(() => The<LoginEx>() != null && Global.Instance.IsOpen);
         Do("press OnQuicklyStartButtonClicked");
         Until(() => The<MainPageControler>() != null && The<MainPageControler>().NickText.text.Length > 0 && The<NewActivity>() != null);
+    }
+
+    /// Goes back from the main page to the login page: Back closes the dialog, then quits.
+    protected static void LeaveToLogin()
+    {
+        Do("key esc");
+        Until(() => DialogFactory.Instance.DialogStack.Count == 0);
+        Do("key esc");
+        Until(() => Message() == Word.QuiteConfirm);
+        Do("press MessageBox(Clone) OnOKButtonClicked");
     }
 }

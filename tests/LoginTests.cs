@@ -29,11 +29,7 @@ public class LoginTests : GameTest
         Assert.Equal("10000", The<MainPageControler>().GoldText.text);
         Assert.Equal("100", The<MainPageControler>().DiamonText.text);
 
-        Do("key esc");
-        Until(() => DialogFactory.Instance.DialogStack.Count == 0);
-        Do("key esc");
-        Until(() => Message() == Word.QuiteConfirm);
-        Do("press MessageBox(Clone) OnOKButtonClicked");
+        LeaveToLogin();
         Until(() => The<LoginEx>() != null && The<LoginEx>().AccountText.text == guest.username);
 
         Do("press OnQuicklyStartButtonClicked");
@@ -252,11 +248,7 @@ public class LoginTests : GameTest
         Entered(account.username);
         Assert.Equal(account.access_token, PlayerPrefs.GetString("access_token"));
 
-        Do("key esc");
-        Until(() => DialogFactory.Instance.DialogStack.Count == 0);
-        Do("key esc");
-        Until(() => Message() == Word.QuiteConfirm);
-        Do("press MessageBox(Clone) OnOKButtonClicked");
+        LeaveToLogin();
         Until(() => The<MobileLogin>() != null);
         Global.Instance.m_code = null;
         Do("press OnWeChatLoginButtonClicked");

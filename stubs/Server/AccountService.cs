@@ -1,7 +1,8 @@
 // Stand-in for the game's account web service (HTTP, JSON): version check, guest quick start,
-// login, sign-up (by name, by phone with an SMS code), WeChat and channel SDK login, and the
-// configuration and images the client downloads. A stand-in: accounts live in memory and rules
-// it cannot know are kept simple. Its SMS gateway prints each code it sends on the output.
+// login, sign-up (by name, by phone with an SMS code), WeChat and channel SDK login, the
+// configuration and images the client downloads, and the friends' chat history. A stand-in:
+// accounts live in memory and rules it cannot know are kept simple. Its SMS gateway prints
+// each code it sends on the output.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -81,6 +82,7 @@ namespace StandInServer
             string path = context.Request.Url.AbsolutePath.TrimEnd('/');
             byte[] answer;
             string type = "application/json";
+            int status = 200;
             try
             {
                 if (path.StartsWith("/avatar/") || path.StartsWith("/images/"))
@@ -98,6 +100,13 @@ namespace StandInServer
                     }
                     answer = Encoding.UTF8.GetBytes(JsonConvert.SerializeObject(result));
                 }
+                else if (context.Request.HttpMethod == "GET" && path.StartsWith("/social/history/"))
+                {
+                    lock (_state.Lock)
+                    {
+                        answer = Encoding.UTF8.GetBytes(JsonConvert.SerializeObject(ChatHistory(path.Substring("/social/history/".Length))));
+                    }
+                }
                 else if (context.Request.HttpMethod == "GET" && _gets.ContainsKey(path))
                 {
                     lock (_state.Lock)
@@ -108,7 +117,7 @@ namespace StandInServer
                 else
                 {
                     Console.WriteLine("account service: no route " + context.Request.HttpMethod + " " + path);
-                    context.Response.StatusCode = 404;
+                    status = 404;
                     answer = new byte[0];
                 }
             }
@@ -119,11 +128,12 @@ namespace StandInServer
                     return;
                 }
                 Console.WriteLine("account service: " + path + ": " + e);
-                context.Response.StatusCode = 500;
+                status = 500;
                 answer = new byte[0];
             }
             try
             {
+                context.Response.StatusCode = status;
                 context.Response.ContentType = type;
                 context.Response.OutputStream.Write(answer, 0, answer.Length);
                 context.Response.Close();
@@ -340,6 +350,13 @@ namespace StandInServer
                 return Error(4005);
             }
             return LoginReply(_state.FindAccount("hg" + userId) ?? _state.CreateAccount("hg" + userId, _state.NewPassword(), null));
+        }
+
+        /// The chat of two friends that the game server kept, newest first.
+        object ChatHistory(string socialId)
+        {
+            Social social = _state.Socials.Find(s => s.socialId == socialId);
+            return social == null ? new List<JObject>() : Enumerable.Reverse(social.messages).ToList();
         }
 
         object ActivityConfig()

@@ -1,6 +1,7 @@
 // Stand-in server state, kept in memory: accounts, players and the service's settings.
 using System;
 using System.Collections.Generic;
+using Newtonsoft.Json;
 
 namespace StandInServer
 {
@@ -37,6 +38,11 @@ namespace StandInServer
         public bool firstPay = true;
         public bool isAutoFire;
         public int miniMask = 15;
+        /// The player's items: item id, count.
+        [JsonIgnore] public readonly Dictionary<int, int> bag = new Dictionary<int, int>();
+        [JsonIgnore] public readonly List<Mail> mails = new List<Mail>();
+        /// The id of the fishing table the player sits at (null: none); the table routes set it.
+        [JsonIgnore] public string table;
     }
 
     public class GameState
@@ -44,6 +50,7 @@ namespace StandInServer
         public readonly object Lock = new object();
         public readonly List<Account> Accounts = new List<Account>();
         public readonly Dictionary<int, Player> Players = new Dictionary<int, Player>();
+        public readonly List<Social> Socials = new List<Social>();
         readonly Random _random = new Random();
         int _nextUid = 10000;
 

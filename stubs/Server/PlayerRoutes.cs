@@ -37,6 +37,8 @@ namespace StandInServer
                     ["isNewNotice"] = false,
                     ["isNeed"] = false
                 });
+                MailRoutes.Notify(session, state.Players[uid]);
+                FriendRoutes.Notify(session, state);
                 return reply;
             });
 
