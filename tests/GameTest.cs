@@ -96,4 +96,14 @@ public abstract class GameTest : IDisposable
         });
         return sent.Key;
     }
+
+    /// Goes back from the main page to the login page: Back closes the dialog, then quits.
+    protected static void LeaveToLogin()
+    {
+        Do("key esc");
+        Until(() => DialogFactory.Instance.DialogStack.Count == 0);
+        Do("key esc");
+        Until(() => Message() == Word.QuiteConfirm);
+        Do("press MessageBox(Clone) OnOKButtonClicked");
+    }
 }

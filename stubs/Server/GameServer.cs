@@ -123,6 +123,8 @@ namespace StandInServer
             ProfileRoutes.Register(this, state);
             ShopRoutes.Register(this, state);
             BagRoutes.Register(this, state);
+            MailRoutes.Register(this, state);
+            FriendRoutes.Register(this, state);
         }
 
         /// A command typed on the server's input, for what other players or the operators do:
