@@ -1,5 +1,10 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
+using System.Threading;
+using Pomelo.DotNetClient;
+using SimpleJson;
 using StandInServer;
 using UnityEngine;
 using Xunit;
@@ -32,6 +37,7 @@ public abstract class GameTest : IDisposable
         EngineLoop.Step();
         EngineLoop.Reset();
         Global.Instance.Dispose();
+        Global.Instance.loginAuth = false;
         SceneControler.PrePage = SceneControler.PageEnum.Null;
         SceneControler.CurrentPage = SceneControler.PageEnum.Null;
         Server.Dispose();
@@ -59,19 +65,20 @@ public abstract class GameTest : IDisposable
         return UnityEngine.Object.FindObjectOfType<T>();
     }
 
-    /// Enters the main page as a new guest.
-    protected void EnterAsGuest()
+    /// Starts the game on that login page and, once its version check is answered, enters the
+    /// main page as a new guest; the main page opens the activities dialog on entering.
+    protected void EnterAsGuest(string scene = "Login")
     {
-        QuickStart();
+        QuickStart(scene);
         Until(() => The<MainPageControler>() != null && The<MainPageControler>().NickText.text.Length > 0 && Prompted());
     }
 
-    /// Starts the game on the login page and, once its version check has answered, presses
+    /// Starts the game on that login page and, once its version check is answered, presses
     /// quick start.
-    protected static void QuickStart()
+    protected static void QuickStart(string scene = "Login")
     {
         Global.Instance.IsOpen = false;
-        Application.LoadLevel("Login");
+        Application.LoadLevel(scene);
         Until(() => Global.Instance.IsOpen);
         Do("press OnQuicklyStartButtonClicked");
     }
@@ -85,5 +92,95 @@ public abstract class GameTest : IDisposable
             Do("key esc");
         }
         return The<NewActivity>() != null;
+    }
+
+    /// Reads the picture code off the ImageAuthenCode dialog, as the player's eyes would, and answers it.
+    protected void AnswerPictureCode(string dialog)
+    {
+        Do("press " + dialog + " OnClickgetPLCButton");
+        Until(() => The<ImageAuthenCode>() != null);
+        Do("type InputText " + string.Concat(The<ImageAuthenCode>().NumberImages.Select(i => i.sprite.name.Last())));
+        Do("press ImageAuthenCode OnOKButtonClciked");
+    }
+
+    /// The code that the account service's SMS gateway sends to the phone on the picture code.
+    protected string SmsCode(string dialog, string phone)
+    {
+        System.DateTime asked = System.DateTime.UtcNow;
+        AnswerPictureCode(dialog);
+        var sent = new System.Collections.Generic.KeyValuePair<string, System.DateTime>();
+        Until(() =>
+        {
+            lock (Server.State.Lock)
+            {
+                return Server.State.SmsCodes.TryGetValue(phone, out sent) && sent.Value >= asked;
+            }
+        });
+        return sent.Key;
+    }
+
+    /// Goes back from the main page to the login page: Back closes the dialog, then quits.
+    protected static void LeaveToLogin()
+    {
+        Do("key esc");
+        Until(() => DialogFactory.Instance.DialogStack.Count == 0);
+        Do("key esc");
+        Until(() => Message() == Word.QuiteConfirm);
+        Do("press MessageBox(Clone) OnOKButtonClicked");
+    }
+
+    /// Another player; an online one is in the world on a connection of its own, and the
+    /// commands of the world pushes it gets are kept.
+    protected class Other
+    {
+        public readonly int Uid;
+        readonly List<string> _pushes = new List<string>();
+        readonly PomeloClient _client = new PomeloClient();
+
+        public Other(StandIn server, string name, bool online = true)
+        {
+            lock (server.State.Lock)
+            {
+                Account account = server.State.CreateAccount(name, "secret", name);
+                account.token = name;
+                Uid = account.uid;
+            }
+            if (online)
+            {
+                var connected = new ManualResetEventSlim();
+                _client.on("onWorldChat", json =>
+                {
+                    lock (_pushes)
+                    {
+                        _pushes.Add(json["command"].ToString());
+                    }
+                });
+                _client.Connect("127.0.0.1", server.GamePort, ok => connected.Set());
+                Assert.True(connected.Wait(5000));
+                Ask("connector.entryHandler.enter", new JsonObject { ["uid"] = Uid, ["token"] = name });
+            }
+        }
+
+        /// A request of this player; the answer's code.
+        public int Ask(string route, JsonObject body)
+        {
+            var answered = new ManualResetEventSlim();
+            JsonObject answer = null;
+            _client.request(route, body, json =>
+            {
+                answer = json;
+                answered.Set();
+            });
+            Assert.True(answered.Wait(5000));
+            return answer.ContainsKey("code") ? Convert.ToInt32(answer["code"]) : 0;
+        }
+
+        public bool Got(string command)
+        {
+            lock (_pushes)
+            {
+                return _pushes.Contains(command);
+            }
+        }
     }
 }

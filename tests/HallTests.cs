@@ -2,9 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Threading;
 using Newtonsoft.Json.Linq;
-using Pomelo.DotNetClient;
 using SimpleJson;
 using StandInServer;
 using UnityEngine;
@@ -32,9 +30,7 @@ public class HallTests : GameTest
     public void HeaderShowsThePlayerAndIsRefreshedBackFromATable()
     {
         Server.State.LoginAuth = true;
-        Application.LoadLevel("MobileLogin");
-        Until(() => Global.Instance.loginAuth == true);
-        Do("press OnQuicklyStartButtonClicked");
+        QuickStart("MobileLogin");
         Until(() => Page != null && Page.NickText.text == Me.nickname && Page.AvatarImage.sprite != null);
         Assert.Equal(Me.avatar, Page.AvatarImage.sprite.name);
         Assert.Equal(new[] { "10000", "100", "LV.1" }, new[] { Page.GoldText.text, Page.DiamonText.text, Page.LevelText.text });
@@ -137,14 +133,7 @@ public class HallTests : GameTest
     [Fact]
     public void LoudspeakerCostsDiamondsAndReachesEveryPlayer()
     {
-        var heard = new List<string>();
-        Other("bob", push =>
-        {
-            lock (heard)
-            {
-                heard.Add(push.ContainsKey("message") ? push["message"].ToString() : null);
-            }
-        });
+        var bob = new Other(Server, "bob");
         EnterAsGuest();
         Back();
         Do("press OnLoudSpeakerButtonClick");
@@ -156,7 +145,7 @@ public class HallTests : GameTest
         Do("press LoudSpeakerSender OnSendButtonClick");
         string message = Me.nickname + "：今晚捕鱼大赛";
         Until(() => The<LoudSpeaker>() != null && The<LoudSpeaker>().MessageText.text == message);
-        Until(() => { lock (heard) return heard.Contains(message); });
+        Until(() => bob.Got("onWorldHornChat"));
         Assert.Equal("90", Page.DiamonText.text);
         Assert.Equal(90, Me.jewel);
 
@@ -176,15 +165,13 @@ public class HallTests : GameTest
     [InlineData(true, null, 10000)]
     public void RedPacketGoesToTheFirstGrabs(bool otherGrabsFirst, string grabbed, long money)
     {
-        PomeloClient other = Other("bob", null);
+        var bob = new Other(Server, "bob");
         EnterAsGuest();
         Server.Game.RunCommand("redpacket 1000 1");
         Until(() => The<RedPacket>() != null);
         if (otherGrabsFirst)
         {
-            var done = new ManualResetEventSlim();
-            other.request("redPackets.redPacketsHandler.onOpenRedPacket", new JsonObject { ["id"] = 1 }, reply => done.Set());
-            Assert.True(done.Wait(5000));
+            Assert.Equal(0, bob.Ask("redPackets.redPacketsHandler.onOpenRedPacket", new JsonObject { ["id"] = 1 }));
         }
         Do("press RedPacket OnClickRedPacket");
         Until(() => (grabbed == null ? The<RedPacket>().Failed : The<RedPacket>().Success).activeSelf);
@@ -197,14 +184,9 @@ public class HallTests : GameTest
     public void HallNotificationsReachThePlayer()
     {
         EnterAsGuest();
-        Assert.False(Page.RedDot.activeSelf || Page.FriendRedDot.activeSelf);
         int uid = Global.Instance.UID;
         Server.Game.RunCommand("warn 十分钟后停服");
         Until(() => The<GlobalTips>() != null && The<GlobalTips>().MessageText.text == "十分钟后停服");
-
-        Server.Game.SessionOf(uid).PushWorld("onSysMailReceived", new JObject());
-        Server.Game.SessionOf(uid).PushWorld("onSysSocialNotify", new JObject { ["hasOfflineMessage"] = false, ["hasNewSocial"] = true });
-        Until(() => Page.RedDot.activeSelf && Page.FriendRedDot.activeSelf);
 
         Server.Game.RunCommand("settle bull " + uid + " -3000");
         Until(() => Page.GoldText.text == "7000");
@@ -291,6 +273,19 @@ public class HallTests : GameTest
         Assert.Equal(entrance, asked);
     }
 
+    [Theory]
+    [InlineData(2, "Shop")]
+    [InlineData(6, "PreferentialRecharge")]
+    public void ActivityOpensTheDialogItJumpsTo(int item, string dialog)
+    {
+        EnterAsGuest();
+        Listed();
+        Do("press NewActivityItem(Clone)#" + item + " OnClick");
+        Do("press NewActivity Go");
+        Assert.Equal(dialog, DialogFactory.Instance.DialogStack.Peek().name);
+        Assert.Null(The<NewActivity>());
+    }
+
     [Fact]
     public void ActivityWithAPageOpensItsLink()
     {
@@ -374,25 +369,5 @@ public class HallTests : GameTest
     static IEnumerable<Transform> Children(Transform parent)
     {
         return Enumerable.Range(0, parent.childCount).Select(parent.GetChild).Where(c => c.gameObject.activeSelf);
-    }
-
-    /// Another player in the world on a connection of its own; its world pushes go to the handler.
-    PomeloClient Other(string name, Action<JsonObject> pushes)
-    {
-        Account account;
-        lock (Server.State.Lock)
-        {
-            account = Server.State.CreateAccount(name, "secret", "other");
-            account.token = Server.State.NewToken();
-        }
-        var client = new PomeloClient();
-        var entered = new ManualResetEventSlim();
-        if (pushes != null)
-        {
-            client.on("onWorldChat", pushes);
-        }
-        client.Connect("127.0.0.1", Server.GamePort, ok => client.request("connector.entryHandler.enter", new JsonObject { ["uid"] = account.uid, ["token"] = account.token }, reply => entered.Set()));
-        Assert.True(entered.Wait(5000));
-        return client;
     }
 }

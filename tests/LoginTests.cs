@@ -29,11 +29,7 @@ public class LoginTests : GameTest
         Assert.Equal("10000", The<MainPageControler>().GoldText.text);
         Assert.Equal("100", The<MainPageControler>().DiamonText.text);
 
-        Do("key esc");
-        Until(() => DialogFactory.Instance.DialogStack.Count == 0);
-        Do("key esc");
-        Until(() => Message() == Word.QuiteConfirm);
-        Do("press MessageBox(Clone) OnOKButtonClicked");
+        LeaveToLogin();
         Until(() => The<LoginEx>() != null && The<LoginEx>().AccountText.text == guest.username);
 
         Do("press OnQuicklyStartButtonClicked");
@@ -77,31 +73,6 @@ public class LoginTests : GameTest
     void Entered(string nickname)
     {
         Until(() => The<MainPageControler>() != null && The<MainPageControler>().NickText.text == nickname && Prompted());
-    }
-
-    /// Reads the picture code off the ImageAuthenCode dialog, as the player's eyes would, and answers it.
-    void AnswerPictureCode(string dialog)
-    {
-        Do("press " + dialog + " OnClickgetPLCButton");
-        Until(() => The<ImageAuthenCode>() != null);
-        Do("type InputText " + string.Concat(The<ImageAuthenCode>().NumberImages.Select(i => i.sprite.name.Last())));
-        Do("press ImageAuthenCode OnOKButtonClciked");
-    }
-
-    /// The code that the account service's SMS gateway sends to the phone on the picture code.
-    string SmsCode(string dialog, string phone)
-    {
-        System.DateTime asked = System.DateTime.UtcNow;
-        AnswerPictureCode(dialog);
-        var sent = new System.Collections.Generic.KeyValuePair<string, System.DateTime>();
-        Until(() =>
-        {
-            lock (Server.State.Lock)
-            {
-                return Server.State.SmsCodes.TryGetValue(phone, out sent) && sent.Value >= asked;
-            }
-        });
-        return sent.Key;
     }
 
     [Fact]
@@ -252,11 +223,7 @@ public class LoginTests : GameTest
         Entered(account.username);
         Assert.Equal(account.access_token, PlayerPrefs.GetString("access_token"));
 
-        Do("key esc");
-        Until(() => DialogFactory.Instance.DialogStack.Count == 0);
-        Do("key esc");
-        Until(() => Message() == Word.QuiteConfirm);
-        Do("press MessageBox(Clone) OnOKButtonClicked");
+        LeaveToLogin();
         Until(() => The<MobileLogin>() != null);
         Global.Instance.m_code = null;
         Do("press OnWeChatLoginButtonClicked");

@@ -123,6 +123,11 @@ namespace StandInServer
                 Console.WriteLine("dropped every game connection");
             });
             PlayerRoutes.Register(this, state);
+            ProfileRoutes.Register(this, state);
+            ShopRoutes.Register(this, state);
+            BagRoutes.Register(this, state);
+            MailRoutes.Register(this, state);
+            FriendRoutes.Register(this, state);
             HallRoutes.Register(this, state);
         }
 

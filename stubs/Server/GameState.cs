@@ -1,6 +1,7 @@
 // Stand-in server state, kept in memory: accounts, players and the service's settings.
 using System;
 using System.Collections.Generic;
+using Newtonsoft.Json;
 
 namespace StandInServer
 {
@@ -28,6 +29,8 @@ namespace StandInServer
         public long jewel;
         public int level = 1;
         public int vip_level;
+        /// Yuan paid so far: the VIP experience.
+        public int vip_exp;
         public string avatar;
         public int cannon;
         public long energy;
@@ -37,6 +40,13 @@ namespace StandInServer
         public bool firstPay = true;
         public bool isAutoFire;
         public int miniMask = 15;
+        /// The player's items: item id, count.
+        [JsonIgnore] public readonly Dictionary<int, int> bag = new Dictionary<int, int>();
+        [JsonIgnore] public readonly List<Mail> mails = new List<Mail>();
+        /// The id of the fishing table the player sits at (null: none); the table routes set it.
+        [JsonIgnore] public string table;
+        /// The private room entries bought.
+        [JsonIgnore] public int privateBought;
     }
 
     public class GameState
@@ -44,6 +54,7 @@ namespace StandInServer
         public readonly object Lock = new object();
         public readonly List<Account> Accounts = new List<Account>();
         public readonly Dictionary<int, Player> Players = new Dictionary<int, Player>();
+        public readonly List<Social> Socials = new List<Social>();
         readonly Random _random = new Random();
         int _nextUid = 10000;
 
@@ -60,6 +71,12 @@ namespace StandInServer
         /// The SMS codes sent to each phone, and how long (ms) a phone waits to ask again.
         public readonly Dictionary<string, KeyValuePair<string, DateTime>> SmsCodes = new Dictionary<string, KeyValuePair<string, DateTime>>();
         public int SmsInterval = 60000;
+
+        /// Orders that the payment provider reported paid; only tests report any.
+        public readonly List<PaidOrder> PaidOrders = new List<PaidOrder>();
+
+        /// The spree codes (printed at start), true once redeemed.
+        public readonly Dictionary<string, bool> SpreeCodes = new Dictionary<string, bool>();
 
         /// The account service's own address, for the links it hands out.
         public string HttpBase;

@@ -5,8 +5,9 @@
 // Rules it cannot know are kept simple: the ranking is by gold; a horn costs 10 diamonds; a red
 // packet is split in equal shares, one a player; the weekly sign-in pays 1000 gold times the
 // weekday's number (Sunday 10 diamonds more), 10% more a VIP level, and 3, 5 and 7 days signed
-// in a week pay extra; the lucky wheel pays one of its ten prizes at random; a noble's daily
-// reward is 20000 gold and 20 diamonds. The server's date can be set (`date`).
+// in a week pay extra; the lucky wheel pays one of its ten prizes at random; a noble (who has
+// the auto fire that the noble pack unlocks) gets 20000 gold and 20 diamonds a day. The server's
+// date can be set (`date`).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -53,7 +54,6 @@ namespace StandInServer
             /// The rewards for days signed claimed that week (bit n: ContinueRewards[n]).
             public int Claimed;
             public DateTime Spun;
-            public bool Noble;
             public DateTime NobleRewarded;
         }
 
@@ -146,11 +146,12 @@ namespace StandInServer
             server.Entered += session =>
             {
                 Record record = Of(session.Uid);
+                bool noble = state.Players[session.Uid].isAutoFire;
                 session.PushWorld("onSignInNotify", new JObject
                 {
                     ["request"] = false,
-                    ["isNoble"] = record.Noble,
-                    ["needNobleReward"] = record.Noble && record.NobleRewarded != Today(),
+                    ["isNoble"] = noble,
+                    ["needNobleReward"] = noble && record.NobleRewarded != Today(),
                     ["isDiscount"] = Current().Any(a => a.jump >= 37 && a.jump <= 40),
                     ["isNewQuest"] = Current().Count > record.ActivitiesSeen,
                     ["isNewNotice"] = notices.Count > record.NoticesSeen,
@@ -288,7 +289,7 @@ namespace StandInServer
             {
                 Player player = state.Players[session.Uid];
                 Record record = Of(session.Uid);
-                if (!record.Noble)
+                if (!player.isAutoFire)
                 {
                     return GameServer.Error(9009);
                 }
@@ -338,7 +339,7 @@ namespace StandInServer
                 Player player = Target(Words(arg));
                 if (player != null)
                 {
-                    Of(player.uid).Noble = true;
+                    player.isAutoFire = true;
                     Console.WriteLine("{0} is noble", player.uid);
                 }
             });

@@ -27,6 +27,8 @@ namespace StandInServer
                 var reply = GameServer.Ok();
                 reply["serverTime"] = Now();
                 reply["player"] = JObject.FromObject(state.Players[uid]);
+                MailRoutes.Notify(session, state.Players[uid]);
+                FriendRoutes.Notify(session, state);
                 return reply;
             });
 
@@ -43,7 +45,6 @@ namespace StandInServer
                 return GameServer.Ok();
             });
 
-            server.Route("object.playerHandler.onPlayerLostOrder", (session, body) => GameServer.Ok());
         }
 
         public static long Now()
