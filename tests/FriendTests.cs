@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Threading;
-using Pomelo.DotNetClient;
 using SimpleJson;
 using StandInServer;
 using UnityEngine;
