@@ -109,7 +109,7 @@ public class ProfileTests : GameTest
         }
         string url = string.Format(ConfigManager.GameConfig.PutImageURL, Global.Instance.UID);
         Assert.Equal(url, Me.avatar);
-        Until(() => The<UserDetailInfo>().HeaderImage.sprite.name == url);
+        Until(() => The<UserDetailInfo>().HeaderImage.sprite?.name == url);
         Assert.Equal(photo, new System.Net.Http.HttpClient().GetByteArrayAsync(url).Result);
     }
 
