@@ -40,6 +40,7 @@ public class BullFightSpecialPlayerDetail : DialogBase
 
     public void OnCloseButtonClicked()
     {
+        Close();
     }
 
     public void OnAddFriendButtonClicked()

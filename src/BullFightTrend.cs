@@ -6,6 +6,7 @@ using UnityEngine.UI;
 public class BullfightTrend : MonoBehaviour
 {
     private const int TREND_COUNT = 10;
+    private const int DOOR_COUNT = 4;
     public Sprite WinSprite;
     public Sprite LoseSprite;
     public Sprite TransParentSprite;
@@ -22,19 +23,19 @@ public class BullfightTrend : MonoBehaviour
 
         for (; i + data.Count < TREND_COUNT; i++)
         {
-            for (int j = 0; j < data[i].Count; j++)
+            for (int j = 0; j < DOOR_COUNT; j++)
             {
-                Transform target = VisualTreeHelper.FindChild(Parent, string.Format("{0}_{1}", i + 1, j));
+                Transform target = VisualTreeHelper.FindChild(Parent, string.Format("{0}_{1}", j + 1, i));
                 target.GetComponent<Image>().sprite = TransParentSprite;
             }
         }
 
-        for (int k = i; k < data.Count; k++)
+        for (int k = i; k < TREND_COUNT; k++)
         {
-            for (int j = 0; j < data[k].Count; j++)
+            for (int j = 0; j < data[k - i].Count; j++)
             {
                 Transform target = VisualTreeHelper.FindChild(Parent, string.Format("{0}_{1}", j + 1, k));
-                target.GetComponent<Image>().sprite = data[k][j] ? WinSprite : LoseSprite;
+                target.GetComponent<Image>().sprite = data[k - i][j] ? WinSprite : LoseSprite;
             }
         }
     }

@@ -59,12 +59,13 @@ public abstract class GameTest : IDisposable
         return UnityEngine.Object.FindObjectOfType<T>();
     }
 
-    /// Starts the game on the login page and enters the main page as a new guest; the main
-    /// page opens the activities dialog on entering.
+    /// Starts the game on the login page and, once its version check is answered, enters the
+    /// main page as a new guest; the main page opens the activities dialog on entering.
     protected void EnterAsGuest()
     {
+        Global.Instance.IsOpen = false;
         Application.LoadLevel("Login");
-        Until(() => The<LoginEx>() != null);
+        Until(() => The<LoginEx>() != null && Global.Instance.IsOpen);
         Do("press OnQuicklyStartButtonClicked");
         Until(() => The<MainPageControler>() != null && The<MainPageControler>().NickText.text.Length > 0 && The<NewActivity>() != null);
     }

@@ -43,6 +43,7 @@ namespace StandInServer
             _posts["/account/smscode"] = SendSmsCode;
             _gets["/config/activity"] = ActivityConfig;
             _gets["/config/fragment"] = FragmentConfig;
+            _gets["/rule/bullfight"] = () => BullFightRoutes.Rule;
         }
 
         public void Start(int port)
@@ -102,7 +103,8 @@ namespace StandInServer
                 {
                     lock (_state.Lock)
                     {
-                        answer = Encoding.UTF8.GetBytes(JsonConvert.SerializeObject(_gets[path]()));
+                        object result = _gets[path]();
+                        answer = Encoding.UTF8.GetBytes(result as string ?? JsonConvert.SerializeObject(result));
                     }
                 }
                 else

@@ -120,6 +120,8 @@ namespace StandInServer
                 Console.WriteLine("dropped every game connection");
             });
             PlayerRoutes.Register(this, state);
+            CasinoRoutes.Register(this, state);
+            BullFightRoutes.Register(this, state);
         }
 
         /// A command typed on the server's input, for what other players or the operators do:

@@ -61,6 +61,11 @@ namespace StandInServer
         public readonly Dictionary<string, KeyValuePair<string, DateTime>> SmsCodes = new Dictionary<string, KeyValuePair<string, DateTime>>();
         public int SmsInterval = 60000;
 
+        /// The bull-fight room's betting and resting times (ms), and the cards its next deal starts with.
+        public int BullBetTime = 15000;
+        public int BullRestTime = 15000;
+        public readonly List<int> BullCards = new List<int>();
+
         /// The account service's own address, for the links it hands out.
         public string HttpBase;
 

@@ -392,7 +392,8 @@ namespace UnityEngine
     }
 
     /// Blank placeholders for inspector fields that no view sets ([HideInInspector] fields are
-    /// not wired by a scene and stay as the code left them).
+    /// not wired by a scene and stay as the code left them, but for the empty list that Unity's
+    /// serializer gives a list).
     internal static class Placeholders
     {
         const BindingFlags Flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
@@ -459,7 +460,7 @@ namespace UnityEngine
             chain.Add(c.GetType());
             foreach (FieldInfo f in SerializedFields(c.GetType()))
             {
-                if (f.GetValue(c) == null && !chain.Contains(f.FieldType) && chain.Count < 5 && !f.IsDefined(typeof(HideInInspector), false))
+                if (f.GetValue(c) == null && !chain.Contains(f.FieldType) && chain.Count < 5 && (!f.IsDefined(typeof(HideInInspector), false) || f.FieldType.IsGenericType))
                 {
                     f.SetValue(c, Make(f.FieldType, c.gameObject, f.Name, chain));
                 }

@@ -102,6 +102,7 @@ public class ChannelLogin : MonoBehaviour
         Global.Instance.CasinoVIPLimit = version.miniVip;
         Global.Instance.CasinoGoldLimit = version.miniMoney;
         Global.Instance.AppMask = version.appMask;
+        Global.Instance.MiniMask = version.miniMask;
         Global.Instance.loginAuth = version.loginAuth;
         
         

@@ -276,6 +276,7 @@ public class LoginEx : DialogBase
         Global.Instance.CasinoVIPLimit = version.miniVip;
         Global.Instance.CasinoGoldLimit = version.miniMoney;
         Global.Instance.AppMask = version.appMask;
+        Global.Instance.MiniMask = version.miniMask;
 
         if (version.status == 1)
         {

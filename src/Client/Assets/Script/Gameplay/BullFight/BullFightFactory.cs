@@ -36,7 +36,11 @@ public class BullFightFactory: MonoBehaviour
         SpecialPlayerDetail,
         VIPQuickPay,
         Shop,
-        Back1
+        Back1,
+        Back2,
+        Back3,
+        Back4,
+        Back5
     }
 
 

@@ -1,0 +1,92 @@
+// Stand-in game server routes of the casino hub: the mini-games with the VIP level and the money a
+// player needs to enter each (a plain table of the stand-in's own), and the operators' command
+// that changes a player's data. A game whose bit is off in the player's miniMask is closed.
+using System;
+using System.Linq;
+using Newtonsoft.Json.Linq;
+
+namespace StandInServer
+{
+    /// A mini-game of the hub, with the field names of the client's S_CasionEntranceItem.
+    public class MiniGame
+    {
+        public int id;
+        public string name;
+        public long money;
+        public int vip;
+    }
+
+    public static class CasinoRoutes
+    {
+        /// The games by their client id (S_EntranceEnum) and what a player needs to enter them.
+        public static readonly MiniGame[] Games =
+        {
+            new MiniGame { id = 1, name = "彩金" },
+            new MiniGame { id = 2, name = "百人牛牛", money = 1000 },
+            new MiniGame { id = 3, name = "骰宝", money = 1000 },
+            new MiniGame { id = 4, name = "水浒传", vip = 1 }
+        };
+
+        public static void Register(GameServer server, GameState state)
+        {
+            server.Route("object.playerHandler.onPlayerOpenMiniPager", (session, body) =>
+            {
+                Player player = state.Players[session.Uid];
+                var games = Games.Select(g =>
+                {
+                    JObject item = JObject.FromObject(g);
+                    item["locked"] = Refusal(player, g) != 0;
+                    item["msg"] = g.vip > player.vip_level ? "VIP" + g.vip + "开放" : player.money < g.money ? g.money + "金币开放" : "";
+                    return item;
+                });
+                session.PushWorld("onPlayerOpenMiniPager", new JObject { ["miniArray"] = new JArray(games) });
+                return GameServer.Ok();
+            });
+
+            server.Route("object.playerHandler.onPlayerCheckMiniEnter", (session, body) =>
+            {
+                MiniGame game = Games.FirstOrDefault(g => g.id == (int?)body["id"]);
+                if (game == null)
+                {
+                    return GameServer.Error(3006);
+                }
+                int refusal = Refusal(state.Players[session.Uid], game);
+                if (refusal != 0)
+                {
+                    return GameServer.Error(refusal);
+                }
+                var reply = GameServer.Ok();
+                reply["id"] = game.id;
+                return reply;
+            });
+
+            server.Command("set", line =>
+            {
+                string[] words = line.Split(' ');
+                Player player;
+                var field = typeof(Player).GetField(words.Length == 3 ? words[1] : "");
+                if (field == null || !state.Players.TryGetValue(int.Parse(words[0]), out player))
+                {
+                    Console.WriteLine("set UID FIELD VALUE: a field of a player");
+                    return;
+                }
+                field.SetValue(player, Convert.ChangeType(words[2], field.FieldType));
+                Console.WriteLine("player " + player.uid + ": " + field.Name + " = " + words[2]);
+            });
+        }
+
+        /// 0 when the player may enter the game, else the client's code: closed, VIP or money too low.
+        public static int Refusal(Player player, MiniGame game)
+        {
+            if ((player.miniMask & (1 << (game.id - 1))) == 0)
+            {
+                return 9024;
+            }
+            if (player.vip_level < game.vip)
+            {
+                return 9015;
+            }
+            return player.money < game.money ? 9004 : 0;
+        }
+    }
+}
