@@ -54,6 +54,7 @@ namespace StandInServer
         readonly GameState _state;
         readonly Random _random = new Random();
         readonly Dictionary<string, Func<int, JObject, JObject>> _handlers = new Dictionary<string, Func<int, JObject, JObject>>();
+        /// The room's clock, kept as long as the room is.
         Timer _timer;
 
         string _status = "rest";
@@ -346,9 +347,9 @@ namespace StandInServer
                     scene[0][d] -= bet.Value[d] * multi[d];
                     special += totals[d] == 0 ? 0 : prizes[d] * bet.Value[d] / totals[d];
                 }
-                bankerResult -= result;
                 specials[bet.Key] = special;
-                Pay(balances, bet.Key, bet.Value.Sum(), result, special);
+                result = Pay(balances, bet.Key, bet.Value.Sum(), result, special);
+                bankerResult -= result;
                 Record(bet.Key, bet.Value.Sum(), result + special);
             }
             int banker = _chairs[0];
@@ -395,8 +396,8 @@ namespace StandInServer
         }
 
         /// Gives a player back his stake with its result (he loses at most his money) and the special
-        /// reward, added to his balance of the round.
-        void Pay(Dictionary<int, JObject> balances, int uid, long stake, long result, long special)
+        /// reward, added to his balance of the round; returns what he won or lost by the result.
+        long Pay(Dictionary<int, JObject> balances, int uid, long stake, long result, long special)
         {
             Player p = PlayerOf(uid);
             long change = Math.Max(stake + result, -p.money);
@@ -411,6 +412,7 @@ namespace StandInServer
             balance["multi"] = (long)balance["multi"] + stake;
             balance["reward"] = (long)balance["reward"] + Math.Max(change, 0) + special;
             balance["money"] = p.money;
+            return change - stake;
         }
 
         void Record(int uid, long bet, long result)
