@@ -125,6 +125,8 @@ namespace StandInServer
             BagRoutes.Register(this, state);
             MailRoutes.Register(this, state);
             FriendRoutes.Register(this, state);
+            CasinoRoutes.Register(this, state);
+            BullFightRoutes.Register(this, state);
         }
 
         /// A command typed on the server's input, for what other players or the operators do:

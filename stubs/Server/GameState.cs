@@ -78,6 +78,11 @@ namespace StandInServer
         /// The spree codes (printed at start), true once redeemed.
         public readonly Dictionary<string, bool> SpreeCodes = new Dictionary<string, bool>();
 
+        /// The bull-fight room's betting and resting times (ms), and the cards its next deal starts with.
+        public int BullBetTime = 15000;
+        public int BullRestTime = 15000;
+        public readonly List<int> BullCards = new List<int>();
+
         /// The account service's own address, for the links it hands out.
         public string HttpBase;
 
