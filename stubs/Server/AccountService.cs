@@ -206,7 +206,7 @@ namespace StandInServer
                 comment = _state.ClosedNotice ?? "",
                 isOpen = true,
                 payFlag = false,
-                miniVip = 0,
+                miniVip = _state.CasinoVip,
                 miniMoney = 0,
                 appMask = 0,
                 miniMask = 15,

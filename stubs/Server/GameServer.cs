@@ -121,6 +121,8 @@ namespace StandInServer
             });
             PlayerRoutes.Register(this, state);
             ProfileRoutes.Register(this, state);
+            LotteryRoutes.Register(this, state);
+            SlotRoutes.Register(this, state);
         }
 
         /// A command typed on the server's input, for what other players or the operators do:

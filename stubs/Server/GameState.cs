@@ -61,6 +61,16 @@ namespace StandInServer
         public readonly Dictionary<string, KeyValuePair<string, DateTime>> SmsCodes = new Dictionary<string, KeyValuePair<string, DateTime>>();
         public int SmsInterval = 60000;
 
+        /// The VIP level the casino games ask for (the version check's miniVip).
+        public int CasinoVip;
+
+        /// How long (ms) a lottery round runs.
+        public int LotteryRound = 30000;
+
+        /// The cards and dice the water-margin slot's next spins and gambles take.
+        public readonly List<int> SlotCards = new List<int>();
+        public readonly List<int> SlotDice = new List<int>();
+
         /// The account service's own address, for the links it hands out.
         public string HttpBase;
 
@@ -95,6 +105,18 @@ namespace StandInServer
                 return 4014;
             }
             return SmsCodes.TryGetValue(phone, out sent) && sent.Key == code ? 0 : 4018;
+        }
+
+        /// The first of the values a test put in the list, else a random one from min to max - 1.
+        public int Draw(List<int> preset, int min, int max)
+        {
+            if (preset.Count == 0)
+            {
+                return _random.Next(min, max);
+            }
+            int value = preset[0];
+            preset.RemoveAt(0);
+            return value;
         }
 
         public string NewToken()
