@@ -127,6 +127,8 @@ namespace StandInServer
             FriendRoutes.Register(this, state);
             CasinoRoutes.Register(this, state);
             BullFightRoutes.Register(this, state);
+            LotteryRoutes.Register(this, state);
+            SlotRoutes.Register(this, state);
         }
 
         /// A command typed on the server's input, for what other players or the operators do:
