@@ -121,6 +121,7 @@ namespace StandInServer
             });
             PlayerRoutes.Register(this, state);
             ProfileRoutes.Register(this, state);
+            DiceRoutes.Register(this, state);
         }
 
         /// A command typed on the server's input, for what other players or the operators do:

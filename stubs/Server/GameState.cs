@@ -61,6 +61,11 @@ namespace StandInServer
         public readonly Dictionary<string, KeyValuePair<string, DateTime>> SmsCodes = new Dictionary<string, KeyValuePair<string, DateTime>>();
         public int SmsInterval = 60000;
 
+        /// The dice room, and how long (ms) its players bet and its balance and rest take.
+        public DiceRoom Dice;
+        public int DiceBetTime = 15000;
+        public int DiceBalanceTime = 20000;
+
         /// The account service's own address, for the links it hands out.
         public string HttpBase;
 
