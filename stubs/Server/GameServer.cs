@@ -129,6 +129,7 @@ namespace StandInServer
             BullFightRoutes.Register(this, state);
             LotteryRoutes.Register(this, state);
             SlotRoutes.Register(this, state);
+            DiceRoutes.Register(this, state);
         }
 
         /// A command typed on the server's input, for what other players or the operators do:

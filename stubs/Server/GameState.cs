@@ -93,6 +93,11 @@ namespace StandInServer
         public readonly List<int> SlotCards = new List<int>();
         public readonly List<int> SlotDice = new List<int>();
 
+        /// The dice room, and how long (ms) its players bet and its balance and rest take.
+        public DiceRoom Dice;
+        public int DiceBetTime = 15000;
+        public int DiceBalanceTime = 20000;
+
         /// The account service's own address, for the links it hands out.
         public string HttpBase;
 

@@ -214,8 +214,14 @@ namespace StandInServer
             return GameServer.Ok();
         }
 
+        /// The winners' list of the dice room when the player is in it (dice opens the same list), else the lottery's.
         JObject Rank(Session session)
         {
+            if (_state.Dice != null && _state.Dice.Players.Contains(session.Uid))
+            {
+                session.PushWorld("onGetEveryColorRank", new JObject { ["rank"] = _state.Dice.Rank() });
+                return GameServer.Ok();
+            }
             var rank = _winnings.OrderByDescending(w => w.Value).Take(10).Select((w, i) => new JObject
             {
                 ["nickname"] = _state.Players[w.Key].nickname,
