@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using Newtonsoft.Json.Linq;
 using SimpleJson;
 using StandInServer;
 using UnityEngine;
@@ -67,7 +66,7 @@ public class HallTests : GameTest
         Until(() => The<NewActivity>() != null);
         Assert.True(Page.ActivityRedDot.activeSelf && Page.PreferentialRechargeButton.activeSelf);
 
-        Server.Game.RunCommand("noble " + Global.Instance.UID);
+        Server.Game.RunCommand("set " + Global.Instance.UID + " isAutoFire True");
         Server.Game.RunCommand("notice 停服 今晚十点停服维护");
         long money = Me.money;
         Relogin();
@@ -183,18 +182,41 @@ public class HallTests : GameTest
     [Fact]
     public void HallNotificationsReachThePlayer()
     {
+        lock (Server.State.Lock)
+        {
+            Server.State.BullBetTime = 5000;
+            Server.State.BullRestTime = 300;
+            Server.State.LotteryRound = 60000;
+            Server.State.BullCards.AddRange(BullFightTests.Cards);
+        }
         EnterAsGuest();
-        int uid = Global.Instance.UID;
+        lock (Server.State.Lock)
+        {
+            Me.money = 1000000;
+        }
         Server.Game.RunCommand("warn 十分钟后停服");
         Until(() => The<GlobalTips>() != null && The<GlobalTips>().MessageText.text == "十分钟后停服");
 
-        Server.Game.RunCommand("settle bull " + uid + " -3000");
-        Until(() => Page.GoldText.text == "7000");
-        Server.Game.RunCommand("settle dice " + uid + " 500");
-        Until(() => Page.GoldText.text == "7500");
-        Server.Game.RunCommand("jackpot " + uid + " 50000");
-        Until(() => The<LotteryWinAnimation>() != null && The<LotteryWinAnimation>().ScoreText.text == "5万");
-        Assert.Equal(57500, Me.money);
+        Do("press OnBullFightClicked");
+        Until(() => The<BullFight>() != null && The<SelfSeat>().RoleInfo.uid == Me.uid && !The<BullFight>().Doors[0].IsFrozen);
+        Do("press Self/Chip1 OnClick");
+        Do("press Door1 OnDoorClicked");
+        Until(() => Program.Find("Door1/SelfBetMoneyText").GetComponent<UnityEngine.UI.Text>().text != "0");
+        long staked = Me.money;
+        Do("key esc");
+        Until(() => Message() == Word.BullFightLeaveWarning);
+        Do("press MessageBox(Clone) OnOKButtonClicked");
+        Until(() => Page != null && Me.money != staked && Page.GoldText.text == Me.money.ToString());
+
+        Do("press OnLotteryClicked");
+        Until(() => The<Lottery>() != null && The<Lottery>().CountDownText.text.Length > 0);
+        Do("press Lottery OnBetButtonClicked 3");
+        Until(() => Me.money < staked);
+        long before = Me.money;
+        Do("key esc");
+        Until(() => Page != null);
+        Server.Game.RunCommand("draw 3");
+        Until(() => The<LotteryWinAnimation>() != null && The<LotteryWinAnimation>().ScoreText.text == Utility.ConvertNumber2String(Me.money - before));
     }
 
     [Fact]
@@ -251,26 +273,21 @@ public class HallTests : GameTest
     }
 
     [Theory]
-    [InlineData(1, 0, SceneControler.PageEnum.GameLoading)]
-    [InlineData(3, 2, SceneControler.PageEnum.BullFight)]
-    [InlineData(4, 1, SceneControler.PageEnum.Lottery)]
-    [InlineData(5, 4, SceneControler.PageEnum.WaterSlotMachine)]
-    public void ActivityGoesWhereItsJumpLeads(int item, int entrance, SceneControler.PageEnum page)
+    [InlineData(1, SceneControler.PageEnum.GameLoading)]
+    [InlineData(3, SceneControler.PageEnum.BullFight)]
+    [InlineData(4, SceneControler.PageEnum.Lottery)]
+    [InlineData(5, SceneControler.PageEnum.WaterSlotMachine)]
+    public void ActivityGoesWhereItsJumpLeads(int item, SceneControler.PageEnum page)
     {
-        int asked = 0;
-        Server.Game.Route("object.playerHandler.onPlayerCheckMiniEnter", (session, body) =>
-        {
-            asked = (int)body["id"];
-            JObject reply = GameServer.Ok();
-            reply["id"] = asked;
-            return reply;
-        });
         EnterAsGuest();
+        lock (Server.State.Lock)
+        {
+            Me.vip_level = 1;
+        }
         Listed();
         Do("press NewActivityItem(Clone)#" + item + " OnClick");
         Do("press NewActivity Go");
         Until(() => SceneControler.CurrentPage == page);
-        Assert.Equal(entrance, asked);
     }
 
     [Theory]

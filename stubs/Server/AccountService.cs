@@ -47,6 +47,7 @@ namespace StandInServer
             _posts["/account/password"] = ChangePassword;
             _gets["/config/activity"] = ActivityConfig;
             _gets["/config/fragment"] = FragmentConfig;
+            _gets["/rule/bullfight"] = () => BullFightRoutes.Rule;
         }
 
         public void Start(int port)
@@ -126,7 +127,8 @@ namespace StandInServer
                 {
                     lock (_state.Lock)
                     {
-                        answer = Encoding.UTF8.GetBytes(JsonConvert.SerializeObject(_gets[path]()));
+                        object result = _gets[path]();
+                        answer = Encoding.UTF8.GetBytes(result as string ?? JsonConvert.SerializeObject(result));
                     }
                 }
                 else
@@ -215,7 +217,7 @@ namespace StandInServer
                 comment = _state.ClosedNotice ?? "",
                 isOpen = true,
                 payFlag = false,
-                miniVip = 0,
+                miniVip = _state.CasinoVip,
                 miniMoney = 0,
                 appMask = 0,
                 miniMask = 15,

@@ -128,6 +128,11 @@ namespace StandInServer
             BagRoutes.Register(this, state);
             MailRoutes.Register(this, state);
             FriendRoutes.Register(this, state);
+            CasinoRoutes.Register(this, state);
+            BullFightRoutes.Register(this, state);
+            LotteryRoutes.Register(this, state);
+            SlotRoutes.Register(this, state);
+            DiceRoutes.Register(this, state);
             HallRoutes.Register(this, state);
         }
 

@@ -78,6 +78,26 @@ namespace StandInServer
         /// The spree codes (printed at start), true once redeemed.
         public readonly Dictionary<string, bool> SpreeCodes = new Dictionary<string, bool>();
 
+        /// The bull-fight room's betting and resting times (ms), and the cards its next deal starts with.
+        public int BullBetTime = 15000;
+        public int BullRestTime = 15000;
+        public readonly List<int> BullCards = new List<int>();
+
+        /// The VIP level the casino games ask for (the version check's miniVip).
+        public int CasinoVip;
+
+        /// How long (ms) a lottery round runs.
+        public int LotteryRound = 30000;
+
+        /// The cards and dice the water-margin slot's next spins and gambles take.
+        public readonly List<int> SlotCards = new List<int>();
+        public readonly List<int> SlotDice = new List<int>();
+
+        /// The dice room, and how long (ms) its players bet and its balance and rest take.
+        public DiceRoom Dice;
+        public int DiceBetTime = 15000;
+        public int DiceBalanceTime = 20000;
+
         /// The account service's own address, for the links it hands out.
         public string HttpBase;
 
@@ -112,6 +132,18 @@ namespace StandInServer
                 return 4014;
             }
             return SmsCodes.TryGetValue(phone, out sent) && sent.Key == code ? 0 : 4018;
+        }
+
+        /// The first of the values a test put in the list, else a random one from min to max - 1.
+        public int Draw(List<int> preset, int min, int max)
+        {
+            if (preset.Count == 0)
+            {
+                return _random.Next(min, max);
+            }
+            int value = preset[0];
+            preset.RemoveAt(0);
+            return value;
         }
 
         public string NewToken()

@@ -1,7 +1,7 @@
 // Stand-in game server routes of the hall (the main page): the world ranking, the loudspeaker,
 // world red packets, the weekly and the lucky-wheel sign-ins, the noble's daily reward, notices
 // and activities, the prompts sent on entering the world (onSignInNotify, from what each player
-// has seen, signed and claimed) and the hall's notifications, which the server's input sends.
+// has seen, signed and claimed) and the server's warnings, which its input sends.
 // Rules it cannot know are kept simple: the ranking is by gold; a horn costs 10 diamonds; a red
 // packet is split in equal shares, one a player; the weekly sign-in pays 1000 gold times the
 // weekday's number (Sunday 10 diamonds more), 10% more a VIP level, and 3, 5 and 7 days signed
@@ -130,17 +130,6 @@ namespace StandInServer
                     ["nextRewardCount"] = record.Claimed,
                     ["dateCount"] = Days(record)
                 };
-            }
-
-            // The player a command names by its first word, or null (said on the output).
-            Player Target(string[] words)
-            {
-                Player player;
-                if (!state.Players.TryGetValue((int)Number(words, 0, 0), out player))
-                {
-                    Console.WriteLine("no player " + string.Join(" ", words));
-                }
-                return player;
             }
 
             server.Entered += session =>
@@ -334,57 +323,9 @@ namespace StandInServer
                 Console.WriteLine("the server's date is {0:yyyy-MM-dd}", Today());
             });
 
-            server.Command("noble", arg =>
-            {
-                Player player = Target(Words(arg));
-                if (player != null)
-                {
-                    player.isAutoFire = true;
-                    Console.WriteLine("{0} is noble", player.uid);
-                }
-            });
-
             server.Command("warn", arg =>
             {
                 server.PushWorldToAll("onWorldWarningNotify", new JObject { ["massage"] = arg });
-            });
-
-            server.Command("jackpot", arg =>
-            {
-                string[] words = Words(arg);
-                Player player = Target(words);
-                if (player != null)
-                {
-                    player.money += Number(words, 1, 0);
-                    Session session = server.SessionOf(player.uid);
-                    if (session != null)
-                    {
-                        session.PushWorld("onPlayerColorReward", new JObject { ["uid"] = player.uid, ["total"] = Number(words, 1, 0) });
-                    }
-                    Console.WriteLine("{0} wins {1} gold at the lottery", player.uid, Number(words, 1, 0));
-                }
-            });
-
-            server.Command("settle", arg =>
-            {
-                string[] words = Words(arg);
-                Player player = Target(words.Skip(1).ToArray());
-                if (player == null || (words[0] != "bull" && words[0] != "dice"))
-                {
-                    return;
-                }
-                long modify = Math.Max(Number(words, 2, 0), -player.money);
-                player.money += modify;
-                Session session = server.SessionOf(player.uid);
-                if (session != null && words[0] == "bull")
-                {
-                    session.PushWorld("onBullBalancePlayer", new JObject { ["uid"] = player.uid, ["modify"] = modify, ["reward"] = Math.Max(modify, 0), ["money"] = player.money });
-                }
-                else if (session != null)
-                {
-                    session.PushWorld("onDiceBalancePlayer", new JObject { ["uid"] = player.uid, ["total"] = modify, ["money"] = player.money, ["rewardArray"] = new JArray() });
-                }
-                Console.WriteLine("{0} round of {1}: {2} gold, now {3}", words[0], player.uid, modify, player.money);
             });
         }
 
