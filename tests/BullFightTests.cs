@@ -89,8 +89,7 @@ public class BullFightTests : GameTest
             Do("press LogIn OnOKButtonClicked");
             Until(() => The<MainPageControler>() != null && The<MainPageControler>().NickText.text == "me");
         }
-        Do("press OnClickCasionoEntrance");
-        Do("press CasinoEntrance OnBullFightClicked");
+        EnterCasino("BullFight");
         Until(() => The<BullFight>() != null && The<SelfSeat>().RoleInfo.uid == Uid);
     }
 
@@ -118,11 +117,14 @@ public class BullFightTests : GameTest
     [Fact]
     public void CasinoHubGatesTheGamesAndEntersTheOpenOne()
     {
+        Server.State.CasinoVip = 1;
         EnterAsGuest();
+        Assert.Equal(1, Global.Instance.CasinoVIPLimit);
         Do("press OnClickCasionoEntrance");
-        Until(() => Shown("VIP1开放"));
+        Until(() => The<CasinoEntrance>().LockText[0].text == "VIP1开放");
+        Assert.Equal("VIP1开放", The<CasinoEntrance>().LockText[3].text);
 
-        Do("press CasinoEntrance OnWaterSlotClicked");
+        Do("press CasinoEntrance OnLotteryClicked");
         Until(() => The<VIPQuickPay>() != null);
         Assert.Null(The<CasinoEntrance>());
         Do("press VIPQuickPay Close");
@@ -199,7 +201,7 @@ public class BullFightTests : GameTest
     }
 
     [Fact]
-    public void TopUpFromTheRoomOpensTheRoomsShop()
+    public void TopUpFromTheRoomBuysInTheRoomsShop()
     {
         EnterRoom(1000000);
         UntilBetting();
@@ -209,6 +211,8 @@ public class BullFightTests : GameTest
         Do("press VIPQuickPay OnVIPPayButtonClicked");
         Assert.Null(The<VIPQuickPay>());
         Assert.Equal(BullFightFactory.Instance.transform, The<Shop>().transform.parent);
+        BuyUnpaid(BullFightFactory.Instance.transform);
+        Assert.Equal(1000000, Money(Uid));
     }
 
     [Fact]
@@ -246,7 +250,7 @@ public class BullFightTests : GameTest
     }
 
     [Fact]
-    public void TakeASeatSeeAnothersDetailAndStandUp()
+    public void TakeASeatAskAnotherToBeAFriendAndStandUp()
     {
         int bob = Bob();
         Bull(bob, "onPlayerSeatRole", "{\"chairId\":4}");
@@ -257,7 +261,11 @@ public class BullFightTests : GameTest
         Do("press Seat4 OnClick");
         Until(() => The<BullFightPlayerDetail>() != null);
         Assert.Equal("UID:" + bob, The<BullFightPlayerDetail>().UIDText.text);
-        Do("press BullFightPlayerDetail OnCloseButtonClicked");
+        Do("press BullFightPlayerDetail OnAddFriendButtonClicked");
+        Until(() => Message() == Word.AddFriendSuccess);
+        Assert.Equal(0, Server.State.Socials.Single(s => s.from == Uid && s.to == bob).type);
+        Do("press MessageBox(Clone) OnOKButtonClicked");
+        Assert.Null(The<BullFightPlayerDetail>());
 
         Do("press Seat3 OnClick");
         Until(() => !The<BullFight>().SeatPlayers[3].HasBeenTaken);
@@ -424,8 +432,7 @@ public class BullFightTests : GameTest
         UntilBalance();
         Do("key esc");
         Until(() => The<MainPageControler>() != null);
-        Do("press OnClickCasionoEntrance");
-        Do("press CasinoEntrance OnBullFightClicked");
+        EnterCasino("BullFight");
         Until(() => The<BullFight>() != null && The<BullFight>().PoolText.text == "1000");
         Do("press BullFight OnClickRewardPool");
         Assert.Equal("1000", The<RewardPool>().PoolText.text);

@@ -15,13 +15,13 @@ public class DiceTests : GameTest
         get { return Server.State.Dice; }
     }
 
-    /// Quick start, then the dice scene as the casino's entry opens it.
+    /// Quick start, then the dice room through the casino hub.
     void EnterDice(int betTime = 5000, int balanceTime = 15000)
     {
         Server.State.DiceBetTime = betTime;
         Server.State.DiceBalanceTime = balanceTime;
         EnterAsGuest();
-        SceneControler.Go2Dice();
+        EnterCasino("Dice");
         Until(() => The<Dice>() != null && The<DiceMultiArea>().SelfMoneyText.text.Length > 0);
     }
 
@@ -207,7 +207,7 @@ public class DiceTests : GameTest
     }
 
     [Fact]
-    public void VipQuickPayOpensTheRoomsGoldShop()
+    public void VipQuickPayBuysInTheRoomsGoldShop()
     {
         EnterDice();
         Do("press MultiArea OnSelectedChanged 3");
@@ -218,6 +218,8 @@ public class DiceTests : GameTest
         Until(() => Dialog("Shop") != null);
         Assert.Null(Dialog("VIPQuickPay"));
         Assert.Equal(true, Global.Instance.Context);
+        BuyUnpaid(The<DiceFactory>().UIPool.transform);
+        Do("press MessageBox(Clone) OnOKButtonClicked");
         Do("press Shop Close");
         Until(() => The<Shop>() == null);
         Assert.NotNull(The<Dice>());

@@ -72,6 +72,24 @@ public abstract class GameTest : IDisposable
         Until(() => The<MainPageControler>() != null && The<MainPageControler>().NickText.text.Length > 0 && The<NewActivity>() != null);
     }
 
+    /// Opens the casino hub on the main page and presses a game's entry there (Lottery, BullFight, Dice or WaterSlot).
+    protected static void EnterCasino(string game)
+    {
+        Do("press OnClickCasionoEntrance");
+        Do("press CasinoEntrance On" + game + "Clicked");
+    }
+
+    /// Picks the first good of the shop that is open and pays for it: PayWay opens in the factory
+    /// given, and the billing stand-in answers unpaid.
+    protected static void BuyUnpaid(Transform factory)
+    {
+        Until(() => The<Shop>() != null && The<Shop>().TradeItems.Count > 0);
+        Do("press Good(Clone) OnClicked");
+        Assert.Same(factory, The<PayWay>().transform.parent);
+        Do("press PayWay OnClick 1");
+        Until(() => Message() == Word.PayFailed);
+    }
+
     /// Reads the picture code off the ImageAuthenCode dialog, as the player's eyes would, and answers it.
     protected void AnswerPictureCode(string dialog)
     {

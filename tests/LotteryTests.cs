@@ -17,8 +17,7 @@ public class LotteryTests : GameTest
         get { return The<Lottery>(); }
     }
 
-    /// Quick start, then the lottery scene as the casino hub's answer opens it; the player has
-    /// the money and the round the time given.
+    /// Quick start, then the lottery through the casino hub; the player has the money given.
     void EnterLottery(long money = 1000000)
     {
         EnterAsGuest();
@@ -28,8 +27,7 @@ public class LotteryTests : GameTest
             Me.money = money;
             Global.Instance.PlayerInfo.money = money;
         }
-        Global.Instance.Context = false;
-        SceneControler.Go2Lottery();
+        EnterCasino("Lottery");
         Until(() => Screen != null && Screen.CountDownText.text.Length > 0);
     }
 
@@ -54,7 +52,7 @@ public class LotteryTests : GameTest
         EnterLottery(54321);
         Assert.Equal("54321", Screen.MyGoldText.text);
         Assert.Equal("1", Screen.CurrentPeopleAccountText.text);
-        Assert.Matches("^(59|60)秒后开奖$", Screen.CountDownText.text);
+        Assert.Matches("^(5[5-9]|60)秒后开奖$", Screen.CountDownText.text);
         Do("press Lottery OnBetButtonClicked 2");
         Until(() => Screen.CurrentBetAccountText.text == "2万");
     }
@@ -84,8 +82,8 @@ public class LotteryTests : GameTest
     [InlineData(10000000, 0, 9, Word.FA_YOU_CAN_NOT_MAX)]
     public void ABetRefusedOpensTheQuickPayOrSaysWhy(long money, int casinoVip, int betsBefore, string shown)
     {
-        Server.State.CasinoVip = casinoVip;
         EnterLottery(money);
+        Server.State.CasinoVip = casinoVip;
         Do("press Lottery OnChangeMultiButtonClicked");
         Do("press Lottery OnChangeMultiButtonClicked");
         for (int i = 0; i < betsBefore; i++)
@@ -165,13 +163,15 @@ public class LotteryTests : GameTest
     }
 
     [Fact]
-    public void RechargeOpensTheGoldShopOverTheLottery()
+    public void RechargeBuysInTheGoldShopOverTheLottery()
     {
         EnterLottery();
         Do("press Lottery OnReChargeButtonClick");
         Shop shop = The<Shop>();
         Assert.Same(LotteryDialog.Instance.transform, shop.transform.parent);
         Assert.Equal("GoldTitleSprite", shop.TitleImage.sprite.name);
+        BuyUnpaid(LotteryDialog.Instance.transform);
+        Assert.Equal(1000000, Me.money);
     }
 
     [Fact]

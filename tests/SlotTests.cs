@@ -19,17 +19,18 @@ public class SlotTests : GameTest
         get { return The<WaterSlotControler>(); }
     }
 
-    /// Quick start, then the slot as the casino hub's answer opens it, the next spins drawing those cards.
+    /// Quick start as a VIP 1 player, then the slot through the casino hub, the next spins drawing those cards.
     void EnterSlot(long money, params int[][] spins)
     {
         EnterAsGuest();
         lock (Server.State.Lock)
         {
+            Me.vip_level = 1;
             Me.money = money;
             Global.Instance.PlayerInfo.money = money;
             Server.State.SlotCards.AddRange(spins.SelectMany(s => s));
         }
-        SceneControler.Go2WaterSlotMachine();
+        EnterCasino("WaterSlot");
         Until(() => Slot != null && Slot.GoldText.text == money.ToString());
     }
 
@@ -55,16 +56,16 @@ public class SlotTests : GameTest
     }
 
     [Theory]
-    [InlineData(2000, 10000, 0, "GoldQuickPay")]
-    [InlineData(100, 500, 0, "GoldQuickPay")]
-    [InlineData(100, 10000, 1, "VIPQuickPay")]
-    public void ASpinRefusedOpensTheQuickPay(int multi, long serverMoney, int casinoVip, string dialog)
+    [InlineData(2000, 10000, 1, "GoldQuickPay")]
+    [InlineData(100, 500, 1, "GoldQuickPay")]
+    [InlineData(100, 10000, 0, "VIPQuickPay")]
+    public void ASpinRefusedOpensTheQuickPay(int multi, long serverMoney, int vip, string dialog)
     {
         EnterSlot(10000);
         lock (Server.State.Lock)
         {
             Me.money = serverMoney;
-            Server.State.CasinoVip = casinoVip;
+            Me.vip_level = vip;
         }
         Do("press WaterSlotControler ChangeBettingMulti");
         Do("press WaterSlotControler ChangeMulti " + multi);

@@ -94,25 +94,7 @@ namespace StandInServer
         public static void Register(GameServer server, GameState state)
         {
             var room = new BullFightRoutes(server, state);
-            var weak = new WeakReference<BullFightRoutes>(room);
-            room._timer = new Timer(_ =>
-            {
-                BullFightRoutes alive;
-                if (weak.TryGetTarget(out alive))
-                {
-                    lock (state.Lock)
-                    {
-                        try
-                        {
-                            alive.Tick();
-                        }
-                        catch (Exception e)
-                        {
-                            Console.WriteLine("bull-fight room: " + e);
-                        }
-                    }
-                }
-            }, null, 100, 100);
+            room._timer = state.Clock(room, r => r.Tick());
             server.Route("connector.entryBullTableHandler.enter", (session, body) => room.Enter(session.Uid, body));
             room._handlers["enter"] = room.Enter;
             room.Handle("onPlayerBullMulti", room.Bet);
@@ -154,21 +136,12 @@ namespace StandInServer
 
         void Push(int uid, string command, JObject body)
         {
-            Session session = _server.SessionOf(uid);
-            if (session != null)
-            {
-                body = (JObject)body.DeepClone();
-                body["command"] = command;
-                session.Push("onBullChat", body);
-            }
+            _server.PushRoom("onBullChat", new[] { uid }, command, body);
         }
 
         void PushAll(string command, JObject body)
         {
-            foreach (int uid in _members)
-            {
-                Push(uid, command, body);
-            }
+            _server.PushRoom("onBullChat", _members, command, body);
         }
 
         Player PlayerOf(int uid)
@@ -473,7 +446,7 @@ namespace StandInServer
             }
             if (!_members.Contains(uid))
             {
-                if (PlayerOf(uid).money < CasinoRoutes.Games.First(g => g.id == 2).money)
+                if (PlayerOf(uid).money < CasinoRoutes.Game(_state, CasinoRoutes.BullFight).money)
                 {
                     return GameServer.Error(1008);
                 }

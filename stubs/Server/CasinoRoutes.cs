@@ -1,5 +1,6 @@
 // Stand-in game server routes of the casino hub: the mini-games with the VIP level and the money a
-// player needs to enter each (a plain table of the stand-in's own), and the operators' command
+// player needs to enter each (a plain table of the stand-in's own, which the games' routes ask too;
+// the lottery's VIP level is the version check's miniVip), and the operators' command
 // that changes a player's data. A game whose bit is off in the player's miniMask is closed.
 using System;
 using System.Linq;
@@ -18,21 +19,33 @@ namespace StandInServer
 
     public static class CasinoRoutes
     {
-        /// The games by their client id (S_EntranceEnum) and what a player needs to enter them.
-        public static readonly MiniGame[] Games =
+        /// The games' client ids (S_EntranceEnum).
+        public const int Lottery = 1, BullFight = 2, Dice = 3, WaterSlot = 4;
+
+        /// The games and what a player needs to enter and play them.
+        public static MiniGame[] Games(GameState state)
         {
-            new MiniGame { id = 1, name = "彩金" },
-            new MiniGame { id = 2, name = "百人牛牛", money = 1000 },
-            new MiniGame { id = 3, name = "骰宝", money = 1000 },
-            new MiniGame { id = 4, name = "水浒传", vip = 1 }
-        };
+            return new[]
+            {
+                new MiniGame { id = Lottery, name = "彩金", vip = state.CasinoVip },
+                new MiniGame { id = BullFight, name = "百人牛牛", money = 1000 },
+                new MiniGame { id = Dice, name = "骰宝", money = 1000 },
+                new MiniGame { id = WaterSlot, name = "水浒传", vip = 1 }
+            };
+        }
+
+        /// The game of that client id, or null.
+        public static MiniGame Game(GameState state, int id)
+        {
+            return Games(state).FirstOrDefault(g => g.id == id);
+        }
 
         public static void Register(GameServer server, GameState state)
         {
             server.Route("object.playerHandler.onPlayerOpenMiniPager", (session, body) =>
             {
                 Player player = state.Players[session.Uid];
-                var games = Games.Select(g =>
+                var games = Games(state).Select(g =>
                 {
                     JObject item = JObject.FromObject(g);
                     item["locked"] = Refusal(player, g) != 0;
@@ -45,7 +58,7 @@ namespace StandInServer
 
             server.Route("object.playerHandler.onPlayerCheckMiniEnter", (session, body) =>
             {
-                MiniGame game = Games.FirstOrDefault(g => g.id == (int?)body["id"]);
+                MiniGame game = Game(state, (int?)body["id"] ?? 0);
                 if (game == null)
                 {
                     return GameServer.Error(3006);

@@ -127,12 +127,6 @@ namespace StandInServer
             return new JArray(History.Select((dice, i) => new JObject { ["id"] = _round - i, ["dice"] = new JArray(dice) }));
         }
 
-        public JArray Rank()
-        {
-            var ranked = Winnings.OrderByDescending(w => w.Value).Take(10).ToList();
-            return new JArray(ranked.Select((w, i) => new JObject { ["rank"] = i + 1, ["nickname"] = _state.Players[w.Key].nickname, ["total"] = w.Value }));
-        }
-
         string Status()
         {
             return Betting ? "gameStart" : "gameBalance";
@@ -229,14 +223,7 @@ namespace StandInServer
 
         void PushAll(string command, JObject body)
         {
-            foreach (int uid in Players)
-            {
-                Session session = _server.SessionOf(uid);
-                if (session != null)
-                {
-                    DiceRoutes.Push(session, command, (JObject)body.DeepClone());
-                }
-            }
+            _server.PushRoom("onDiceChat", Players, command, body);
         }
     }
 
@@ -262,13 +249,13 @@ namespace StandInServer
 
             server.Route("miniDice.diceHandler.onGetDiceTableStatus", (session, body) =>
             {
-                Push(session, "onGetDiceTableStatus", new JObject { ["info"] = room.Info() });
+                server.PushRoom("onDiceChat", new[] { session.Uid }, "onGetDiceTableStatus", new JObject { ["info"] = room.Info() });
                 return GameServer.Ok();
             });
 
             server.Route("miniDice.diceHandler.onGetDiceOutCome", (session, body) =>
             {
-                Push(session, "onGetDiceOutCome", new JObject { ["outCome"] = room.OutCome() });
+                server.PushRoom("onDiceChat", new[] { session.Uid }, "onGetDiceOutCome", new JObject { ["outCome"] = room.OutCome() });
                 return GameServer.Ok();
             });
 
@@ -285,13 +272,6 @@ namespace StandInServer
                 reply["modifyMoney"] = multi;
                 return reply;
             });
-        }
-
-        /// A push of the dice room, told apart by its command.
-        public static void Push(Session session, string command, JObject body)
-        {
-            body["command"] = command;
-            session.Push("onDiceChat", body);
         }
     }
 }

@@ -158,9 +158,21 @@ namespace StandInServer
         /// A push on the world channel to every player in the world.
         public void PushWorldToAll(string command, JObject body)
         {
-            foreach (Session session in new List<Session>(_sessions.Values))
+            PushRoom("onWorldChat", new List<int>(_sessions.Keys), command, body);
+        }
+
+        /// A push on a channel (a room's chat) to each of those players who is in the world, told apart by its command.
+        public void PushRoom(string channel, IEnumerable<int> uids, string command, JObject body)
+        {
+            foreach (int uid in uids)
             {
-                session.PushWorld(command, (JObject)body.DeepClone());
+                Session session = SessionOf(uid);
+                if (session != null)
+                {
+                    JObject copy = (JObject)body.DeepClone();
+                    copy["command"] = command;
+                    session.Push(channel, copy);
+                }
             }
         }
 

@@ -1,6 +1,7 @@
 // Stand-in server state, kept in memory: accounts, players and the service's settings.
 using System;
 using System.Collections.Generic;
+using System.Threading;
 using Newtonsoft.Json;
 
 namespace StandInServer
@@ -83,7 +84,8 @@ namespace StandInServer
         public int BullRestTime = 15000;
         public readonly List<int> BullCards = new List<int>();
 
-        /// The VIP level the casino games ask for (the version check's miniVip).
+        /// The VIP level the lottery asks for (the version check's miniVip, which the fishing
+        /// table's lottery button checks); the casino hub's table (CasinoRoutes) holds the rest.
         public int CasinoVip;
 
         /// How long (ms) a lottery round runs.
@@ -144,6 +146,31 @@ namespace StandInServer
             int value = preset[0];
             preset.RemoveAt(0);
             return value;
+        }
+
+        /// A clock that calls tick with the owner every 100 ms under Lock, for as long as something
+        /// else keeps the owner (the owner keeps the clock).
+        public Timer Clock<T>(T owner, Action<T> tick) where T : class
+        {
+            var weak = new WeakReference<T>(owner);
+            return new Timer(_ =>
+            {
+                T alive;
+                if (weak.TryGetTarget(out alive))
+                {
+                    lock (Lock)
+                    {
+                        try
+                        {
+                            tick(alive);
+                        }
+                        catch (Exception e)
+                        {
+                            Console.WriteLine(typeof(T).Name + ": " + e);
+                        }
+                    }
+                }
+            }, null, 100, 100);
         }
 
         public string NewToken()

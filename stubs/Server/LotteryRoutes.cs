@@ -4,10 +4,9 @@
 // of six cards (0-5, card c being colour c + 1; 4 the gold dragon, 5 the gold turtle) is drawn at
 // random, and the bets on its colour are paid the stake times the colour's multiple. The trend
 // keeps the last twenty cards, the winners' list what each player has won. A bet asks the
-// casino's VIP level (GameState.CasinoVip). These rules are the stand-in's own; the fishing
-// table's variant of the bet is the same bet. The operators' command "set UID FIELD VALUE"
-// changes a field of a player (its money, its VIP level), and "draw [CARD]" ends the round now,
-// drawing that card.
+// lottery's VIP level of the casino hub (CasinoRoutes). These rules are the stand-in's own; the
+// fishing table's variant of the bet is the same bet. The operators' command "draw [CARD]" ends
+// the round now, drawing that card.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -47,18 +46,7 @@ namespace StandInServer
         public static void Register(GameServer server, GameState state)
         {
             var lottery = new LotteryRoutes(server, state);
-            var weak = new WeakReference<LotteryRoutes>(lottery);
-            lottery._timer = new Timer(_ =>
-            {
-                LotteryRoutes alive;
-                if (weak.TryGetTarget(out alive))
-                {
-                    lock (state.Lock)
-                    {
-                        alive.Tick();
-                    }
-                }
-            }, null, 100, 100);
+            lottery._timer = state.Clock(lottery, l => l.Tick());
             server.Route("miniColor.colorHandler.onGetEveryColorInfo", (session, body) => lottery.Info(session));
             server.Route("miniColor.colorHandler.onGetEveryColorOutCome", (session, body) => lottery.Trend(session));
             server.Route("miniColor.colorHandler.onGetEveryColorRank", (session, body) => lottery.Rank(session));
@@ -107,7 +95,7 @@ namespace StandInServer
             {
                 bets = new int[7];
             }
-            if (player.vip_level < _state.CasinoVip)
+            if (player.vip_level < CasinoRoutes.Game(_state, CasinoRoutes.Lottery).vip)
             {
                 return GameServer.Error(1013);
             }
@@ -217,12 +205,8 @@ namespace StandInServer
         /// The winners' list of the dice room when the player is in it (dice opens the same list), else the lottery's.
         JObject Rank(Session session)
         {
-            if (_state.Dice != null && _state.Dice.Players.Contains(session.Uid))
-            {
-                session.PushWorld("onGetEveryColorRank", new JObject { ["rank"] = _state.Dice.Rank() });
-                return GameServer.Ok();
-            }
-            var rank = _winnings.OrderByDescending(w => w.Value).Take(10).Select((w, i) => new JObject
+            Dictionary<int, long> winnings = _state.Dice != null && _state.Dice.Players.Contains(session.Uid) ? _state.Dice.Winnings : _winnings;
+            var rank = winnings.OrderByDescending(w => w.Value).Take(10).Select((w, i) => new JObject
             {
                 ["nickname"] = _state.Players[w.Key].nickname,
                 ["total"] = w.Value,

@@ -13,7 +13,7 @@ namespace StandInServer
         /// service is closed for maintenance, with this notice), --login-auth 1 (signing up asks
         /// for a phone and its SMS code), --sms-interval MS (how long a phone waits before it may
         /// ask for another SMS code, 60000), --lottery-round MS (a lottery round, 30000), --casino-vip N
-        /// (the VIP level the casino games ask for, 0), --dice-bet MS and --dice-balance MS (how long
+        /// (the VIP level the lottery asks for, 0), --dice-bet MS and --dice-balance MS (how long
         /// the dice room's players bet, 15000, and how long its balance and rest take, 20000). Each line on standard input is a command
         /// of the game server (GameServer.Command): "drop" closes every game connection, as when
         /// the network goes down.
