@@ -3,6 +3,8 @@
 //   press [OBJECT] METHOD [ARG]   call a public method of a component (a wired button);
 //                                 OBJECT#N is the Nth object of that name on the screen
 //   type OBJECT TEXT              type into the InputField on an object
+//   down X Y [OBJECT]             put the pointer down at a screen point (on an object)
+//   up                            lift the pointer
 //   key esc|enter                 press a key
 //   wait SECONDS                  let the game run
 //   show                          print the screen: the active objects, their texts and pictures
@@ -78,6 +80,12 @@ public static class Program
             case "type":
                 Find(words[1]).GetComponent<InputField>().text = words.Length > 2 ? words[2] : "";
                 break;
+            case "down":
+                Down(words.Skip(1).ToArray());
+                break;
+            case "up":
+                Up();
+                break;
             case "key":
                 Input.PressKey(words[1] == "esc" ? KeyCode.Escape : KeyCode.Return);
                 break;
@@ -94,6 +102,39 @@ public static class Program
                 break;
         }
         return 0;
+    }
+
+    static GameObject _pointerDownOn;
+
+    /// The pointer goes down at a screen point and stays down until "up"; on an object, its
+    /// pointer-down handlers hear it, as the event system would tell the one under the finger.
+    static void Down(string[] words)
+    {
+        words = string.Join(" ", words).Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+        Input.mousePosition = new Vector3(float.Parse(words[0]), float.Parse(words[1]), 0);
+        Input.SetMouseButton(0, true);
+        _pointerDownOn = words.Length > 2 ? Find(words[2]) : null;
+        if (_pointerDownOn != null)
+        {
+            EventSystem.current.currentSelectedGameObject = _pointerDownOn;
+            foreach (IPointerDownHandler handler in _pointerDownOn.GetComponents<IPointerDownHandler>())
+            {
+                handler.OnPointerDown(new PointerEventData { position = Input.mousePosition });
+            }
+        }
+    }
+
+    static void Up()
+    {
+        Input.SetMouseButton(0, false);
+        if (_pointerDownOn != null)
+        {
+            foreach (IPointerUpHandler handler in _pointerDownOn.GetComponents<IPointerUpHandler>())
+            {
+                handler.OnPointerUp(new PointerEventData { position = Input.mousePosition });
+            }
+            _pointerDownOn = null;
+        }
     }
 
     static void Press(string[] words)

@@ -87,7 +87,8 @@ namespace Pomelo.DotNetClient
                 }
                 NetworkStream stream = tcp.GetStream();
                 _writer = new StreamWriter(stream, new UTF8Encoding(false)) { AutoFlush = true, NewLine = "\n" };
-                new Thread(() => Read(new StreamReader(stream, Encoding.UTF8))) { IsBackground = true, Name = "pomelo" }.Start();
+                StreamReader reader = new StreamReader(stream, Encoding.UTF8);
+                new Thread(() => Read(reader)) { IsBackground = true, Name = "pomelo" }.Start();
                 callback(true);
             });
         }

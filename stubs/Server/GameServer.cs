@@ -111,6 +111,9 @@ namespace StandInServer
         readonly Dictionary<string, Action<string>> _commands = new Dictionary<string, Action<string>>();
         TcpListener _listener;
 
+        /// Called (under the state's lock) when an entered player's connection ends.
+        public event Action<Session> Closed;
+
         public GameServer(GameState state)
         {
             _state = state;
@@ -120,6 +123,7 @@ namespace StandInServer
                 Console.WriteLine("dropped every game connection");
             });
             PlayerRoutes.Register(this, state);
+            TableRoutes.Register(this, state);
         }
 
         /// A command typed on the server's input, for what other players or the operators do:
@@ -255,6 +259,10 @@ namespace StandInServer
                 if (session.Uid != 0 && SessionOf(session.Uid) == session)
                 {
                     _sessions.Remove(session.Uid);
+                    if (Closed != null)
+                    {
+                        Closed(session);
+                    }
                 }
             }
         }

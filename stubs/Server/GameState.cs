@@ -1,6 +1,7 @@
 // Stand-in server state, kept in memory: accounts, players and the service's settings.
 using System;
 using System.Collections.Generic;
+using Newtonsoft.Json;
 
 namespace StandInServer
 {
@@ -37,6 +38,11 @@ namespace StandInServer
         public bool firstPay = true;
         public bool isAutoFire;
         public int miniMask = 15;
+        /// The fishing table the player sits at, and the items the player holds (id: count).
+        [JsonIgnore]
+        public Table table;
+        [JsonIgnore]
+        public Dictionary<int, int> bag = new Dictionary<int, int>();
     }
 
     public class GameState
@@ -44,6 +50,7 @@ namespace StandInServer
         public readonly object Lock = new object();
         public readonly List<Account> Accounts = new List<Account>();
         public readonly Dictionary<int, Player> Players = new Dictionary<int, Player>();
+        public readonly Fishing Fishing = new Fishing();
         readonly Random _random = new Random();
         int _nextUid = 10000;
 

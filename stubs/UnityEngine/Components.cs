@@ -1,5 +1,6 @@
 // Stand-in for Unity's built-in components and assets (Camera, Canvas, Animator, renderers,
-// Physics2D, GUIStyle): plain data holders; nothing is drawn or animated.
+// Physics2D, GUIStyle): plain data holders; nothing is drawn or animated. Physics2D has no
+// bodies: only the overlap queries and the trigger calls of colliders that start to overlap.
 using System;
 using System.Collections.Generic;
 
@@ -186,10 +187,19 @@ namespace UnityEngine
     {
         public float radius { get; set; } = 0.5f;
 
+        /// The radius in the world, with the object's scale.
+        internal float Reach
+        {
+            get
+            {
+                Vector3 s = transform.lossyScale;
+                return radius * Math.Max(Math.Abs(s.x), Math.Abs(s.y));
+            }
+        }
+
         internal bool Overlaps(Vector2 point, float extra)
         {
-            Vector3 s = transform.lossyScale;
-            return Vector2.Distance(transform.position, point) <= radius * Math.Max(Math.Abs(s.x), Math.Abs(s.y)) + extra;
+            return Vector2.Distance(transform.position, point) <= Reach + extra;
         }
     }
 
@@ -218,6 +228,53 @@ namespace UnityEngine
 
     public static class Physics2D
     {
+        static HashSet<KeyValuePair<Collider2D, Collider2D>> _touching = new HashSet<KeyValuePair<Collider2D, Collider2D>>();
+
+        /// The physics step of a frame: OnTriggerEnter2D goes to the behaviours of both objects
+        /// when two enabled colliders of different objects start to overlap.
+        internal static void Step()
+        {
+            List<Collider2D> all = new List<Collider2D>(Colliders(-1));
+            var touching = new HashSet<KeyValuePair<Collider2D, Collider2D>>();
+            var entered = new List<KeyValuePair<Collider2D, Collider2D>>();
+            for (int i = 0; i < all.Count; i++)
+            {
+                for (int j = i + 1; j < all.Count; j++)
+                {
+                    if (all[i].gameObject != all[j].gameObject && all[i].Overlaps(all[j].transform.position, all[j].Reach))
+                    {
+                        var pair = new KeyValuePair<Collider2D, Collider2D>(all[i], all[j]);
+                        touching.Add(pair);
+                        if (!_touching.Contains(pair))
+                        {
+                            entered.Add(pair);
+                        }
+                    }
+                }
+            }
+            _touching = touching;
+            foreach (var pair in entered)
+            {
+                Trigger(pair.Key, pair.Value);
+                Trigger(pair.Value, pair.Key);
+            }
+        }
+
+        static void Trigger(Collider2D self, Collider2D other)
+        {
+            foreach (MonoBehaviour mb in self.gameObject.GetComponents<MonoBehaviour>())
+            {
+                if (mb.enabledCalled && self.gameObject.activeInHierarchy && other.gameObject.activeInHierarchy)
+                {
+                    System.Reflection.MethodInfo m = Lifecycle.FindMethod(mb.GetType(), "OnTriggerEnter2D");
+                    if (m != null)
+                    {
+                        Lifecycle.Invoke(mb, m, new object[] { other });
+                    }
+                }
+            }
+        }
+
         static IEnumerable<Collider2D> Colliders(int layerMask)
         {
             foreach (GameObject go in Scene.AllObjects())

@@ -1,6 +1,7 @@
 // Stand-in for Unity's player loop, on one main thread: each Step() is one frame (scene load,
-// Start, Update, coroutines, Invoke, LateUpdate, OnGUI, deferred Destroy); game time follows
-// the clock. The start (player/) and the tests drive the game through Step and RunUntil.
+// Start, 2D triggers, Update, coroutines, Invoke, LateUpdate, OnGUI, deferred Destroy); game
+// time follows the clock. The start (player/) and the tests drive the game through Step and
+// RunUntil.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -118,6 +119,7 @@ namespace UnityEngine
             }
 
             RunStarts();
+            Physics2D.Step();
             foreach (MonoBehaviour mb in Lifecycle.live.ToArray())
             {
                 if (mb.enabledCalled && mb.started && !mb.destroyed)

@@ -310,6 +310,12 @@ namespace UnityEngine
                     f.SetValue(c, Convert(f.FieldType, value, roots, go, name));
                     return;
                 }
+                PropertyInfo p = c.GetType().GetProperty(name);
+                if (p != null && p.CanWrite)
+                {
+                    p.SetValue(c, Convert(p.PropertyType, value, roots, go, name));
+                    return;
+                }
             }
             Debug.LogError("View table: no field " + name + " on " + go.name);
         }

@@ -1,0 +1,398 @@
+// Stand-in for the game server's fishing tables: rooms of tables with four seats, fish waves on
+// a timer (kinds from Fish.json, tracks from Track.json), firing (the cannon's multiple comes off
+// the money) and hits. Rules it cannot know are kept simple: a fish hit by a bullet is caught
+// with the chance Luck / its multiple and pays its multiple times the bullet's cannon multiple;
+// a fish of multiple 20 or more drops a skill item.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+
+namespace StandInServer
+{
+    /// The fishing tables in play and the settings of their rules.
+    public class Fishing
+    {
+        public readonly List<Table> Tables = new List<Table>();
+        /// How often (ms) a wave of fish comes to a table, and how many fish a wave brings.
+        public int WaveInterval = 4000;
+        public int WaveSize = 4;
+        /// Every so many waves the table changes its scene instead, clearing the sea.
+        public int SceneWaves = 15;
+        /// A hit fish is caught with the chance Luck / its multiple.
+        public double Luck = 1;
+        /// How many tables a room may have.
+        public int TablesPerRoom = 20;
+        public readonly Random Random = new Random();
+    }
+
+    public class Seat
+    {
+        public int chairId;
+        public Player player;
+        /// The cannon's multiple level in use (the player's energy is the highest unlocked).
+        public int energy;
+    }
+
+    /// A fish on a table, with the field names of the client's S_Fish.
+    public class TableFish
+    {
+        public int id;
+        public int fishType;
+        public int pathId;
+        public float speed;
+        public long createTime;
+        public long pathDelay;
+        public bool isPSR;
+
+        /// When the fish has swum its whole track.
+        [JsonIgnore]
+        public long EndTime;
+    }
+
+    public class TableBullet
+    {
+        public int chairId;
+        public long multi;
+    }
+
+    public class Table
+    {
+        public string id;
+        public int roomType;
+        public int scene;
+        public readonly Seat[] seats = new Seat[4];
+        public readonly List<TableFish> fishes = new List<TableFish>();
+        public readonly Dictionary<ulong, TableBullet> bullets = new Dictionary<ulong, TableBullet>();
+        public int nextFish;
+        public ulong nextBullet;
+        public int waveCount;
+        public Timer waves;
+    }
+
+    public static class TableRoutes
+    {
+        /// A fish worth this multiple or more drops one of the six skill items.
+        const int DropPrice = 20;
+        static readonly JArray FishConfig = Config("Fish");
+        static readonly JArray TrackConfig = Config("Track");
+        static readonly JArray CannonMultiConfig = Config("CannonMulti");
+
+        /// The client's own configuration (src/Assets/Resources/Config), built into the server.
+        static JArray Config(string name)
+        {
+            using (var reader = new StreamReader(typeof(TableRoutes).Assembly.GetManifestResourceStream(name + ".json")))
+            {
+                return JArray.Parse(reader.ReadToEnd());
+            }
+        }
+
+        public static long Multi(int energy)
+        {
+            return (long)CannonMultiConfig[Math.Max(0, Math.Min(energy, CannonMultiConfig.Count - 1))]["cannonMulti"];
+        }
+
+        static int Price(int fishType)
+        {
+            return (int)FishConfig.First(f => (int)f["Type"] == fishType)["Price"];
+        }
+
+        public static void Register(GameServer server, GameState state)
+        {
+            Fishing fishing = state.Fishing;
+            server.Closed += session => Leave(server, state, session.Uid);
+
+            server.Route("connector.entryTableHandler.enter", (session, body) => Enter(server, state, session.Uid, (int)body["enterType"], null));
+            server.Route("connector.entryPrivateHandler.enter", (session, body) => Enter(server, state, session.Uid, 0, null));
+            server.Route("connector.entryTrackTableHandler.enter", (session, body) =>
+            {
+                Player friend;
+                if (!state.Players.TryGetValue((int)body["uid"], out friend) || friend.table == null)
+                {
+                    return GameServer.Error(1003);
+                }
+                return Enter(server, state, session.Uid, friend.table.roomType, friend.table);
+            });
+
+            server.Route("table.tableHandler.onLeaveTable", (session, body) =>
+            {
+                Leave(server, state, session.Uid);
+                return GameServer.Ok();
+            });
+
+            server.Route("table.tableHandler.checkTime", (session, body) =>
+            {
+                var reply = GameServer.Ok();
+                reply["serverTime"] = PlayerRoutes.Now();
+                return reply;
+            });
+
+            server.Route("object.playerHandler.onGetPlayerBag", (session, body) =>
+            {
+                var bag = new JArray(state.Players[session.Uid].bag.Select(item => new JObject { ["id"] = item.Key, ["count"] = item.Value }));
+                session.PushWorld("onGetPlayerBag", new JObject { ["bag"] = bag });
+                return GameServer.Ok();
+            });
+
+            // The lottery's round comes with the lottery's own routes.
+            server.Route("miniColor.colorHandler.onGetEveryColorInfo", (session, body) => GameServer.Ok());
+
+            server.Route("table.tableHandler.onTableChairFire", (session, body) =>
+            {
+                Seat seat = SeatOf(state, session.Uid);
+                if (seat == null)
+                {
+                    return GameServer.Error(11001);
+                }
+                Table table = seat.player.table;
+                long multi = Multi(seat.energy);
+                if (seat.player.money < multi)
+                {
+                    var error = GameServer.Error(11003);
+                    error["chairId"] = seat.chairId;
+                    error["bulletId"] = body["bulletId"];
+                    return error;
+                }
+                seat.player.money -= multi;
+                ulong id = ++table.nextBullet;
+                table.bullets[id] = new TableBullet { chairId = seat.chairId, multi = multi };
+                var bullet = new JObject
+                {
+                    ["Id"] = id,
+                    ["bulletId"] = body["bulletId"],
+                    ["chairId"] = seat.chairId,
+                    ["cannonType"] = seat.player.cannon,
+                    ["energyCannon"] = seat.energy,
+                    ["rotation"] = body["Angle"],
+                    ["targetId"] = body["targetId"],
+                    ["createTime"] = PlayerRoutes.Now()
+                };
+                PushTable(server, table, "onChairFire", new JObject { ["sendBullet"] = bullet, ["money"] = seat.player.money });
+                var reply = GameServer.Ok();
+                reply["chairId"] = seat.chairId;
+                return reply;
+            });
+
+            server.Route("table.tableHandler.onBulletHitOnFish", (session, body) =>
+            {
+                Seat seat = SeatOf(state, session.Uid);
+                TableBullet bullet;
+                if (seat == null || !seat.player.table.bullets.TryGetValue((ulong)body["BulletId"], out bullet) || bullet.chairId != seat.chairId)
+                {
+                    return GameServer.Error(11005);
+                }
+                Table table = seat.player.table;
+                table.bullets.Remove((ulong)body["BulletId"]);
+                var caught = new JArray();
+                foreach (int fishId in JArray.Parse((string)body["TargetIds"]).Select(t => (int)t))
+                {
+                    TableFish fish = table.fishes.Find(f => f.id == fishId);
+                    if (fish == null || fishing.Random.NextDouble() >= fishing.Luck / Price(fish.fishType))
+                    {
+                        continue;
+                    }
+                    table.fishes.Remove(fish);
+                    long price = Price(fish.fishType) * bullet.multi;
+                    seat.player.money += price;
+                    var item = new JObject
+                    {
+                        ["id"] = fish.id,
+                        ["chairId"] = seat.chairId,
+                        ["bulletID"] = (ulong)body["BulletId"],
+                        ["fishPrice"] = price,
+                        ["isPSR"] = fish.isPSR
+                    };
+                    if (Price(fish.fishType) >= DropPrice)
+                    {
+                        int drop = 1 + fish.id % 6;
+                        AddItem(seat.player, drop, 1);
+                        item["isdrop"] = true;
+                        item["dropInfo"] = new JObject { ["items"] = new JArray(new JObject { ["id"] = drop, ["count"] = 1 }) };
+                    }
+                    caught.Add(item);
+                }
+                if (caught.Count > 0)
+                {
+                    PushTable(server, table, "onChairCatchFish", new JObject { ["catchFish"] = caught, ["money"] = seat.player.money });
+                }
+                return GameServer.Ok();
+            });
+
+            server.Command("fish", line =>
+            {
+                string[] words = line.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+                foreach (Table table in fishing.Tables)
+                {
+                    SendFish(server, state, table, words.Select(int.Parse).ToList());
+                }
+            });
+        }
+
+        /// Seats the player at a table of the room: the given one, or one with a free seat, or a new one.
+        public static JObject Enter(GameServer server, GameState state, int uid, int roomType, Table table)
+        {
+            Player player = state.Players[uid];
+            Leave(server, state, uid);
+            if (table == null)
+            {
+                table = state.Fishing.Tables.Find(t => t.roomType == roomType && roomType != 0 && t.seats.Contains(null));
+            }
+            if (table == null)
+            {
+                if (state.Fishing.Tables.Count(t => t.roomType == roomType) >= state.Fishing.TablesPerRoom)
+                {
+                    return GameServer.Error(1009);
+                }
+                table = new Table { id = Guid.NewGuid().ToString("N"), roomType = roomType };
+                state.Fishing.Tables.Add(table);
+                Table waving = table;
+                table.waves = new Timer(_ =>
+                {
+                    lock (state.Lock)
+                    {
+                        if (++waving.waveCount % state.Fishing.SceneWaves == 0)
+                        {
+                            waving.scene = (waving.scene + 1) % 3;
+                            waving.fishes.Clear();
+                            PushTable(server, waving, "onTableChangeScene", new JObject { ["scene"] = waving.scene });
+                        }
+                        else
+                        {
+                            SendFish(server, state, waving, null);
+                        }
+                    }
+                }, null, state.Fishing.WaveInterval, state.Fishing.WaveInterval);
+            }
+            int chair = Array.IndexOf(table.seats, null);
+            if (chair < 0)
+            {
+                return GameServer.Error(1009);
+            }
+            var seat = new Seat { chairId = chair, player = player, energy = (int)player.energy };
+            PushTable(server, table, "onSitDownChair", new JObject { ["role"] = Role(seat) });
+            table.seats[chair] = seat;
+            player.table = table;
+            long now = PlayerRoutes.Now();
+            table.fishes.RemoveAll(f => f.EndTime < now);
+            var reply = GameServer.Ok();
+            reply["chairId"] = chair;
+            reply["table"] = new JObject
+            {
+                ["id"] = table.id,
+                ["scene"] = table.scene,
+                ["serverTime"] = now,
+                ["fishes"] = JArray.FromObject(table.fishes),
+                ["role"] = new JArray(table.seats.Where(s => s != null).Select(Role))
+            };
+            return reply;
+        }
+
+        public static void Leave(GameServer server, GameState state, int uid)
+        {
+            Seat seat = SeatOf(state, uid);
+            if (seat == null)
+            {
+                return;
+            }
+            Table table = seat.player.table;
+            table.seats[seat.chairId] = null;
+            seat.player.table = null;
+            PushTable(server, table, "onLeaveUpChair", new JObject { ["chairId"] = seat.chairId });
+            if (table.seats.All(s => s == null))
+            {
+                table.waves.Dispose();
+                state.Fishing.Tables.Remove(table);
+            }
+        }
+
+        public static void AddItem(Player player, int id, int count)
+        {
+            int held;
+            player.bag.TryGetValue(id, out held);
+            player.bag[id] = held + count;
+        }
+
+        static Seat SeatOf(GameState state, int uid)
+        {
+            Player player;
+            if (!state.Players.TryGetValue(uid, out player) || player.table == null)
+            {
+                return null;
+            }
+            return player.table.seats.FirstOrDefault(s => s != null && s.player == player);
+        }
+
+        static JObject Role(Seat seat)
+        {
+            Player p = seat.player;
+            return new JObject
+            {
+                ["chairId"] = seat.chairId,
+                ["uid"] = p.uid,
+                ["nickName"] = p.nickname,
+                ["avatar"] = p.avatar,
+                ["level"] = p.level,
+                ["vip"] = p.vip_level,
+                ["gold"] = p.money,
+                ["jewel"] = p.jewel,
+                ["cannonType"] = p.cannon,
+                ["energyCannon"] = p.energy
+            };
+        }
+
+        /// A push on the table channel to everyone seated there.
+        static void PushTable(GameServer server, Table table, string command, JObject body)
+        {
+            body["command"] = command;
+            foreach (Seat seat in table.seats.Where(s => s != null))
+            {
+                Session session = server.SessionOf(seat.player.uid);
+                if (session != null)
+                {
+                    session.Push("onTableChat", (JObject)body.DeepClone());
+                }
+            }
+        }
+
+        /// Sends fish of the given kinds to the table, or a wave of kinds picked at random (the
+        /// cheaper, the likelier). Each swims a random track at 1.5-3 track points a second.
+        static void SendFish(GameServer server, GameState state, Table table, List<int> kinds)
+        {
+            Fishing fishing = state.Fishing;
+            long now = PlayerRoutes.Now();
+            table.fishes.RemoveAll(f => f.EndTime < now);
+            if (kinds == null)
+            {
+                double total = FishConfig.Sum(f => 1.0 / (int)f["Price"]);
+                kinds = new List<int>();
+                for (int i = 0; i < fishing.WaveSize; i++)
+                {
+                    double pick = fishing.Random.NextDouble() * total;
+                    JToken kind = FishConfig.First(f => (pick -= 1.0 / (int)f["Price"]) < 0 || f == FishConfig.Last);
+                    kinds.Add((int)kind["Type"]);
+                }
+            }
+            var sent = new List<TableFish>();
+            foreach (int kind in kinds)
+            {
+                JToken track = TrackConfig[fishing.Random.Next(TrackConfig.Count)];
+                var fish = new TableFish
+                {
+                    id = ++table.nextFish,
+                    fishType = kind,
+                    pathId = (int)track["ID"],
+                    speed = 1.5f + (float)fishing.Random.NextDouble() * 1.5f,
+                    createTime = now,
+                    pathDelay = sent.Count * 500
+                };
+                fish.EndTime = now + fish.pathDelay + (long)(((JArray)track["MovePoints"]).Count / fish.speed * 1000);
+                sent.Add(fish);
+            }
+            table.fishes.AddRange(sent);
+            PushTable(server, table, "onTableSendFish", new JObject { ["tableId"] = table.id, ["fishes"] = JArray.FromObject(sent) });
+        }
+    }
+}
