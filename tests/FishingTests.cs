@@ -1,4 +1,6 @@
+using System;
 using System.Linq;
+using System.Reflection;
 using StandInServer;
 using UnityEngine;
 using UnityEngine.UI;
@@ -22,25 +24,12 @@ public class FishingTests : GameTest
         get { return The<GameControler>(); }
     }
 
-    /// From the main page's fishing rooms, quick start: the table is shown with the player seated.
-    void EnterTable()
-    {
-        EnterAsGuest();
-        Do("key esc");
-        Do("press OnClickFishing");
-        Until(() => Global.Instance.TableConfig != null);
-        Do("press QuicklyStart");
-        Until(() => Table != null && Table.Me != null);
-    }
-
-    /// Logs in to the main page as an account with that cannon level and money.
-    void EnterWith(int energy, long money)
+    /// Logs in to the main page as an account that the server holds as set up.
+    void EnterWith(Action<Player> setup)
     {
         lock (Server.State.Lock)
         {
-            Player player = Server.State.Players[Server.State.CreateAccount("erin", "pw", "erin").uid];
-            player.energy = energy;
-            player.money = money;
+            setup(Server.State.Players[Server.State.CreateAccount("erin", "pw", "erin").uid]);
         }
         Application.LoadLevel("Login");
         Until(() => The<LoginEx>() != null);
@@ -49,6 +38,40 @@ public class FishingTests : GameTest
         Do("type Password pw");
         Do("press LogIn OnOKButtonClicked");
         Until(() => Global.Instance.PlayerInfo != null && Global.Instance.PlayerInfo.nickname == "erin" && Global.Instance.TableConfig != null);
+    }
+
+    /// From the main page, quick start: the table is shown with the player seated.
+    void EnterTable(Action<Player> setup = null)
+    {
+        EnterWith(setup ?? (player => { }));
+        Do("press QuicklyStart");
+        Until(() => Table != null && Table.Me != null);
+    }
+
+    /// Whether the dialog factory was last asked for that dialog: it is on top of its stack, or
+    /// an empty place is, while the view of a dialog of another area is not in the table.
+    static bool Requested(string dialog)
+    {
+        var stack = DialogFactory.Instance.DialogStack;
+        return stack.Count > 0 && (stack.Peek() == null || stack.Peek().name == dialog);
+    }
+
+    /// A press that opens a dialog of another area (without its view the press fails after asking).
+    static void Opens(string command, string dialog)
+    {
+        try
+        {
+            Do(command);
+        }
+        catch (TargetInvocationException)
+        {
+        }
+        Assert.True(Requested(dialog), dialog + " was not asked for");
+    }
+
+    long Bullets
+    {
+        get { return (long)Me.table.nextBullet; }
     }
 
     /// An account of the server's sitting down at a table of the room, as another player would.
@@ -81,7 +104,7 @@ public class FishingTests : GameTest
         EnterAsGuest();
         Do("key esc");
         Do("press OnClickFishing");
-        Until(() => The<CoverFlow>() != null);
+        Until(() => The<CoverFlow>() != null && The<CoverFlow>().Items[1].name == "1");
         Do("down 640 360 CoverFlow");
         Do("up");
         Until(() => Table != null && Table.Me != null);
@@ -96,7 +119,11 @@ public class FishingTests : GameTest
     [InlineData(10, 100000, 3, null)]
     public void ARoomAsksForItsCannonLevelAndTheHighRoomForMoney(int energy, long money, int room, string refused)
     {
-        EnterWith(energy, money);
+        EnterWith(player =>
+        {
+            player.energy = energy;
+            player.money = money;
+        });
         Do("press EnterRoom " + room);
         if (refused != null)
         {
@@ -167,7 +194,7 @@ public class FishingTests : GameTest
         Until(() => The<RotaryTable>() != null);
         Assert.Equal(1, Me.bag.Values.Sum());
         Assert.Equal(1, Table.PropButtons.Sum(p => p.Count));
-        Until(() => Gold(0).text == (10000 - (long)Me.table.nextBullet + 100).ToString());
+        Until(() => Gold(0).text == (10000 - Bullets + 100).ToString());
         Assert.Equal(Me.money.ToString(), Gold(0).text);
     }
 
@@ -177,5 +204,75 @@ public class FishingTests : GameTest
         EnterTable();
         SendFish(7);
         Until(() => The<DialogFactory>().DialogStack.Any(d => d != null && d.name == "BossCommingWarning"));
+    }
+
+    [Theory]
+    [InlineData(true)]
+    [InlineData(false)]
+    public void AutoFireKeepsFiringForANobleAndOffersTheNoblePackToOthers(bool noble)
+    {
+        EnterTable(player => player.isAutoFire = noble);
+        if (!noble)
+        {
+            Opens("press OnAutoFireButtonClicked", "NobleGift");
+            return;
+        }
+        Do("press OnAutoFireButtonClicked");
+        Until(() => Bullets >= 3 && Table.AutoFireImage.sprite == Table.StopAutoFireSprite);
+        Do("press OnAutoFireButtonClicked");
+        EngineLoop.RunUntil(() => false, 0.5f);
+        long fired = Bullets;
+        EngineLoop.RunUntil(() => false, 0.5f);
+        Assert.Equal(fired, Bullets);
+    }
+
+    [Fact]
+    public void TheMultipleGoesUpAndDownWithinWhatIsUnlocked()
+    {
+        EnterTable(player => player.energy = 2);
+        Do("press OnClickDecreaseButton");
+        Until(() => Me.table.seats[0].energy == 1 && Table.Me.LevelText.text == "2");
+        Do("press OnClickIncreaseButton");
+        Until(() => Table.Me.LevelText.text == "3");
+        Do("press OnClickIncreaseButton");
+        Assert.True(Table.Me.IsLockingGuaid);
+        Assert.Equal("4", Table.Me.LevelText.text);
+        Do("press OnClickIncreaseButton");
+        Assert.Equal("3", Table.Me.LevelText.text);
+
+        Table.ChangeChairCannon(0, 3);
+        Until(() => Message() == Word.FA_OUT_RANGE_ROOM_RULE);
+        Assert.Equal(2, Me.table.seats[0].energy);
+    }
+
+    [Fact]
+    public void UnlockingTheNextMultipleTakesDiamondsAndPaysItsReward()
+    {
+        EnterTable();
+        Do("press UnLockCannonMulti");
+        Until(() => Table.Me.MaxEnergyCannon == 1);
+        Assert.Equal(1, Me.energy);
+        Assert.Equal(99, Me.jewel);
+        Assert.Equal("10200", Gold(0).text);
+        Assert.Equal("2", Table.Me.LevelText.text);
+
+        Server.Game.RunCommand("set " + Me.uid + " jewel 0");
+        Until(() => Table.Me.Diamond == 0);
+        Do("press UnLockCannonMulti");
+        Assert.Equal("X1", The<UnlockCannonMulti>().NeedDiamonText.text);
+        Opens("press UnlockCannonMulti OnClickUnlockButton", "Shop");
+        Assert.Equal(1, Me.energy);
+    }
+
+    [Fact]
+    public void TheCannonSkinsOfTheVipLevelAreWornTheOthersOpenVip()
+    {
+        EnterTable(player => player.vip_level = 2);
+        Do("press OnClickChangeButton");
+        Do("press EquipmentItem(Clone)#3 OnButtonClick");
+        Until(() => Table.Me.GunRender.sprite.name == "CannonSprtes2");
+        Assert.Equal(2, Me.cannon);
+        Assert.Equal(EquipmentItem.EquipmentStateEnum.OwnUse, The<Equipment>().Items[2].EquipmentState);
+        Opens("press EquipmentItem(Clone)#4 OnButtonClick", "VIP");
     }
 }

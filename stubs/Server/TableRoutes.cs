@@ -221,6 +221,64 @@ namespace StandInServer
                 return GameServer.Ok();
             });
 
+            server.Route("table.tableHandler.onChairChangeCannon", (session, body) =>
+            {
+                Seat seat = SeatOf(state, session.Uid);
+                int type = (int)body["Type"], energy = (int)body["Energy"];
+                if (seat == null)
+                {
+                    return GameServer.Error(11001);
+                }
+                if (energy < 0 || energy > seat.player.energy || type < 0 || type > seat.player.vip_level)
+                {
+                    return GameServer.Error(11009);
+                }
+                seat.energy = energy;
+                seat.player.cannon = type;
+                PushTable(server, seat.player.table, "onChairChangeCannon", new JObject { ["cannonType"] = type, ["energyCannon"] = energy, ["chairId"] = seat.chairId });
+                return GameServer.Ok();
+            });
+
+            server.Route("object.playerHandler.onUnlockEnergy", (session, body) =>
+            {
+                Player player = state.Players[session.Uid];
+                int next = (int)player.energy + 1;
+                if (next >= CannonMultiConfig.Count)
+                {
+                    return GameServer.Error(3006);
+                }
+                long need = (long)CannonMultiConfig[next]["needJew"], reward = (long)CannonMultiConfig[next]["gold"];
+                if (player.jewel < need)
+                {
+                    return GameServer.Error(9004);
+                }
+                player.jewel -= need;
+                player.energy = next;
+                player.money += reward;
+                Seat seat = SeatOf(state, session.Uid);
+                var unlocked = new JObject { ["chairId"] = seat == null ? -1 : seat.chairId, ["energy"] = next, ["money"] = player.money, ["jewel"] = player.jewel, ["reward"] = reward };
+                if (seat != null)
+                {
+                    PushTable(server, player.table, "onUnlockEnergy", unlocked);
+                }
+                return GameServer.Ok();
+            });
+
+            server.Command("set", line =>
+            {
+                string[] words = line.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+                Player player = state.Players[int.Parse(words[0])];
+                long money = player.money, jewel = player.jewel;
+                var field = typeof(Player).GetField(words[1]);
+                field.SetValue(player, Convert.ChangeType(words[2], field.FieldType));
+                Console.WriteLine("{0} {1} = {2}", player.uid, words[1], field.GetValue(player));
+                Seat seat = SeatOf(state, player.uid);
+                if (seat != null)
+                {
+                    PushTable(server, player.table, "onRefreshRole", new JObject { ["chairId"] = seat.chairId, ["role"] = Role(seat), ["modifyMoney"] = player.money - money, ["modifyJewel"] = player.jewel - jewel });
+                }
+            });
+
             server.Command("fish", line =>
             {
                 string[] words = line.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);

@@ -173,7 +173,7 @@ namespace UnityEngine
             return false;
         }
 
-        /// Destroys every object and forgets all scheduled work.
+        /// Destroys every object, forgets all scheduled work and lifts the pointer.
         public static void Reset()
         {
             foreach (Transform root in Scene.roots.ToArray())
@@ -185,6 +185,7 @@ namespace UnityEngine
             _destroys.Clear();
             _pendingScene = null;
             Lifecycle.pendingStart.Clear();
+            Input.SetMouseButton(0, false);
         }
 
         static void RunStarts()
