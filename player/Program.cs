@@ -7,7 +7,8 @@
 //   up                            lift the pointer
 //   key esc|enter                 press a key
 //   wait SECONDS                  let the game run
-//   show                          print the screen: the active objects, their texts and pictures
+//   show                          print the screen: the active objects, their texts and pictures,
+//                                 and where on the screen the things that can be hit are
 //   quit
 using System;
 using System.Collections.Concurrent;
@@ -231,6 +232,11 @@ public static class Program
         if (input != null)
         {
             text.Append(" [").Append(input.text).Append(']');
+        }
+        if (go.GetComponent<Collider2D>() != null)
+        {
+            Vector3 point = Camera.main.WorldToScreenPoint(go.transform.position);
+            text.Append(" @").Append((int)point.x).Append(' ').Append((int)point.y);
         }
         text.AppendLine();
         for (int i = 0; i < go.transform.childCount; i++)

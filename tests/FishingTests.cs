@@ -45,7 +45,7 @@ public class FishingTests : GameTest
     {
         EnterWith(setup ?? (player => { }));
         Do("press QuicklyStart");
-        Until(() => Table != null && Table.Me != null);
+        Until(() => Table != null && Table.Me != null && Global.Instance.BagInfo != null);
     }
 
     /// Whether the dialog factory was last asked for that dialog: it is on top of its stack, or
@@ -91,6 +91,12 @@ public class FishingTests : GameTest
         Fish fish = null;
         Until(() => (fish = FishFactory.Instance.FishPool.Values.FirstOrDefault(f => f.ActionConfig.ClientFishType == type && Mathf.Abs(f.transform.position.x) < 560)) != null);
         return fish;
+    }
+
+    /// The screen point of a place on the sea: the table's camera shows the world in screen pixels.
+    static string At(Vector3 world)
+    {
+        return (world.x + 640) + " " + (world.y + 360);
     }
 
     static Text Gold(int board)
@@ -188,7 +194,7 @@ public class FishingTests : GameTest
         {
             Vector3 ahead = fish.transform.position + (fish.transform.position - last) / Time.deltaTime * 0.6f;
             last = fish.transform.position;
-            Do(fish.IsDying ? "up" : string.Format("down {0} {1} EventListener", ahead.x + 640, ahead.y + 360));
+            Do(fish.IsDying ? "up" : "down " + At(ahead) + " EventListener");
             return The<FlyCoin>() != null;
         });
         Until(() => The<RotaryTable>() != null);
@@ -274,5 +280,69 @@ public class FishingTests : GameTest
         Assert.Equal(2, Me.cannon);
         Assert.Equal(EquipmentItem.EquipmentStateEnum.OwnUse, The<Equipment>().Items[2].EquipmentState);
         Opens("press EquipmentItem(Clone)#4 OnButtonClick", "VIP");
+    }
+
+    [Theory]
+    [InlineData(1, 100, 0, 100)]
+    [InlineData(0, 100, 0, 90)]
+    [InlineData(0, 5, 0, 5)]
+    public void ASkillTakesItsItemElseDiamondsElseOffersTheQuickPay(int items, long jewel, int itemsLeft, long jewelLeft)
+    {
+        EnterTable(player =>
+        {
+            player.bag[2] = items;
+            player.jewel = jewel;
+        });
+        Do("press Frozen OnClicked");
+        if (jewelLeft == jewel && items == 0)
+        {
+            Until(() => Requested("LowDiamonQuickPay"));
+        }
+        else
+        {
+            Until(() => Table.PropButtons[1].IsInProgress);
+        }
+        Assert.Equal(itemsLeft, Me.bag[2]);
+        Assert.Equal(jewelLeft, Me.jewel);
+        Assert.Equal(jewelLeft.ToString(), Table.Me.Diamond.ToString());
+    }
+
+    [Theory]
+    [InlineData("Locking")]
+    [InlineData("Bomb")]
+    [InlineData("GoldFinger")]
+    public void ASkillAimedAtAFrozenFishCatchesIt(string skill)
+    {
+        Server.State.Fishing.Luck = 1000;
+        EnterTable(player =>
+        {
+            player.energy = 3;
+            player.bag[6] = 1;
+        });
+        Fish fish = SendFish(3);
+        Do("press Frozen OnClicked");
+        Until(() => (fish.FishStatus & Fish.FishStatusEnum.Forzen) != 0);
+        Do("press " + skill + " OnClicked");
+        Do("down " + At(fish.transform.position) + " EventListener");
+        Until(() => fish.IsDying);
+        Do("up");
+        Until(() => Gold(0).text == Me.money.ToString());
+        Assert.Empty(Me.table.fishes);
+    }
+
+    [Fact]
+    public void TheLampSummonsAGoldenDragonAndCrazyFiresCrazyBullets()
+    {
+        EnterTable();
+        Do("press Lamp OnClicked");
+        Until(() => The<Lamp>() != null);
+        Until(() => FishFactory.Instance.FishPool.Values.Any(f => f.ActionConfig.ClientFishType == 6));
+        Assert.Equal(80, Me.jewel);
+
+        Do("press Crazy OnClicked");
+        Until(() => Table.Me.IsCrazy);
+        Do("down 640 500 EventListener");
+        Until(() => GameObject.Find("Bullet_10") != null);
+        Do("up");
     }
 }

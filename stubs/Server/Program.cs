@@ -12,7 +12,8 @@ namespace StandInServer
         /// version, 1), --min-version N (the oldest one still allowed, 1), --closed TEXT (the
         /// service is closed for maintenance, with this notice), --login-auth 1 (signing up asks
         /// for a phone and its SMS code), --sms-interval MS (how long a phone waits before it may
-        /// ask for another SMS code, 60000). Each line on standard input is a command
+        /// ask for another SMS code, 60000), --luck N (a hit fish is caught with the chance N / its
+        /// multiple, 1). Each line on standard input is a command
         /// of the game server (GameServer.Command): "drop" closes every game connection, as when
         /// the network goes down.
         public static void Main(string[] args)
@@ -30,6 +31,7 @@ namespace StandInServer
                     case "--closed": server.State.ClosedNotice = args[i + 1]; break;
                     case "--login-auth": server.State.LoginAuth = args[i + 1] == "1"; break;
                     case "--sms-interval": server.State.SmsInterval = int.Parse(args[i + 1]); break;
+                    case "--luck": server.State.Fishing.Luck = double.Parse(args[i + 1]); break;
                     default: throw new ArgumentException("unknown option " + args[i]);
                 }
             }

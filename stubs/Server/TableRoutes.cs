@@ -26,6 +26,12 @@ namespace StandInServer
         public double Luck = 1;
         /// How many tables a room may have.
         public int TablesPerRoom = 20;
+        /// How long (ms) a lock, freeze or crazy skill lasts.
+        public long SkillTime = 10000;
+        /// The gold a bankrupt player is given, how many times, and how many times each has been.
+        public long Relief = 1000;
+        public int ReliefsPerPlayer = 3;
+        public readonly Dictionary<int, int> Reliefs = new Dictionary<int, int>();
         public readonly Random Random = new Random();
     }
 
@@ -35,6 +41,8 @@ namespace StandInServer
         public Player player;
         /// The cannon's multiple level in use (the player's energy is the highest unlocked).
         public int energy;
+        /// Until when the crazy skill doubles the chance of the seat's bullets.
+        public long crazyUntil;
     }
 
     /// A fish on a table, with the field names of the client's S_Fish.
@@ -47,6 +55,7 @@ namespace StandInServer
         public long createTime;
         public long pathDelay;
         public bool isPSR;
+        public bool isSummon;
 
         /// When the fish has swum its whole track.
         [JsonIgnore]
@@ -57,6 +66,7 @@ namespace StandInServer
     {
         public int chairId;
         public long multi;
+        public bool crazy;
     }
 
     public class Table
@@ -70,6 +80,8 @@ namespace StandInServer
         public int nextFish;
         public ulong nextBullet;
         public int waveCount;
+        /// Until when the fish stand frozen.
+        public long unFrozen;
         public Timer waves;
     }
 
@@ -77,6 +89,11 @@ namespace StandInServer
     {
         /// A fish worth this multiple or more drops one of the six skill items.
         const int DropPrice = 20;
+        /// The skills, by their item ids; a bomb catches the fish within its radius, a lamp
+        /// summons a golden dragon that swims after a delay, a gold finger multiplies a fish.
+        const int Locking = 1, Frozen = 2, Lamp = 3, Bomb = 4, Crazy = 5, GoldFinger = 6;
+        const int SummonedFish = 6, SummonDelay = 2000, BombRadius = 150, BombHit = 2;
+        static readonly JArray ItemConfig = Config("ItemTemplate");
         static readonly JArray FishConfig = Config("Fish");
         static readonly JArray TrackConfig = Config("Track");
         static readonly JArray CannonMultiConfig = Config("CannonMulti");
@@ -130,9 +147,11 @@ namespace StandInServer
                 return reply;
             });
 
+            // The bag always holds the six skills, none or more of each.
             server.Route("object.playerHandler.onGetPlayerBag", (session, body) =>
             {
-                var bag = new JArray(state.Players[session.Uid].bag.Select(item => new JObject { ["id"] = item.Key, ["count"] = item.Value }));
+                Player player = state.Players[session.Uid];
+                var bag = new JArray(Enumerable.Range(Locking, GoldFinger).Union(player.bag.Keys).Select(id => new JObject { ["id"] = id, ["count"] = player.bag.ContainsKey(id) ? player.bag[id] : 0 }));
                 session.PushWorld("onGetPlayerBag", new JObject { ["bag"] = bag });
                 return GameServer.Ok();
             });
@@ -158,7 +177,8 @@ namespace StandInServer
                 }
                 seat.player.money -= multi;
                 ulong id = ++table.nextBullet;
-                table.bullets[id] = new TableBullet { chairId = seat.chairId, multi = multi };
+                bool crazy = seat.crazyUntil > PlayerRoutes.Now();
+                table.bullets[id] = new TableBullet { chairId = seat.chairId, multi = multi, crazy = crazy };
                 var bullet = new JObject
                 {
                     ["Id"] = id,
@@ -168,6 +188,7 @@ namespace StandInServer
                     ["energyCannon"] = seat.energy,
                     ["rotation"] = body["Angle"],
                     ["targetId"] = body["targetId"],
+                    ["type"] = crazy ? 1 : 0,
                     ["createTime"] = PlayerRoutes.Now()
                 };
                 PushTable(server, table, "onChairFire", new JObject { ["sendBullet"] = bullet, ["money"] = seat.player.money });
@@ -190,34 +211,130 @@ namespace StandInServer
                 foreach (int fishId in JArray.Parse((string)body["TargetIds"]).Select(t => (int)t))
                 {
                     TableFish fish = table.fishes.Find(f => f.id == fishId);
-                    if (fish == null || fishing.Random.NextDouble() >= fishing.Luck / Price(fish.fishType))
+                    if (fish != null && fishing.Random.NextDouble() < fishing.Luck * (bullet.crazy ? 2 : 1) / Price(fish.fishType))
                     {
-                        continue;
+                        caught.Add(Catch(seat, fish, bullet.multi, 0));
                     }
-                    table.fishes.Remove(fish);
-                    long price = Price(fish.fishType) * bullet.multi;
-                    seat.player.money += price;
-                    var item = new JObject
-                    {
-                        ["id"] = fish.id,
-                        ["chairId"] = seat.chairId,
-                        ["bulletID"] = (ulong)body["BulletId"],
-                        ["fishPrice"] = price,
-                        ["isPSR"] = fish.isPSR
-                    };
-                    if (Price(fish.fishType) >= DropPrice)
-                    {
-                        int drop = 1 + fish.id % 6;
-                        AddItem(seat.player, drop, 1);
-                        item["isdrop"] = true;
-                        item["dropInfo"] = new JObject { ["items"] = new JArray(new JObject { ["id"] = drop, ["count"] = 1 }) };
-                    }
-                    caught.Add(item);
                 }
-                if (caught.Count > 0)
+                foreach (JObject item in caught)
                 {
-                    PushTable(server, table, "onChairCatchFish", new JObject { ["catchFish"] = caught, ["money"] = seat.player.money });
+                    item["bulletID"] = (ulong)body["BulletId"];
                 }
+                PushCatch(server, seat, caught);
+                return GameServer.Ok();
+            });
+
+            server.Route("table.tableHandler.onTableChairUseItem", (session, body) =>
+            {
+                Seat seat = SeatOf(state, session.Uid);
+                int type = (int)body["Type"];
+                if (seat == null)
+                {
+                    return GameServer.Error(11001);
+                }
+                Table table = seat.player.table;
+                TableFish target = table.fishes.Find(f => body["targetId"] != null && f.id == (int)body["targetId"]);
+                if (type == GoldFinger && target == null)
+                {
+                    return GameServer.Error(11005);
+                }
+                if (!UseItem(seat.player, type))
+                {
+                    return GameServer.Error(9004);
+                }
+                long now = PlayerRoutes.Now(), end = now + fishing.SkillTime;
+                var used = new JObject { ["chairId"] = seat.chairId, ["jewel"] = seat.player.jewel };
+                long multi = Multi(seat.energy);
+                switch (type)
+                {
+                    case Locking:
+                        used["LockTime"] = now;
+                        used["endTime"] = end;
+                        PushTable(server, table, "onTableLockFish", used);
+                        break;
+                    case Frozen:
+                        foreach (TableFish fish in table.fishes)
+                        {
+                            fish.pathDelay += end - Math.Max(now, table.unFrozen);
+                            fish.EndTime += end - Math.Max(now, table.unFrozen);
+                        }
+                        table.unFrozen = end;
+                        used["FrozenTime"] = now;
+                        used["endTime"] = end;
+                        PushTable(server, table, "onTableFrozen", used);
+                        break;
+                    case Lamp:
+                        TableFish summoned = NewFish(fishing, table, SummonedFish, now, SummonDelay);
+                        summoned.isSummon = true;
+                        used["SummonTime"] = now;
+                        used["fishType"] = summoned.fishType;
+                        used["fishPathId"] = summoned.pathId;
+                        used["speedMulti"] = summoned.speed;
+                        used["fishCreateTime"] = now;
+                        PushTable(server, table, "onTableChairSummon", used);
+                        PushTable(server, table, "onTableSendFish", new JObject { ["tableId"] = table.id, ["fishes"] = new JArray(JObject.FromObject(summoned)) });
+                        break;
+                    case Bomb:
+                        float x = (float)body["x"], y = (float)body["y"];
+                        var bombed = new JArray(table.fishes.Where(f => Distance(f, x, y, Math.Max(now, table.unFrozen)) < BombRadius).ToList().Select(f => Catch(seat, f, multi, BombHit)));
+                        used["position"] = new JObject { ["x"] = x, ["y"] = y };
+                        used["multi"] = bombed.Sum(f => (long)f["fishPrice"]) / multi;
+                        PushTable(server, table, "onTableChairBomb", used);
+                        PushCatch(server, seat, bombed);
+                        break;
+                    case Crazy:
+                        seat.crazyUntil = end;
+                        used["CrazyTime"] = now;
+                        used["endTime"] = end;
+                        PushTable(server, table, "onTableCrazy", used);
+                        break;
+                    case GoldFinger:
+                        used["targetId"] = target.id;
+                        used["multi"] = FingerMulti(target);
+                        PushTable(server, table, "onTableChairFinger", used);
+                        PushCatch(server, seat, new JArray(Catch(seat, target, multi * FingerMulti(target), 0)));
+                        break;
+                }
+                return GameServer.Ok();
+            });
+
+            server.Route("table.tableHandler.checkMoney", (session, body) =>
+            {
+                Player player = state.Players[session.Uid];
+                var reply = GameServer.Ok();
+                reply["money"] = player.money;
+                reply["brokenSafe"] = player.money == 0 && Reliefs(fishing, player.uid) < fishing.ReliefsPerPlayer;
+                return reply;
+            });
+
+            server.Route("table.tableHandler.onBrokenSafe", (session, body) =>
+            {
+                Seat seat = SeatOf(state, session.Uid);
+                if (seat == null || seat.player.money > 0 || Reliefs(fishing, seat.player.uid) >= fishing.ReliefsPerPlayer)
+                {
+                    return GameServer.Error(9009);
+                }
+                fishing.Reliefs[seat.player.uid] = Reliefs(fishing, seat.player.uid) + 1;
+                seat.player.money += fishing.Relief;
+                PushTable(server, seat.player.table, "onBrokenSafe", new JObject { ["reward"] = fishing.Relief, ["chairId"] = seat.chairId });
+                return GameServer.Ok();
+            });
+
+            // The quick-pay offer when gold (type 1) or diamonds (type 0) run out: the small,
+            // middle or big pack by the VIP level (no VIP, 1-3, 4 and up).
+            server.Route("object.payHandler.onGetBrokenSafePay", (session, body) =>
+            {
+                Player player = state.Players[session.Uid];
+                bool gold = (int)body["type"] == 1;
+                int size = player.vip_level == 0 ? 0 : player.vip_level < 4 ? 1 : 2;
+                int[] pay = { 6, 30, 98 };
+                session.PushWorld("onGetBrokenSafePay", new JObject
+                {
+                    ["tradeId"] = (gold ? new[] { 38, 32, 40 } : new[] { 37, 31, 39 })[size],
+                    ["payAmount"] = pay[size],
+                    ["goodAmount"] = pay[size] * (gold ? 10000 : 10),
+                    ["payType"] = gold ? 1 : 0
+                });
                 return GameServer.Ok();
             });
 
@@ -343,6 +460,7 @@ namespace StandInServer
                 ["scene"] = table.scene,
                 ["serverTime"] = now,
                 ["fishes"] = JArray.FromObject(table.fishes),
+                ["unFrozen"] = table.unFrozen,
                 ["role"] = new JArray(table.seats.Where(s => s != null).Select(Role))
             };
             return reply;
@@ -364,6 +482,84 @@ namespace StandInServer
                 table.waves.Dispose();
                 state.Fishing.Tables.Remove(table);
             }
+        }
+
+        /// The fish is caught by the seat and pays; a fish worth DropPrice or more drops an item.
+        static JObject Catch(Seat seat, TableFish fish, long multi, int hitType)
+        {
+            seat.player.table.fishes.Remove(fish);
+            long price = Price(fish.fishType) * multi;
+            seat.player.money += price;
+            var item = new JObject
+            {
+                ["id"] = fish.id,
+                ["chairId"] = seat.chairId,
+                ["hitType"] = hitType,
+                ["fishPrice"] = price,
+                ["isPSR"] = fish.isPSR
+            };
+            if (Price(fish.fishType) >= DropPrice)
+            {
+                int drop = 1 + fish.id % 6;
+                AddItem(seat.player, drop, 1);
+                item["isdrop"] = true;
+                item["dropInfo"] = new JObject { ["items"] = new JArray(new JObject { ["id"] = drop, ["count"] = 1 }) };
+            }
+            return item;
+        }
+
+        static void PushCatch(GameServer server, Seat seat, JArray caught)
+        {
+            if (caught.Count > 0)
+            {
+                PushTable(server, seat.player.table, "onChairCatchFish", new JObject { ["catchFish"] = caught, ["money"] = seat.player.money });
+            }
+        }
+
+        static int Reliefs(Fishing fishing, int uid)
+        {
+            int given;
+            fishing.Reliefs.TryGetValue(uid, out given);
+            return given;
+        }
+
+        static int FingerMulti(TableFish fish)
+        {
+            return 2 + fish.id % 4;
+        }
+
+        /// A skill takes its item from the bag, else its price in diamonds.
+        static bool UseItem(Player player, int id)
+        {
+            int held;
+            long price = (long)ItemConfig.First(i => (int)i["id"] == id)["jewel"];
+            if (player.bag.TryGetValue(id, out held) && held > 0)
+            {
+                player.bag[id] = held - 1;
+                return true;
+            }
+            if (player.jewel < price)
+            {
+                return false;
+            }
+            player.jewel -= price;
+            return true;
+        }
+
+        /// How far the fish is from a point of the table at that time (off its track: far); while
+        /// the table is frozen, the time is the end of the freeze (the delay of the fish counts it).
+        static double Distance(TableFish fish, float x, float y, long now)
+        {
+            JArray points = (JArray)TrackConfig.First(t => (int)t["ID"] == fish.pathId)["MovePoints"];
+            double along = (now - fish.createTime - fish.pathDelay) / 1000.0 * fish.speed;
+            if (along < 0 || along >= points.Count - 1)
+            {
+                return double.MaxValue;
+            }
+            JToken a = points[(int)along], b = points[(int)along + 1];
+            double t = along - (int)along;
+            double fx = (double)a["x"] + ((double)b["x"] - (double)a["x"]) * t, fy = (double)a["y"] + ((double)b["y"] - (double)a["y"]) * t;
+            return Math.Sqrt((fx - x) * (fx - x) + (fy - y) * (fy - y));
         }
 
         public static void AddItem(Player player, int id, int count)
@@ -415,8 +611,26 @@ namespace StandInServer
             }
         }
 
+        /// A fish of that kind put on the table, on a random track at 1.5-3 track points a second.
+        static TableFish NewFish(Fishing fishing, Table table, int kind, long now, long delay)
+        {
+            JToken track = TrackConfig[fishing.Random.Next(TrackConfig.Count)];
+            var fish = new TableFish
+            {
+                id = ++table.nextFish,
+                fishType = kind,
+                pathId = (int)track["ID"],
+                speed = 1.5f + (float)fishing.Random.NextDouble() * 1.5f,
+                createTime = now,
+                pathDelay = delay
+            };
+            fish.EndTime = now + delay + (long)(((JArray)track["MovePoints"]).Count / fish.speed * 1000);
+            table.fishes.Add(fish);
+            return fish;
+        }
+
         /// Sends fish of the given kinds to the table, or a wave of kinds picked at random (the
-        /// cheaper, the likelier). Each swims a random track at 1.5-3 track points a second.
+        /// cheaper, the likelier), one after another.
         static void SendFish(GameServer server, GameState state, Table table, List<int> kinds)
         {
             Fishing fishing = state.Fishing;
@@ -433,23 +647,7 @@ namespace StandInServer
                     kinds.Add((int)kind["Type"]);
                 }
             }
-            var sent = new List<TableFish>();
-            foreach (int kind in kinds)
-            {
-                JToken track = TrackConfig[fishing.Random.Next(TrackConfig.Count)];
-                var fish = new TableFish
-                {
-                    id = ++table.nextFish,
-                    fishType = kind,
-                    pathId = (int)track["ID"],
-                    speed = 1.5f + (float)fishing.Random.NextDouble() * 1.5f,
-                    createTime = now,
-                    pathDelay = sent.Count * 500
-                };
-                fish.EndTime = now + fish.pathDelay + (long)(((JArray)track["MovePoints"]).Count / fish.speed * 1000);
-                sent.Add(fish);
-            }
-            table.fishes.AddRange(sent);
+            var sent = kinds.Select((kind, i) => NewFish(fishing, table, kind, now, i * 500)).ToList();
             PushTable(server, table, "onTableSendFish", new JObject { ["tableId"] = table.id, ["fishes"] = JArray.FromObject(sent) });
         }
     }

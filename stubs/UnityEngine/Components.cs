@@ -101,6 +101,14 @@ namespace UnityEngine
             Vector3 p = transform.position;
             return new Vector3(p.x + x, p.y + y, position.z + p.z);
         }
+
+        public Vector3 WorldToScreenPoint(Vector3 position)
+        {
+            Vector3 p = transform.position;
+            float x = ((position.x - p.x) / (orthographicSize * aspect) + 1f) / 2f * Screen.width;
+            float y = ((position.y - p.y) / orthographicSize + 1f) / 2f * Screen.height;
+            return new Vector3(x, y, position.z - p.z);
+        }
     }
 
     public class Canvas : Behaviour
