@@ -345,4 +345,59 @@ public class FishingTests : GameTest
         Until(() => GameObject.Find("Bullet_10") != null);
         Do("up");
     }
+
+    [Fact]
+    public void AtZeroGoldTheReliefIsGivenAsOftenAsAllowedAndTheGoldQuickPayOffered()
+    {
+        Server.State.Fishing.ReliefsPerPlayer = 1;
+        EnterTable(player => player.money = 3);
+        Do("down 640 600 EventListener");
+        Until(() => Table.Me.BankWaiting.gameObject.activeSelf && Requested("LowGoldQuickPay"));
+        Do("up");
+        Assert.Equal(0, Me.money);
+        Do("press ApplyBankSafe");
+        Until(() => Gold(0).text == "1000");
+        Assert.False(Table.Me.BankWaiting.gameObject.activeSelf);
+        Do("press ApplyBankSafe");
+        Until(() => Message() == Word.YOU_CAN_NOT_DO_THIS_YET);
+        Do("press MessageBox(Clone) OnOKButtonClicked");
+
+        int asked = DialogFactory.Instance.DialogStack.Count;
+        Server.Game.RunCommand("set " + Me.uid + " money 0");
+        Until(() => DialogFactory.Instance.DialogStack.Count > asked && Requested("LowGoldQuickPay"));
+        Assert.False(Table.Me.BankWaiting.gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void AnotherPlayersCardTakesATableGiftForItsPrice()
+    {
+        int bob = OtherPlayer("bob", 1);
+        EnterTable();
+        Do("press Cannon(Clone)#1 OnClickCannon");
+        Until(() => The<UserInfo>() != null && The<UserInfo>().NameText.text == "bob");
+        Do("press GiftItem(Clone)#1 OnClick");
+        Until(() => Gold(1).text == "9000" && The<Gift>() != null);
+        Assert.Equal(1, Server.State.Players[bob].gifts[1]);
+        Do("press Cannon(Clone)#1 OnClickCannon");
+        Until(() => The<UserInfo>() != null && The<UserInfo>().GreatText.text == "1");
+
+        Do("press GiftItem(Clone)#4 OnClick");
+        Until(() => Message() == Word.NOT_ENOUGH_MONEY);
+        Assert.Equal(9000, Me.money);
+    }
+
+    [Fact]
+    public void TableChatShowsAtTheCannonAndInTheHistoryButNotTooFast()
+    {
+        EnterTable();
+        Do("press OnClickChatButton");
+        Do("type InputText 大家好");
+        Do("press Chat OnSendButtonClicked");
+        Until(() => The<ChatContent>() != null && The<ChatContent>().Message.text == "大家好");
+        Do("press OnClickChatButton");
+        Assert.Equal("大家好", The<ChatItem>().ContentText.text);
+        Do("type InputText again");
+        Do("press Chat OnSendButtonClicked");
+        Until(() => Message() == Word.PleaseTalkLater);
+    }
 }

@@ -38,11 +38,14 @@ namespace StandInServer
         public bool firstPay = true;
         public bool isAutoFire;
         public int miniMask = 15;
-        /// The fishing table the player sits at, and the items the player holds (id: count).
+        /// The fishing table the player sits at, the items the player holds and the gifts the
+        /// player was given (id: count).
         [JsonIgnore]
         public Table table;
         [JsonIgnore]
         public Dictionary<int, int> bag = new Dictionary<int, int>();
+        [JsonIgnore]
+        public Dictionary<int, int> gifts = new Dictionary<int, int>();
     }
 
     public class GameState

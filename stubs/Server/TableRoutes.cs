@@ -32,6 +32,8 @@ namespace StandInServer
         public long Relief = 1000;
         public int ReliefsPerPlayer = 3;
         public readonly Dictionary<int, int> Reliefs = new Dictionary<int, int>();
+        /// How long (ms) a seat waits before it may speak at the table again.
+        public long ChatInterval = 2000;
         public readonly Random Random = new Random();
     }
 
@@ -43,6 +45,8 @@ namespace StandInServer
         public int energy;
         /// Until when the crazy skill doubles the chance of the seat's bullets.
         public long crazyUntil;
+        /// When the seat last spoke at the table.
+        public long lastChat;
     }
 
     /// A fish on a table, with the field names of the client's S_Fish.
@@ -94,6 +98,14 @@ namespace StandInServer
         const int Locking = 1, Frozen = 2, Lamp = 3, Bomb = 4, Crazy = 5, GoldFinger = 6;
         const int SummonedFish = 6, SummonDelay = 2000, BombRadius = 150, BombHit = 2;
         static readonly JArray ItemConfig = Config("ItemTemplate");
+        /// The gifts one player gives another at the table, for gold; the receiver keeps them for
+        /// the pawn shop, and the counts of beers and bombs received show on the player's card.
+        const int Beer = 1, BombGift = 2;
+        static readonly JArray GiftConfig = new JArray(
+            new JObject { ["id"] = Beer, ["name"] = "啤酒", ["price"] = 1000, ["type"] = 0 },
+            new JObject { ["id"] = BombGift, ["name"] = "炸弹", ["price"] = 1000, ["type"] = 0 },
+            new JObject { ["id"] = 3, ["name"] = "鲜花", ["price"] = 5000, ["type"] = 1 },
+            new JObject { ["id"] = 4, ["name"] = "跑车", ["price"] = 100000, ["type"] = 1 });
         static readonly JArray FishConfig = Config("Fish");
         static readonly JArray TrackConfig = Config("Track");
         static readonly JArray CannonMultiConfig = Config("CannonMulti");
@@ -151,7 +163,7 @@ namespace StandInServer
             server.Route("object.playerHandler.onGetPlayerBag", (session, body) =>
             {
                 Player player = state.Players[session.Uid];
-                var bag = new JArray(Enumerable.Range(Locking, GoldFinger).Union(player.bag.Keys).Select(id => new JObject { ["id"] = id, ["count"] = player.bag.ContainsKey(id) ? player.bag[id] : 0 }));
+                var bag = new JArray(Enumerable.Range(Locking, GoldFinger).Union(player.bag.Keys).Select(id => new JObject { ["id"] = id, ["count"] = Held(player.bag, id) }));
                 session.PushWorld("onGetPlayerBag", new JObject { ["bag"] = bag });
                 return GameServer.Ok();
             });
@@ -298,23 +310,98 @@ namespace StandInServer
                 return GameServer.Ok();
             });
 
+            server.Route("table.tableHandler.onTableMsgChat", (session, body) =>
+            {
+                Seat seat = SeatOf(state, session.Uid);
+                long now = PlayerRoutes.Now();
+                if (seat == null)
+                {
+                    return GameServer.Error(11001);
+                }
+                if (now - seat.lastChat < fishing.ChatInterval)
+                {
+                    return GameServer.Error(9008);
+                }
+                seat.lastChat = now;
+                PushTable(server, seat.player.table, "onTableMsgChat", new JObject { ["chairId"] = seat.chairId, ["massage"] = body["Massage"] });
+                return GameServer.Ok();
+            });
+
+            server.Route("table.tableHandler.onGetRoleInfo", (session, body) =>
+            {
+                Seat seat = SeatOf(state, session.Uid);
+                Seat other = seat == null ? null : seat.player.table.seats[(int)body["chairId"]];
+                if (other == null)
+                {
+                    return GameServer.Error(11006);
+                }
+                Player p = other.player;
+                var reply = GameServer.Ok();
+                reply["chairId"] = other.chairId;
+                reply["playerInfo"] = new JObject
+                {
+                    ["uid"] = p.uid,
+                    ["nickname"] = p.nickname,
+                    ["level"] = p.level,
+                    ["avatar"] = p.avatar,
+                    ["vip_level"] = p.vip_level,
+                    ["cannon"] = p.cannon,
+                    ["energy"] = p.energy,
+                    ["beerCount"] = Held(p.gifts, Beer),
+                    ["bombCount"] = Held(p.gifts, BombGift)
+                };
+                reply["giftConfig"] = GiftConfig;
+                return reply;
+            });
+
+            server.Route("table.tableHandler.onGiftToPlayer", (session, body) =>
+            {
+                Seat seat = SeatOf(state, session.Uid);
+                Seat other = seat == null ? null : seat.player.table.seats[(int)body["chairId"]];
+                JToken gift = GiftConfig.FirstOrDefault(g => (int)g["id"] == (int)body["giftId"]);
+                int count = (int)body["count"];
+                if (other == null || other == seat || gift == null || count < 1)
+                {
+                    return GameServer.Error(11006);
+                }
+                long price = (long)gift["price"] * count;
+                if (seat.player.money < price)
+                {
+                    return GameServer.Error(9004);
+                }
+                seat.player.money -= price;
+                other.player.gifts[(int)gift["id"]] = Held(other.player.gifts, (int)gift["id"]) + count;
+                PushTable(server, seat.player.table, "onGiftToPlayer", new JObject
+                {
+                    ["chairId"] = seat.chairId,
+                    ["toChairId"] = other.chairId,
+                    ["giftId"] = gift["id"],
+                    ["count"] = count,
+                    ["giverMoney"] = seat.player.money,
+                    ["giverJewel"] = seat.player.jewel,
+                    ["targetMoney"] = other.player.money,
+                    ["targetJewel"] = other.player.jewel
+                });
+                return GameServer.Ok();
+            });
+
             server.Route("table.tableHandler.checkMoney", (session, body) =>
             {
                 Player player = state.Players[session.Uid];
                 var reply = GameServer.Ok();
                 reply["money"] = player.money;
-                reply["brokenSafe"] = player.money == 0 && Reliefs(fishing, player.uid) < fishing.ReliefsPerPlayer;
+                reply["brokenSafe"] = player.money == 0 && Held(fishing.Reliefs, player.uid) < fishing.ReliefsPerPlayer;
                 return reply;
             });
 
             server.Route("table.tableHandler.onBrokenSafe", (session, body) =>
             {
                 Seat seat = SeatOf(state, session.Uid);
-                if (seat == null || seat.player.money > 0 || Reliefs(fishing, seat.player.uid) >= fishing.ReliefsPerPlayer)
+                if (seat == null || seat.player.money > 0 || Held(fishing.Reliefs, seat.player.uid) >= fishing.ReliefsPerPlayer)
                 {
                     return GameServer.Error(9009);
                 }
-                fishing.Reliefs[seat.player.uid] = Reliefs(fishing, seat.player.uid) + 1;
+                fishing.Reliefs[seat.player.uid] = Held(fishing.Reliefs, seat.player.uid) + 1;
                 seat.player.money += fishing.Relief;
                 PushTable(server, seat.player.table, "onBrokenSafe", new JObject { ["reward"] = fishing.Relief, ["chairId"] = seat.chairId });
                 return GameServer.Ok();
@@ -516,11 +603,12 @@ namespace StandInServer
             }
         }
 
-        static int Reliefs(Fishing fishing, int uid)
+        /// How many of that the counts hold (none when not counted).
+        static int Held(Dictionary<int, int> counts, int id)
         {
-            int given;
-            fishing.Reliefs.TryGetValue(uid, out given);
-            return given;
+            int held;
+            counts.TryGetValue(id, out held);
+            return held;
         }
 
         static int FingerMulti(TableFish fish)
@@ -531,11 +619,10 @@ namespace StandInServer
         /// A skill takes its item from the bag, else its price in diamonds.
         static bool UseItem(Player player, int id)
         {
-            int held;
             long price = (long)ItemConfig.First(i => (int)i["id"] == id)["jewel"];
-            if (player.bag.TryGetValue(id, out held) && held > 0)
+            if (Held(player.bag, id) > 0)
             {
-                player.bag[id] = held - 1;
+                player.bag[id]--;
                 return true;
             }
             if (player.jewel < price)
@@ -564,9 +651,7 @@ namespace StandInServer
 
         public static void AddItem(Player player, int id, int count)
         {
-            int held;
-            player.bag.TryGetValue(id, out held);
-            player.bag[id] = held + count;
+            player.bag[id] = Held(player.bag, id) + count;
         }
 
         static Seat SeatOf(GameState state, int uid)
