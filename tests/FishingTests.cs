@@ -188,15 +188,8 @@ public class FishingTests : GameTest
     {
         Server.State.Fishing.Luck = 1000;
         EnterTable();
-        Fish fish = SendFish(6);
-        Vector3 last = fish.transform.position;
-        Until(() =>
-        {
-            Vector3 ahead = fish.transform.position + (fish.transform.position - last) / Time.deltaTime * 0.6f;
-            last = fish.transform.position;
-            Do(fish.IsDying ? "up" : "down " + At(ahead) + " EventListener");
-            return The<FlyCoin>() != null;
-        });
+        Shoot(SendFish(6));
+        Until(() => The<FlyCoin>() != null);
         Until(() => The<RotaryTable>() != null);
         Assert.Equal(1, Me.bag.Values.Sum());
         Assert.Equal(1, Table.PropButtons.Sum(p => p.Count));
@@ -399,5 +392,72 @@ public class FishingTests : GameTest
         Do("type InputText again");
         Do("press Chat OnSendButtonClicked");
         Until(() => Message() == Word.PleaseTalkLater);
+    }
+
+    /// Holds the pointer on the sea ahead of the fish until it is caught.
+    void Shoot(Fish fish)
+    {
+        Vector3 last = fish.transform.position;
+        Until(() =>
+        {
+            Vector3 ahead = fish.transform.position + (fish.transform.position - last) / Time.deltaTime * 0.6f;
+            last = fish.transform.position;
+            Do(fish.IsDying ? "up" : "down " + At(ahead) + " EventListener");
+            return fish.IsDying;
+        });
+        Do("up");
+    }
+
+    [Fact]
+    public void TheGoldenPoolDrawerShowsWhatCatchesPutBy()
+    {
+        Server.State.Fishing.Luck = 1000;
+        EnterTable();
+        Shoot(SendFish(4));
+        Until(() => Table.LuckyDrawer.IsOpen && Table.LuckyDrawer.CountText.text == "1/5");
+        Assert.Equal("2", Table.LuckyDrawer.PoolText.text);
+        Do("press OnClickTicketsDrawer");
+        Assert.False(Table.LuckyDrawer.IsOpen);
+        Do("press OnClickTicketsDrawer");
+        Until(() => Table.LuckyDrawer.IsOpen);
+    }
+
+    [Fact]
+    public void ALuckyDrawPaysARewardOfThePoolsTierThenAsksForMoreCatches()
+    {
+        EnterTable();
+        Server.State.Fishing.Pools[Me.uid] = new GoldenPool { pool = 1500, count = 5 };
+        long money = Me.money, jewel = Me.jewel;
+        Do("press ShowLuckyDraw");
+        Until(() => The<LuckyDraw>() != null && The<LuckyDraw>().EnoughProgressText.text == "1500/5000");
+        Do("press ShowBounsFishDetail");
+        Until(() => The<LuckyDrawAnimation>() != null);
+        Assert.Equal(0, Server.State.Fishing.Pools[Me.uid].count);
+        Assert.True(Me.money > money || Me.jewel > jewel || Me.bag.Values.Sum() > 0);
+        Do("press LuckyDrawAnimation(Clone) OnGoButtonClicked");
+        Do("press LuckyDrawAnimation(Clone) OnGoButtonClicked");
+        Until(() => Gold(0).text == Me.money.ToString() && Table.Me.Diamond == Me.jewel);
+
+        Do("press ShowLuckyDraw");
+        Until(() => The<LuckyDraw>() != null && The<LuckyDraw>().NotEnoughProgressText.text == "0/5");
+        Do("press ShowBounsFishDetail");
+        Until(() => Requested("Low"));
+    }
+
+    [Theory]
+    [InlineData(0, 10000, "Low")]
+    [InlineData(3, 10000, "Middle")]
+    [InlineData(8, 100000, "Heigh")]
+    public void TheSpeciesInstructionsAreTheRooms(int energy, long money, string dialog)
+    {
+        EnterTable(player =>
+        {
+            player.energy = energy;
+            player.money = money;
+        });
+        Do("press ShowSpeciesInstructions");
+        Assert.True(Requested(dialog));
+        Do("press " + dialog + " Close");
+        Assert.Empty(DialogFactory.Instance.DialogStack);
     }
 }

@@ -32,9 +32,18 @@ namespace StandInServer
         public long Relief = 1000;
         public int ReliefsPerPlayer = 3;
         public readonly Dictionary<int, int> Reliefs = new Dictionary<int, int>();
+        public readonly Dictionary<int, GoldenPool> Pools = new Dictionary<int, GoldenPool>();
         /// How long (ms) a seat waits before it may speak at the table again.
         public long ChatInterval = 2000;
         public readonly Random Random = new Random();
+    }
+
+    /// What a player's catches put by for the lucky draw: a tenth of their pay, and how many
+    /// fish worth a drop were caught.
+    public class GoldenPool
+    {
+        public long pool;
+        public int count;
     }
 
     public class Seat
@@ -97,6 +106,7 @@ namespace StandInServer
         /// summons a golden dragon that swims after a delay, a gold finger multiplies a fish.
         const int Locking = 1, Frozen = 2, Lamp = 3, Bomb = 4, Crazy = 5, GoldFinger = 6;
         const int SummonedFish = 6, SummonDelay = 2000, BombRadius = 150, BombHit = 2;
+        const int LuckDrawCount = 5;
         static readonly JArray ItemConfig = Config("ItemTemplate");
         /// The gifts one player gives another at the table, for gold; the receiver keeps them for
         /// the pawn shop, and the counts of beers and bombs received show on the player's card.
@@ -225,14 +235,14 @@ namespace StandInServer
                     TableFish fish = table.fishes.Find(f => f.id == fishId);
                     if (fish != null && fishing.Random.NextDouble() < fishing.Luck * (bullet.crazy ? 2 : 1) / Price(fish.fishType))
                     {
-                        caught.Add(Catch(seat, fish, bullet.multi, 0));
+                        caught.Add(Catch(fishing, seat, fish, bullet.multi, 0));
                     }
                 }
                 foreach (JObject item in caught)
                 {
                     item["bulletID"] = (ulong)body["BulletId"];
                 }
-                PushCatch(server, seat, caught);
+                PushCatch(server, fishing, seat, caught);
                 return GameServer.Ok();
             });
 
@@ -288,11 +298,11 @@ namespace StandInServer
                         break;
                     case Bomb:
                         float x = (float)body["x"], y = (float)body["y"];
-                        var bombed = new JArray(table.fishes.Where(f => Distance(f, x, y, Math.Max(now, table.unFrozen)) < BombRadius).ToList().Select(f => Catch(seat, f, multi, BombHit)));
+                        var bombed = new JArray(table.fishes.Where(f => Distance(f, x, y, Math.Max(now, table.unFrozen)) < BombRadius).ToList().Select(f => Catch(fishing, seat, f, multi, BombHit)));
                         used["position"] = new JObject { ["x"] = x, ["y"] = y };
                         used["multi"] = bombed.Sum(f => (long)f["fishPrice"]) / multi;
                         PushTable(server, table, "onTableChairBomb", used);
-                        PushCatch(server, seat, bombed);
+                        PushCatch(server, fishing, seat, bombed);
                         break;
                     case Crazy:
                         seat.crazyUntil = end;
@@ -304,7 +314,7 @@ namespace StandInServer
                         used["targetId"] = target.id;
                         used["multi"] = FingerMulti(target);
                         PushTable(server, table, "onTableChairFinger", used);
-                        PushCatch(server, seat, new JArray(Catch(seat, target, multi * FingerMulti(target), 0)));
+                        PushCatch(server, fishing, seat, new JArray(Catch(fishing, seat, target, multi * FingerMulti(target), 0)));
                         break;
                 }
                 return GameServer.Ok();
@@ -382,6 +392,56 @@ namespace StandInServer
                     ["targetMoney"] = other.player.money,
                     ["targetJewel"] = other.player.jewel
                 });
+                return GameServer.Ok();
+            });
+
+            server.Route("table.tableHandler.onGetGoldenInfo", (session, body) =>
+            {
+                GoldenPool golden = Golden(fishing, session.Uid);
+                session.PushWorld("onGetGoldenInfo", new JObject { ["pool"] = golden.pool, ["count"] = golden.count });
+                return GameServer.Ok();
+            });
+
+            server.Route("table.tableHandler.onGetLuckDraw", (session, body) =>
+            {
+                GoldenPool golden = Golden(fishing, session.Uid);
+                session.PushWorld("onGetLuckDraw", new JObject { ["pool"] = golden.pool, ["count"] = golden.count, ["list"] = LuckDrawTiers() });
+                return GameServer.Ok();
+            });
+
+            // A draw of the tier the pool has reached pays one of its rewards at random and empties the pool.
+            server.Route("table.tableHandler.onUseLuckDraw", (session, body) =>
+            {
+                Seat seat = SeatOf(state, session.Uid);
+                GoldenPool golden = Golden(fishing, session.Uid);
+                JArray tiers = LuckDrawTiers();
+                int tier = (int)body["Type"] - 1;
+                if (seat == null || tier < 0 || tier >= tiers.Count || golden.count < LuckDrawCount || golden.pool < (long)tiers[tier]["minGold"])
+                {
+                    return GameServer.Error(9009);
+                }
+                int index = fishing.Random.Next(((JArray)tiers[tier]["rewardInfo"]).Count);
+                JToken reward = tiers[tier]["rewardInfo"][index];
+                Player player = seat.player;
+                if ((int)reward["type"] == 1)
+                {
+                    AddItem(player, (int)reward["id"], (int)reward["count"]);
+                }
+                else if ((int)reward["id"] == 1)
+                {
+                    player.money += (long)reward["count"];
+                }
+                else
+                {
+                    player.jewel += (long)reward["count"];
+                }
+                golden.pool = 0;
+                golden.count = 0;
+                var drawn = new JObject { ["uid"] = player.uid, ["index"] = index, ["money"] = player.money, ["jewel"] = player.jewel };
+                foreach (Seat each in player.table.seats.Where(s => s != null && server.SessionOf(s.player.uid) != null))
+                {
+                    server.SessionOf(each.player.uid).PushWorld("onUseLuckDraw", (JObject)drawn.DeepClone());
+                }
                 return GameServer.Ok();
             });
 
@@ -571,12 +631,15 @@ namespace StandInServer
             }
         }
 
-        /// The fish is caught by the seat and pays; a fish worth DropPrice or more drops an item.
-        static JObject Catch(Seat seat, TableFish fish, long multi, int hitType)
+        /// The fish is caught by the seat and pays; a tenth of the pay goes to the player's golden
+        /// pool, and a fish worth DropPrice or more drops an item and counts for the lucky draw.
+        static JObject Catch(Fishing fishing, Seat seat, TableFish fish, long multi, int hitType)
         {
             seat.player.table.fishes.Remove(fish);
             long price = Price(fish.fishType) * multi;
             seat.player.money += price;
+            GoldenPool golden = Golden(fishing, seat.player.uid);
+            golden.pool += price / 10;
             var item = new JObject
             {
                 ["id"] = fish.id,
@@ -589,18 +652,38 @@ namespace StandInServer
             {
                 int drop = 1 + fish.id % 6;
                 AddItem(seat.player, drop, 1);
+                golden.count++;
                 item["isdrop"] = true;
                 item["dropInfo"] = new JObject { ["items"] = new JArray(new JObject { ["id"] = drop, ["count"] = 1 }) };
             }
             return item;
         }
 
-        static void PushCatch(GameServer server, Seat seat, JArray caught)
+        /// The catches go to the table; a catch that counts for the lucky draw shows the catcher
+        /// the golden pool.
+        static void PushCatch(GameServer server, Fishing fishing, Seat seat, JArray caught)
         {
-            if (caught.Count > 0)
+            if (caught.Count == 0)
             {
-                PushTable(server, seat.player.table, "onChairCatchFish", new JObject { ["catchFish"] = caught, ["money"] = seat.player.money });
+                return;
             }
+            PushTable(server, seat.player.table, "onChairCatchFish", new JObject { ["catchFish"] = caught, ["money"] = seat.player.money });
+            Session session = server.SessionOf(seat.player.uid);
+            if (session != null && caught.Any(c => (bool?)c["isdrop"] == true))
+            {
+                GoldenPool golden = Golden(fishing, seat.player.uid);
+                session.Push("onTableChat", new JObject { ["command"] = "onUpdatePool", ["pool"] = golden.pool, ["count"] = golden.count });
+            }
+        }
+
+        static GoldenPool Golden(Fishing fishing, int uid)
+        {
+            GoldenPool golden;
+            if (!fishing.Pools.TryGetValue(uid, out golden))
+            {
+                golden = fishing.Pools[uid] = new GoldenPool();
+            }
+            return golden;
         }
 
         /// How many of that the counts hold (none when not counted).
@@ -609,6 +692,27 @@ namespace StandInServer
             int held;
             counts.TryGetValue(id, out held);
             return held;
+        }
+
+        /// The lucky draw's tiers, by how much gold the pool holds; a draw needs LuckDrawCount
+        /// catches worth a drop. Each tier offers gold, diamonds and skills (lock, freeze, bomb).
+        static JArray LuckDrawTiers()
+        {
+            long[] minGold = { 0, 1000, 5000, 20000, 50000, 100000 };
+            int[] scale = { 1, 5, 20, 50, 100, 200 };
+            return new JArray(minGold.Select((min, t) => new JObject
+            {
+                ["minGold"] = min,
+                ["maxGold"] = t + 1 < minGold.Length ? minGold[t + 1] - 1 : long.MaxValue,
+                ["minCount"] = LuckDrawCount,
+                ["rewardInfo"] = new JArray(
+                    new JObject { ["type"] = 0, ["id"] = 1, ["count"] = 500 * scale[t] },
+                    new JObject { ["type"] = 0, ["id"] = 1, ["count"] = 1000 * scale[t] },
+                    new JObject { ["type"] = 0, ["id"] = 0, ["count"] = 5 * scale[t] },
+                    new JObject { ["type"] = 1, ["id"] = Locking, ["count"] = scale[t] },
+                    new JObject { ["type"] = 1, ["id"] = Frozen, ["count"] = scale[t] },
+                    new JObject { ["type"] = 1, ["id"] = Bomb, ["count"] = scale[t] })
+            }));
         }
 
         static int FingerMulti(TableFish fish)
