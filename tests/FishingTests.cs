@@ -460,4 +460,37 @@ public class FishingTests : GameTest
         Do("press " + dialog + " Close");
         Assert.Empty(DialogFactory.Instance.DialogStack);
     }
+
+    [Fact]
+    public void AFullEnergyBarGivesAWhileOfExtraPayAndShowsItsSum()
+    {
+        Server.State.Fishing.Luck = 1000;
+        Server.State.Fishing.EnergyTotal = 10;
+        Server.State.Fishing.BuffTime = 4000;
+        EnterTable();
+        Do("press EnergyBarControl OnClick");
+        Until(() => Message() == Word.YOU_CAN_NOT_DO_THIS_YET);
+        Do("press MessageBox(Clone) OnOKButtonClicked");
+
+        Shoot(SendFish(3));
+        Until(() => Table.EnergyBarControl.CurrentState == EnergyBar.EnergyBarStateEnum.Enable);
+        Do("press EnergyBarControl OnClick");
+        Until(() => Table.EnergyBarControl.CurrentState == EnergyBar.EnergyBarStateEnum.Release);
+        Shoot(SendFish(1));
+        Until(() => Requested("EnergyBarBalance"));
+        Assert.Matches("^[1-9][0-9]*(金币|钻石)$", VisualTreeHelper.FindChild<Text>(DialogFactory.Instance.DialogStack.Peek()).text);
+    }
+
+    [Fact]
+    public void AFullLevelOfHitsRewardsDiamondsAndAFreeze()
+    {
+        Server.State.Fishing.Luck = 1000;
+        EnterTable(player => player.curr_exp = 99);
+        Shoot(SendFish(1));
+        Until(() => The<LevelUpReward>() != null);
+        Assert.Equal(string.Format(Word.LevelUpReward, 2), The<LevelUpReward>().TitleText.text);
+        Do("press LevelUpReward OnGetButtonClicked");
+        Until(() => Table.Me.Diamond == 102 && Table.PropButtons[1].Count == 1);
+        Assert.Equal(2, Me.level);
+    }
 }

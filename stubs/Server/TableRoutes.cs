@@ -33,6 +33,9 @@ namespace StandInServer
         public int ReliefsPerPlayer = 3;
         public readonly Dictionary<int, int> Reliefs = new Dictionary<int, int>();
         public readonly Dictionary<int, GoldenPool> Pools = new Dictionary<int, GoldenPool>();
+        /// How full the energy bar is when full, and how long (ms) its reward lasts.
+        public int EnergyTotal = 200;
+        public int BuffTime = 10000;
         /// How long (ms) a seat waits before it may speak at the table again.
         public long ChatInterval = 2000;
         public readonly Random Random = new Random();
@@ -56,6 +59,12 @@ namespace StandInServer
         public long crazyUntil;
         /// When the seat last spoke at the table.
         public long lastChat;
+        /// The energy bar: catches fill it; full, it offers a reward of the given type (0 gold,
+        /// 1 diamonds) that, claimed, pays extra on every catch until buffUntil.
+        public int hitExp;
+        public bool suddenReady;
+        public int buffType;
+        public long buffUntil;
     }
 
     /// A fish on a table, with the field names of the client's S_Fish.
@@ -211,6 +220,7 @@ namespace StandInServer
                     ["rotation"] = body["Angle"],
                     ["targetId"] = body["targetId"],
                     ["type"] = crazy ? 1 : 0,
+                    ["hitRewardType"] = seat.buffUntil > PlayerRoutes.Now() ? seat.buffType + 1 : 0,
                     ["createTime"] = PlayerRoutes.Now()
                 };
                 PushTable(server, table, "onChairFire", new JObject { ["sendBullet"] = bullet, ["money"] = seat.player.money });
@@ -229,6 +239,7 @@ namespace StandInServer
                 }
                 Table table = seat.player.table;
                 table.bullets.Remove((ulong)body["BulletId"]);
+                GainExp(server, seat, bullet.multi);
                 var caught = new JArray();
                 foreach (int fishId in JArray.Parse((string)body["TargetIds"]).Select(t => (int)t))
                 {
@@ -445,6 +456,20 @@ namespace StandInServer
                 return GameServer.Ok();
             });
 
+            server.Route("table.tableHandler.onCheckSuddenReward", (session, body) =>
+            {
+                Seat seat = SeatOf(state, session.Uid);
+                if (seat == null || !seat.suddenReady)
+                {
+                    return GameServer.Error(9009);
+                }
+                seat.suddenReady = false;
+                seat.hitExp = 0;
+                seat.buffUntil = PlayerRoutes.Now() + fishing.BuffTime;
+                PushTable(server, seat.player.table, "onCheckSuddenReward", Sudden(fishing, seat));
+                return GameServer.Ok();
+            });
+
             server.Route("table.tableHandler.checkMoney", (session, body) =>
             {
                 Player player = state.Players[session.Uid];
@@ -640,14 +665,27 @@ namespace StandInServer
             seat.player.money += price;
             GoldenPool golden = Golden(fishing, seat.player.uid);
             golden.pool += price / 10;
+            if (!seat.suddenReady)
+            {
+                seat.hitExp = Math.Min(fishing.EnergyTotal, seat.hitExp + Price(fish.fishType));
+            }
             var item = new JObject
             {
                 ["id"] = fish.id,
                 ["chairId"] = seat.chairId,
                 ["hitType"] = hitType,
                 ["fishPrice"] = price,
-                ["isPSR"] = fish.isPSR
+                ["isPSR"] = fish.isPSR,
+                ["hitExp"] = seat.hitExp,
+                ["hitExpTotal"] = fishing.EnergyTotal
             };
+            if (seat.buffUntil > PlayerRoutes.Now())
+            {
+                long reward = seat.buffType == 0 ? price : 1;
+                seat.player.money += seat.buffType == 0 ? reward : 0;
+                seat.player.jewel += seat.buffType == 0 ? 0 : reward;
+                item["hitReward"] = reward;
+            }
             if (Price(fish.fishType) >= DropPrice)
             {
                 int drop = 1 + fish.id % 6;
@@ -659,8 +697,8 @@ namespace StandInServer
             return item;
         }
 
-        /// The catches go to the table; a catch that counts for the lucky draw shows the catcher
-        /// the golden pool.
+        /// The catches go to the table; a full energy bar offers its reward, and a catch that counts
+        /// for the lucky draw shows the catcher the golden pool.
         static void PushCatch(GameServer server, Fishing fishing, Seat seat, JArray caught)
         {
             if (caught.Count == 0)
@@ -668,12 +706,42 @@ namespace StandInServer
                 return;
             }
             PushTable(server, seat.player.table, "onChairCatchFish", new JObject { ["catchFish"] = caught, ["money"] = seat.player.money });
+            if (seat.hitExp >= fishing.EnergyTotal && !seat.suddenReady)
+            {
+                seat.suddenReady = true;
+                seat.buffType = fishing.Random.Next(2);
+                PushTable(server, seat.player.table, "onRandomSuddenReward", Sudden(fishing, seat));
+            }
             Session session = server.SessionOf(seat.player.uid);
             if (session != null && caught.Any(c => (bool?)c["isdrop"] == true))
             {
                 GoldenPool golden = Golden(fishing, seat.player.uid);
                 session.Push("onTableChat", new JObject { ["command"] = "onUpdatePool", ["pool"] = golden.pool, ["count"] = golden.count });
             }
+        }
+
+        /// Each hit gives the player the cannon's multiple in experience; a full level moves up
+        /// a level (each needs 100 more than the last) and rewards diamonds and a freeze.
+        static void GainExp(GameServer server, Seat seat, long exp)
+        {
+            Player player = seat.player;
+            player.curr_exp += (int)exp;
+            if (player.curr_exp < player.next_exp)
+            {
+                return;
+            }
+            player.curr_exp -= player.next_exp;
+            player.level++;
+            player.next_exp = player.level * 100;
+            player.jewel += player.level;
+            AddItem(player, Frozen, 1);
+            var reward = new JObject { ["items"] = new JArray(new JObject { ["id"] = Frozen, ["count"] = 1 }), ["jewel"] = player.level };
+            PushTable(server, player.table, "onChairLevelUp", new JObject { ["cid"] = seat.chairId, ["level"] = player.level, ["reward"] = reward });
+        }
+
+        static JObject Sudden(Fishing fishing, Seat seat)
+        {
+            return new JObject { ["chairId"] = seat.chairId, ["uid"] = seat.player.uid, ["rewardTime"] = fishing.BuffTime, ["rewardType"] = seat.buffType };
         }
 
         static GoldenPool Golden(Fishing fishing, int uid)
