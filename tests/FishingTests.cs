@@ -493,4 +493,30 @@ public class FishingTests : GameTest
         Until(() => Table.Me.Diamond == 102 && Table.PropButtons[1].Count == 1);
         Assert.Equal(2, Me.level);
     }
+
+    [Theory]
+    [InlineData("OnReChangeButtonClicked", "Shop")]
+    [InlineData("OnPreferentialRechargeButtonClicked", "PreferentialRecharge")]
+    [InlineData("OnSettingButtonClicked", "Setting")]
+    public void TheTableOpensTheShopTheDiscountRechargeAndTheSettings(string button, string dialog)
+    {
+        EnterTable();
+        Opens("press GameControler " + button, dialog);
+    }
+
+    [Fact]
+    public void LeavingTheTableShowsWhatItLeftOnTheMainPage()
+    {
+        EnterTable();
+        Do("down 640 500 EventListener");
+        Until(() => Bullets >= 3);
+        Do("up");
+        Until(() => Gold(0).text == Me.money.ToString());
+        Do("key esc");
+        Until(() => Message() == Word.QueryQuite);
+        Do("press MessageBox(Clone) OnOKButtonClicked");
+        Until(() => The<MainPageControler>() != null && The<MainPageControler>().GoldText.text == Me.money.ToString());
+        Assert.Null(Me.table);
+        Assert.Empty(Server.State.Fishing.Tables);
+    }
 }
