@@ -519,4 +519,49 @@ public class FishingTests : GameTest
         Assert.Null(Me.table);
         Assert.Empty(Server.State.Fishing.Tables);
     }
+
+    [Fact]
+    public void UnlockingPastTheBeginnersLimitMovesThePlayerToTheMiddleRoom()
+    {
+        EnterWith(player => player.energy = 5);
+        Do("press EnterRoom 1");
+        Until(() => Table != null && Table.Me != null);
+        for (int energy = 6; energy <= 10; energy++)
+        {
+            Do("press UnLockCannonMulti");
+            Until(() => Table.Me.MaxEnergyCannon == energy);
+        }
+        Until(() => Message() == Word.KickFreshMan);
+        Do("press MessageBox(Clone) OnOKButtonClicked");
+        Until(() => Me.table != null && Me.table.roomType == 2 && Table != null && Table.Me != null);
+    }
+
+    [Fact]
+    public void ASlowServerIsWaitedForWithAWarningAndALostOneSendsThePlayerBack()
+    {
+        float checkTime = ConfigManager.GameConfig.BulletCheckTime;
+        ConfigManager.GameConfig.BulletCheckTime = 0.3f;
+        try
+        {
+            EnterTable();
+            Server.Game.Lag = 1500;
+            Do("down 640 500 EventListener");
+            EngineLoop.Step();
+            Do("up");
+            string waiting = string.Format(Word.NetWorkWarningText, 1);
+            Until(() => The<MessageText>() != null && The<MessageText>().ContentText.text == waiting);
+            Until(() => The<MessageText>() == null);
+            Assert.Equal(0, BulletFactory.Instance.ClientBulletCount);
+            Server.Game.Lag = 0;
+
+            Server.Game.DropAll();
+            Until(() => Message() == Word.DisConnectWithServer);
+            Do("press MessageBox(Clone) OnOKButtonClicked");
+            Until(() => The<MainPageControler>() != null);
+        }
+        finally
+        {
+            ConfigManager.GameConfig.BulletCheckTime = checkTime;
+        }
+    }
 }

@@ -114,6 +114,9 @@ namespace StandInServer
         /// Called (under the state's lock) when an entered player's connection ends.
         public event Action<Session> Closed;
 
+        /// How long (ms) each answer waits, as over a weak network.
+        public int Lag;
+
         public GameServer(GameState state)
         {
             _state = state;
@@ -121,6 +124,11 @@ namespace StandInServer
             {
                 DropAll();
                 Console.WriteLine("dropped every game connection");
+            });
+            Command("lag", ms =>
+            {
+                Lag = int.Parse(ms);
+                Console.WriteLine("answers wait {0} ms", Lag);
             });
             PlayerRoutes.Register(this, state);
             TableRoutes.Register(this, state);
@@ -245,6 +253,7 @@ namespace StandInServer
                     int id = (int?)message["id"] ?? 0;
                     string route = (string)message["route"];
                     JObject body = message["body"] as JObject ?? new JObject();
+                    Thread.Sleep(Lag);
                     session.Answer(id, () => Handle(session, route, body));
                 }
             }

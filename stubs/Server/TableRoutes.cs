@@ -89,6 +89,7 @@ namespace StandInServer
         public int chairId;
         public long multi;
         public bool crazy;
+        public string clientId;
     }
 
     public class Table
@@ -209,7 +210,7 @@ namespace StandInServer
                 seat.player.money -= multi;
                 ulong id = ++table.nextBullet;
                 bool crazy = seat.crazyUntil > PlayerRoutes.Now();
-                table.bullets[id] = new TableBullet { chairId = seat.chairId, multi = multi, crazy = crazy };
+                table.bullets[id] = new TableBullet { chairId = seat.chairId, multi = multi, crazy = crazy, clientId = (string)body["bulletId"] };
                 var bullet = new JObject
                 {
                     ["Id"] = id,
@@ -468,6 +469,16 @@ namespace StandInServer
                 seat.buffUntil = PlayerRoutes.Now() + fishing.BuffTime;
                 PushTable(server, seat.player.table, "onCheckSuddenReward", Sudden(fishing, seat));
                 return GameServer.Ok();
+            });
+
+            // A bullet the client fired and still waits for: known while it flies, else 11005.
+            server.Route("table.tableHandler.checkBullet", (session, body) =>
+            {
+                Seat seat = SeatOf(state, session.Uid);
+                bool flying = seat != null && seat.player.table.bullets.Values.Any(b => b.clientId == (string)body["clientId"]);
+                var reply = flying ? GameServer.Ok() : GameServer.Error(11005);
+                reply["clientId"] = body["clientId"];
+                return reply;
             });
 
             server.Route("table.tableHandler.checkMoney", (session, body) =>
