@@ -564,4 +564,85 @@ public class FishingTests : GameTest
             ConfigManager.GameConfig.BulletCheckTime = checkTime;
         }
     }
+
+    [Fact]
+    public void CatchingAPsrFishOpensTheFingerGuessForAWhile()
+    {
+        Server.State.Fishing.Luck = 1000;
+        EnterTable();
+        Do("press OnFingerGuessButtonClicked");
+        Until(() => Message() == Word.FINGER_GUESS_YOU_CAN_NOT_DO_THIS_YET);
+        Do("press MessageBox(Clone) OnOKButtonClicked");
+
+        Server.Game.RunCommand("fish 3 psr");
+        Fish fish = null;
+        Until(() => (fish = FishFactory.Instance.FishPool.Values.FirstOrDefault(f => Mathf.Abs(f.transform.position.x) < 560)) != null);
+        Shoot(fish);
+        Until(() => Table.FingerGuessButton.activeSelf && Table.FingerGuessButton.GetComponent<FingerGuessEntrance>().Tips.text.Length > 0);
+        Do("press OnFingerGuessButtonClicked");
+        Until(() => The<FingerGuess>() != null);
+        Assert.Equal("10+0", The<FingerGuess>().GoldPoolText.text);
+        Assert.False(Table.FingerGuessButton.activeSelf);
+    }
+
+    [Fact]
+    public void FingerGuessRoundsAreJudgedAndTheBoxIsCashedOut()
+    {
+        EnterTable();
+        Server.State.Fishing.Boxes[Me.uid] = new PsrBox { gold = 100, next = 100, until = PlayerRoutes.Now() + 60000 };
+        Do("press OnFingerGuessButtonClicked");
+        Until(() => The<FingerGuess>() != null);
+        FingerGuess game = The<FingerGuess>();
+        for (int round = 0; !game.CenterBalanceButton.activeSelf; round++)
+        {
+            if (round > 0)
+            {
+                EngineLoop.RunUntil(() => false, 0.6f);
+                Do("press FingerGuess(Clone) OnGoOnButtonClicked");
+                EngineLoop.RunUntil(() => false, 0.6f);
+            }
+            Do("press FingerGuess(Clone) OnActionButtonClicked 1");
+            Until(() => game.LeftBalanceButton.activeSelf || game.CenterBalanceButton.activeSelf);
+            int drawn = game.SystemLoopAnimation.CurrentSelected;
+            GameObject shown = drawn == 1 ? game.DrawAnimation : drawn == 2 ? game.WinAnimation : game.LoseAnimation;
+            Assert.True(shown.activeSelf);
+        }
+        long total = 100 + Server.State.Fishing.Boxes[Me.uid].award;
+        long money = Me.money;
+        EngineLoop.RunUntil(() => false, 0.6f);
+        Do("press FingerGuess(Clone) OnBalanceButtonClicked");
+        Until(() => Requested("FingerGuessBalanceAnimation"));
+        Assert.Equal(total.ToString(), VisualTreeHelper.FindChild<Text>(DialogFactory.Instance.DialogStack.Peek()).text);
+        Assert.Equal(money + total, Me.money);
+        Assert.Equal(Me.money.ToString(), Gold(0).text);
+    }
+
+    [Theory]
+    [InlineData("friend")]
+    [InlineData("private")]
+    [InlineData("away")]
+    public void AFriendsTableOrAPrivateRoomIsEnteredAsTheHallOrFriendsListWouldAsk(string where)
+    {
+        int bob = OtherPlayer("bob", 2);
+        if (where == "away")
+        {
+            lock (Server.State.Lock)
+            {
+                TableRoutes.Leave(Server.Game, Server.State, bob);
+            }
+        }
+        EnterWith(player => { });
+        Global.Instance.Context = where == "private" ? new GameContext { RoomType = 0 } : new GameContext { TrackUID = bob };
+        SceneControler.Go2GameLoading();
+        if (where == "away")
+        {
+            Until(() => Message() == Word.FA_USER_NOT_EXIST);
+            Do("press MessageBox(Clone) OnOKButtonClicked");
+            Until(() => The<MainPageControler>() != null);
+            return;
+        }
+        Until(() => Table != null && Table.Me != null);
+        Assert.Equal(where == "friend", Me.table == Server.State.Players[bob].table);
+        Assert.Equal(where == "friend" ? 2 : 0, Me.table.roomType);
+    }
 }

@@ -36,6 +36,11 @@ namespace StandInServer
         /// How full the energy bar is when full, and how long (ms) its reward lasts.
         public int EnergyTotal = 200;
         public int BuffTime = 10000;
+        /// A fish of a wave is a PSR fish with this chance; catching one opens a finger-guess box
+        /// for PsrTime (ms).
+        public double PsrChance = 0.05;
+        public long PsrTime = 90000;
+        public readonly Dictionary<int, PsrBox> Boxes = new Dictionary<int, PsrBox>();
         /// How long (ms) a seat waits before it may speak at the table again.
         public long ChatInterval = 2000;
         public readonly Random Random = new Random();
@@ -47,6 +52,17 @@ namespace StandInServer
     {
         public long pool;
         public int count;
+    }
+
+    /// A finger-guess game won by catching a PSR fish: its gold (the catch's pay again), the
+    /// awards won by guessing, the next award, the rounds played, and until when it may be played.
+    public class PsrBox
+    {
+        public long gold;
+        public long award;
+        public long next;
+        public int rounds;
+        public long until;
     }
 
     public class Seat
@@ -117,6 +133,7 @@ namespace StandInServer
         const int Locking = 1, Frozen = 2, Lamp = 3, Bomb = 4, Crazy = 5, GoldFinger = 6;
         const int SummonedFish = 6, SummonDelay = 2000, BombRadius = 150, BombHit = 2;
         const int LuckDrawCount = 5;
+        const int PsrRounds = 2;
         static readonly JArray ItemConfig = Config("ItemTemplate");
         /// The gifts one player gives another at the table, for gold; the receiver keeps them for
         /// the pawn shop, and the counts of beers and bombs received show on the player's card.
@@ -481,6 +498,70 @@ namespace StandInServer
                 return reply;
             });
 
+            server.Route("table.tableHandler.onGetPSRBoxInfo", (session, body) =>
+            {
+                Seat seat = SeatOf(state, session.Uid);
+                PsrBox box = Box(fishing, session.Uid);
+                if (seat == null || box == null)
+                {
+                    return GameServer.Error(9009);
+                }
+                PushTable(server, seat.player.table, "onGetPSRBoxInfo", new JObject
+                {
+                    ["psrGold"] = box.gold,
+                    ["psrAward"] = box.award,
+                    ["waitTimer"] = box.until - PlayerRoutes.Now(),
+                    ["psrCounter"] = box.rounds,
+                    ["nextAward"] = box.next
+                });
+                return GameServer.Ok();
+            });
+
+            // A round of rock (1), scissors (2), paper (3): the server draws its hand; a win adds
+            // the next award (which then doubles), a loss loses the awards won and ends the game.
+            server.Route("table.tableHandler.onCheckPSRBoxResult", (session, body) =>
+            {
+                Seat seat = SeatOf(state, session.Uid);
+                PsrBox box = Box(fishing, session.Uid);
+                int hand = (int)body["type"], drawn = 1 + fishing.Random.Next(3);
+                if (seat == null || box == null || box.rounds >= PsrRounds)
+                {
+                    return GameServer.Error(9009);
+                }
+                if (hand < 1 || hand > 3)
+                {
+                    return GameServer.Error(3006);
+                }
+                int status = new[] { 0, 1, -1 }[(hand - drawn + 3) % 3];
+                box.rounds = status == 1 ? PsrRounds : box.rounds + 1;
+                box.award = status == 1 ? 0 : status == -1 ? box.award + box.next : box.award;
+                box.next = status == -1 ? box.next * 2 : box.next;
+                PushTable(server, seat.player.table, "onCheckPSRBoxResult", new JObject
+                {
+                    ["PSRResult"] = drawn,
+                    ["winLostStatus"] = status,
+                    ["psrCounter"] = box.rounds,
+                    ["nextAward"] = box.next,
+                    ["psrAward"] = box.award
+                });
+                return GameServer.Ok();
+            });
+
+            // Cashing out pays the box's gold and the awards won.
+            server.Route("table.tableHandler.onCheckPSRBoxFinished", (session, body) =>
+            {
+                Seat seat = SeatOf(state, session.Uid);
+                PsrBox box = Box(fishing, session.Uid);
+                if (seat == null || box == null)
+                {
+                    return GameServer.Error(9009);
+                }
+                fishing.Boxes.Remove(session.Uid);
+                seat.player.money += box.gold + box.award;
+                PushTable(server, seat.player.table, "onCheckPSRBoxFinished", new JObject { ["uid"] = session.Uid, ["AwardTotal"] = box.gold + box.award, ["money"] = seat.player.money });
+                return GameServer.Ok();
+            });
+
             server.Route("table.tableHandler.checkMoney", (session, body) =>
             {
                 Player player = state.Players[session.Uid];
@@ -584,7 +665,7 @@ namespace StandInServer
                 string[] words = line.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
                 foreach (Table table in fishing.Tables)
                 {
-                    SendFish(server, state, table, words.Select(int.Parse).ToList());
+                    SendFish(server, state, table, words.Where(w => w != "psr").Select(int.Parse).ToList(), words.Contains("psr"));
                 }
             });
         }
@@ -619,7 +700,7 @@ namespace StandInServer
                         }
                         else
                         {
-                            SendFish(server, state, waving, null);
+                            SendFish(server, state, waving, null, null);
                         }
                     }
                 }, null, state.Fishing.WaveInterval, state.Fishing.WaveInterval);
@@ -697,6 +778,10 @@ namespace StandInServer
                 seat.player.jewel += seat.buffType == 0 ? 0 : reward;
                 item["hitReward"] = reward;
             }
+            if (fish.isPSR)
+            {
+                fishing.Boxes[seat.player.uid] = new PsrBox { gold = price, next = price, until = PlayerRoutes.Now() + fishing.PsrTime };
+            }
             if (Price(fish.fishType) >= DropPrice)
             {
                 int drop = 1 + fish.id % 6;
@@ -753,6 +838,13 @@ namespace StandInServer
         static JObject Sudden(Fishing fishing, Seat seat)
         {
             return new JObject { ["chairId"] = seat.chairId, ["uid"] = seat.player.uid, ["rewardTime"] = fishing.BuffTime, ["rewardType"] = seat.buffType };
+        }
+
+        /// The player's finger-guess box while it is open.
+        static PsrBox Box(Fishing fishing, int uid)
+        {
+            PsrBox box;
+            return fishing.Boxes.TryGetValue(uid, out box) && box.until > PlayerRoutes.Now() ? box : null;
         }
 
         static GoldenPool Golden(Fishing fishing, int uid)
@@ -898,8 +990,8 @@ namespace StandInServer
         }
 
         /// Sends fish of the given kinds to the table, or a wave of kinds picked at random (the
-        /// cheaper, the likelier), one after another.
-        static void SendFish(GameServer server, GameState state, Table table, List<int> kinds)
+        /// cheaper, the likelier), one after another; PSR fish or not, or by PsrChance.
+        static void SendFish(GameServer server, GameState state, Table table, List<int> kinds, bool? psr)
         {
             Fishing fishing = state.Fishing;
             long now = PlayerRoutes.Now();
@@ -916,6 +1008,10 @@ namespace StandInServer
                 }
             }
             var sent = kinds.Select((kind, i) => NewFish(fishing, table, kind, now, i * 500)).ToList();
+            foreach (TableFish fish in sent)
+            {
+                fish.isPSR = psr ?? fishing.Random.NextDouble() < fishing.PsrChance;
+            }
             PushTable(server, table, "onTableSendFish", new JObject { ["tableId"] = table.id, ["fishes"] = JArray.FromObject(sent) });
         }
     }
