@@ -1,8 +1,10 @@
 // Stand-in for the game server's fishing tables: rooms of tables with four seats, fish waves on
 // a timer (kinds from Fish.json, tracks from Track.json), firing (the cannon's multiple comes off
-// the money) and hits. Rules it cannot know are kept simple: a fish hit by a bullet is caught
-// with the chance Luck / its multiple and pays its multiple times the bullet's cannon multiple;
-// a fish of multiple 20 or more drops a skill item.
+// the money), hits, the cannon, skills, bankruptcy relief, chat, gifts, the golden pool and the
+// lucky draw, the energy bar, levels and the finger guess. Rules it cannot know are kept simple
+// and told where they are kept: a fish hit by a bullet is caught with the chance Luck / its
+// multiple and pays its multiple times the bullet's cannon multiple; a fish of multiple 20 or
+// more drops a skill item.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -32,6 +34,7 @@ namespace StandInServer
         public long Relief = 1000;
         public int ReliefsPerPlayer = 3;
         public readonly Dictionary<int, int> Reliefs = new Dictionary<int, int>();
+        /// What each player's catches put by for the lucky draw.
         public readonly Dictionary<int, GoldenPool> Pools = new Dictionary<int, GoldenPool>();
         /// How full the energy bar is when full, and how long (ms) its reward lasts.
         public int EnergyTotal = 200;
@@ -156,7 +159,7 @@ namespace StandInServer
             }
         }
 
-        public static long Multi(int energy)
+        static long Multi(int energy)
         {
             return (long)CannonMultiConfig[Math.Max(0, Math.Min(energy, CannonMultiConfig.Count - 1))]["cannonMulti"];
         }
@@ -506,14 +509,7 @@ namespace StandInServer
                 {
                     return GameServer.Error(9009);
                 }
-                PushTable(server, seat.player.table, "onGetPSRBoxInfo", new JObject
-                {
-                    ["psrGold"] = box.gold,
-                    ["psrAward"] = box.award,
-                    ["waitTimer"] = box.until - PlayerRoutes.Now(),
-                    ["psrCounter"] = box.rounds,
-                    ["nextAward"] = box.next
-                });
+                PushTable(server, seat.player.table, "onGetPSRBoxInfo", BoxInfo(box));
                 return GameServer.Ok();
             });
 
@@ -536,14 +532,10 @@ namespace StandInServer
                 box.rounds = status == 1 ? PsrRounds : box.rounds + 1;
                 box.award = status == 1 ? 0 : status == -1 ? box.award + box.next : box.award;
                 box.next = status == -1 ? box.next * 2 : box.next;
-                PushTable(server, seat.player.table, "onCheckPSRBoxResult", new JObject
-                {
-                    ["PSRResult"] = drawn,
-                    ["winLostStatus"] = status,
-                    ["psrCounter"] = box.rounds,
-                    ["nextAward"] = box.next,
-                    ["psrAward"] = box.award
-                });
+                JObject result = BoxInfo(box);
+                result["PSRResult"] = drawn;
+                result["winLostStatus"] = status;
+                PushTable(server, seat.player.table, "onCheckPSRBoxResult", result);
                 return GameServer.Ok();
             });
 
@@ -847,6 +839,18 @@ namespace StandInServer
             return fishing.Boxes.TryGetValue(uid, out box) && box.until > PlayerRoutes.Now() ? box : null;
         }
 
+        static JObject BoxInfo(PsrBox box)
+        {
+            return new JObject
+            {
+                ["psrGold"] = box.gold,
+                ["psrAward"] = box.award,
+                ["waitTimer"] = box.until - PlayerRoutes.Now(),
+                ["psrCounter"] = box.rounds,
+                ["nextAward"] = box.next
+            };
+        }
+
         static GoldenPool Golden(Fishing fishing, int uid)
         {
             GoldenPool golden;
@@ -924,7 +928,7 @@ namespace StandInServer
             return Math.Sqrt((fx - x) * (fx - x) + (fy - y) * (fy - y));
         }
 
-        public static void AddItem(Player player, int id, int count)
+        static void AddItem(Player player, int id, int count)
         {
             player.bag[id] = Held(player.bag, id) + count;
         }
