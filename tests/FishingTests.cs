@@ -85,12 +85,45 @@ public class FishingTests : GameTest
         }
     }
 
-    Fish SendFish(int type)
+    /// Sends fish (the server's "fish" command) and waits for one in the cannon's reach.
+    Fish SendFish(string fish)
     {
-        Server.Game.RunCommand("fish " + type);
-        Fish fish = null;
-        Until(() => (fish = FishFactory.Instance.FishPool.Values.FirstOrDefault(f => f.ActionConfig.ClientFishType == type && Mathf.Abs(f.transform.position.x) < 560)) != null);
-        return fish;
+        Server.Game.RunCommand("fish " + fish);
+        int type = int.Parse(fish.Split(' ')[0]);
+        Fish sent = null;
+        Until(() => (sent = FishFactory.Instance.FishPool.Values.FirstOrDefault(f => f.ActionConfig.ClientFishType == type && Mathf.Abs(f.transform.position.x) < 560 && f.transform.position.y > -250 && f.transform.position.y < 330)) != null);
+        return sent;
+    }
+
+    /// Holds the pointer on the sea where the fish will be when a bullet gets there, until it is
+    /// caught (true) or swims away.
+    bool Shoot(Fish fish)
+    {
+        Vector3 last = fish.transform.position;
+        EngineLoop.RunUntil(() =>
+        {
+            float flight = Vector3.Distance(Table.Me.transform.position, fish.transform.position) / ConfigManager.GameConfig.BulletSpeed;
+            Vector3 ahead = fish.transform.position + (fish.transform.position - last) / Time.deltaTime * flight;
+            last = fish.transform.position;
+            Do("down " + At(ahead) + " EventListener");
+            return fish.IsDying || FishFactory.Instance.GetFish(fish.FishID) != fish;
+        }, 15);
+        Do("up");
+        return fish.IsDying;
+    }
+
+    /// Sends fish and shoots them until one is caught.
+    Fish Catch(string fish)
+    {
+        for (int tries = 0; tries < 3; tries++)
+        {
+            Fish sent = SendFish(fish);
+            if (Shoot(sent))
+            {
+                return sent;
+            }
+        }
+        throw new Xunit.Sdk.XunitException("no " + fish + " fish was caught");
     }
 
     /// The screen point of a place on the sea: the table's camera shows the world in screen pixels.
@@ -188,7 +221,7 @@ public class FishingTests : GameTest
     {
         Server.State.Fishing.Luck = 1000;
         EnterTable();
-        Shoot(SendFish(6));
+        Catch("6");
         Until(() => The<FlyCoin>() != null);
         Until(() => The<RotaryTable>() != null);
         Assert.Equal(1, Me.bag.Values.Sum());
@@ -201,7 +234,7 @@ public class FishingTests : GameTest
     public void ABossComingIsWarned()
     {
         EnterTable();
-        SendFish(7);
+        Server.Game.RunCommand("fish 7");
         Until(() => The<DialogFactory>().DialogStack.Any(d => d != null && d.name == "BossCommingWarning"));
     }
 
@@ -312,7 +345,7 @@ public class FishingTests : GameTest
             player.energy = 3;
             player.bag[6] = 1;
         });
-        Fish fish = SendFish(3);
+        Fish fish = SendFish("3");
         Do("press Frozen OnClicked");
         Until(() => (fish.FishStatus & Fish.FishStatusEnum.Forzen) != 0);
         Do("press " + skill + " OnClicked");
@@ -394,26 +427,12 @@ public class FishingTests : GameTest
         Until(() => Message() == Word.PleaseTalkLater);
     }
 
-    /// Holds the pointer on the sea ahead of the fish until it is caught.
-    void Shoot(Fish fish)
-    {
-        Vector3 last = fish.transform.position;
-        Until(() =>
-        {
-            Vector3 ahead = fish.transform.position + (fish.transform.position - last) / Time.deltaTime * 0.6f;
-            last = fish.transform.position;
-            Do(fish.IsDying ? "up" : "down " + At(ahead) + " EventListener");
-            return fish.IsDying;
-        });
-        Do("up");
-    }
-
     [Fact]
     public void TheGoldenPoolDrawerShowsWhatCatchesPutBy()
     {
         Server.State.Fishing.Luck = 1000;
         EnterTable();
-        Shoot(SendFish(4));
+        Catch("4");
         Until(() => Table.LuckyDrawer.IsOpen && Table.LuckyDrawer.CountText.text == "1/5");
         Assert.Equal("2", Table.LuckyDrawer.PoolText.text);
         Do("press OnClickTicketsDrawer");
@@ -466,17 +485,19 @@ public class FishingTests : GameTest
     {
         Server.State.Fishing.Luck = 1000;
         Server.State.Fishing.EnergyTotal = 10;
-        Server.State.Fishing.BuffTime = 4000;
+        Server.State.Fishing.BuffTime = 3000;
         EnterTable();
         Do("press EnergyBarControl OnClick");
         Until(() => Message() == Word.YOU_CAN_NOT_DO_THIS_YET);
         Do("press MessageBox(Clone) OnOKButtonClicked");
 
-        Shoot(SendFish(3));
+        Catch("3");
         Until(() => Table.EnergyBarControl.CurrentState == EnergyBar.EnergyBarStateEnum.Enable);
         Do("press EnergyBarControl OnClick");
         Until(() => Table.EnergyBarControl.CurrentState == EnergyBar.EnergyBarStateEnum.Release);
-        Shoot(SendFish(1));
+        Fish fish = SendFish("1");
+        Do("press Frozen OnClicked");
+        Assert.True(Shoot(fish));
         Until(() => Requested("EnergyBarBalance"));
         Assert.Matches("^[1-9][0-9]*(金币|钻石)$", VisualTreeHelper.FindChild<Text>(DialogFactory.Instance.DialogStack.Peek()).text);
     }
@@ -486,7 +507,7 @@ public class FishingTests : GameTest
     {
         Server.State.Fishing.Luck = 1000;
         EnterTable(player => player.curr_exp = 99);
-        Shoot(SendFish(1));
+        Catch("1");
         Until(() => The<LevelUpReward>() != null);
         Assert.Equal(string.Format(Word.LevelUpReward, 2), The<LevelUpReward>().TitleText.text);
         Do("press LevelUpReward OnGetButtonClicked");
@@ -574,10 +595,7 @@ public class FishingTests : GameTest
         Until(() => Message() == Word.FINGER_GUESS_YOU_CAN_NOT_DO_THIS_YET);
         Do("press MessageBox(Clone) OnOKButtonClicked");
 
-        Server.Game.RunCommand("fish 3 psr");
-        Fish fish = null;
-        Until(() => (fish = FishFactory.Instance.FishPool.Values.FirstOrDefault(f => Mathf.Abs(f.transform.position.x) < 560)) != null);
-        Shoot(fish);
+        Catch("3 psr");
         Until(() => Table.FingerGuessButton.activeSelf && Table.FingerGuessButton.GetComponent<FingerGuessEntrance>().Tips.text.Length > 0);
         Do("press OnFingerGuessButtonClicked");
         Until(() => The<FingerGuess>() != null);
