@@ -576,6 +576,7 @@ public class FishingTests : GameTest
             Server.Game.Lag = 0;
 
             Server.Game.DropAll();
+            Assert.Empty(Server.State.Fishing.Tables);
             Until(() => Message() == Word.DisConnectWithServer);
             Do("press MessageBox(Clone) OnOKButtonClicked");
             Until(() => The<MainPageControler>() != null);

@@ -218,6 +218,10 @@ namespace StandInServer
                 foreach (Session session in new List<Session>(_sessions.Values))
                 {
                     session.Close();
+                    if (Closed != null)
+                    {
+                        Closed(session);
+                    }
                 }
                 _sessions.Clear();
             }

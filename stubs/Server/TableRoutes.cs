@@ -203,7 +203,7 @@ namespace StandInServer
             server.Route("object.playerHandler.onGetPlayerBag", (session, body) =>
             {
                 Player player = state.Players[session.Uid];
-                var bag = new JArray(Enumerable.Range(Locking, GoldFinger).Union(player.bag.Keys).Select(id => new JObject { ["id"] = id, ["count"] = Held(player.bag, id) }));
+                var bag = new JArray(Enumerable.Range(Locking, GoldFinger - Locking + 1).Union(player.bag.Keys).Select(id => new JObject { ["id"] = id, ["count"] = Held(player.bag, id) }));
                 session.PushWorld("onGetPlayerBag", new JObject { ["bag"] = bag });
                 return GameServer.Ok();
             });
