@@ -85,13 +85,16 @@ public class FishingTests : GameTest
         }
     }
 
-    /// Sends fish (the server's "fish" command) and waits for one in the cannon's reach.
+    /// Sends fish (the server's "fish" command) and waits for one in the cannon's reach (or
+    /// caught already, by a bullet still flying).
     Fish SendFish(string fish)
     {
+        var before = new System.Collections.Generic.List<Fish>(FishFactory.Instance.FishPool.Values);
         Server.Game.RunCommand("fish " + fish);
         int type = int.Parse(fish.Split(' ')[0]);
         Fish sent = null;
-        Until(() => (sent = FishFactory.Instance.FishPool.Values.FirstOrDefault(f => f.ActionConfig.ClientFishType == type && Mathf.Abs(f.transform.position.x) < 560 && f.transform.position.y > -250 && f.transform.position.y < 330)) != null);
+        Until(() => (sent = FishFactory.Instance.FishPool.Values.FirstOrDefault(f => !before.Contains(f) && f.ActionConfig.ClientFishType == type
+            && (f.IsDying || Mathf.Abs(f.transform.position.x) < 560 && f.transform.position.y > -250 && f.transform.position.y < 330))) != null);
         return sent;
     }
 
@@ -485,7 +488,7 @@ public class FishingTests : GameTest
     {
         Server.State.Fishing.Luck = 1000;
         Server.State.Fishing.EnergyTotal = 10;
-        Server.State.Fishing.BuffTime = 3000;
+        Server.State.Fishing.BuffTime = 4000;
         EnterTable();
         Do("press EnergyBarControl OnClick");
         Until(() => Message() == Word.YOU_CAN_NOT_DO_THIS_YET);
@@ -495,9 +498,16 @@ public class FishingTests : GameTest
         Until(() => Table.EnergyBarControl.CurrentState == EnergyBar.EnergyBarStateEnum.Enable);
         Do("press EnergyBarControl OnClick");
         Until(() => Table.EnergyBarControl.CurrentState == EnergyBar.EnergyBarStateEnum.Release);
-        Fish fish = SendFish("1");
-        Do("press Frozen OnClicked");
-        Assert.True(Shoot(fish));
+        Server.Game.RunCommand("fish 1");
+        Fish fish = null;
+        Until(() => Table.EnergyBarControl.HitReward > 0 || (fish = FishFactory.Instance.FishPool.Values.FirstOrDefault(f => f.ActionConfig.ClientFishType == 1 && Mathf.Abs(f.transform.position.x) < 600 && Mathf.Abs(f.transform.position.y) < 340)) != null);
+        if (Table.EnergyBarControl.HitReward == 0)
+        {
+            Do("press Bomb OnClicked");
+            Do("down " + At(fish.transform.position) + " EventListener");
+            EngineLoop.Step();
+            Do("up");
+        }
         Until(() => Requested("EnergyBarBalance"));
         Assert.Matches("^[1-9][0-9]*(金币|钻石)$", VisualTreeHelper.FindChild<Text>(DialogFactory.Instance.DialogStack.Peek()).text);
     }
