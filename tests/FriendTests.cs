@@ -48,11 +48,17 @@ public class FriendTests : GameTest
     }
 
     /// Enters with bob as a friend, and picks an action of the friend menu on him.
-    Other OnFriend(string action, bool online = true, string table = null)
+    Other OnFriend(string action, bool online = true, bool atTable = false)
     {
         EnterAsGuest();
         var bob = new Other(Server, "bob", online);
-        Server.State.Players[bob.Uid].table = table;
+        if (atTable)
+        {
+            lock (Server.State.Lock)
+            {
+                TableRoutes.Enter(Server.Game, Server.State, bob.Uid, 1, null);
+            }
+        }
         Relate(Me, bob.Uid, 1);
         OpenFriends(1);
         Do("press FriendItem(Clone) OnAddButtonClick");
@@ -239,20 +245,21 @@ public class FriendTests : GameTest
     }
 
     [Theory]
-    [InlineData(true, "table-1", null)]
-    [InlineData(true, null, Word.TRACK_FA_HAVE_NO_TC_ID_IN_SESSION)]
-    [InlineData(false, "table-1", Word.TRACK_PLAYER_NOT_LOGIN)]
-    public void FollowAFriendIntoTheirTable(bool online, string table, string message)
+    [InlineData(true, true, null)]
+    [InlineData(true, false, Word.TRACK_FA_HAVE_NO_TC_ID_IN_SESSION)]
+    [InlineData(false, true, Word.TRACK_PLAYER_NOT_LOGIN)]
+    public void FollowAFriendIntoTheirTable(bool online, bool atTable, string message)
     {
-        Other bob = OnFriend("Track", online, table);
+        Other bob = OnFriend("Track", online, atTable);
         if (message != null)
         {
             Until(() => Message() == message);
             return;
         }
         Until(() => Application.loadedLevelName == "GameLoading");
-        Assert.Equal(SceneControler.PageEnum.GameLoading, SceneControler.CurrentPage);
         Assert.Equal(bob.Uid, ((GameContext)Global.Instance.Context).TrackUID);
+        Until(() => Server.State.Players[Me].table != null);
+        Assert.Same(Server.State.Players[bob.Uid].table, Server.State.Players[Me].table);
     }
 
     [Fact]

@@ -29,10 +29,12 @@ namespace StandInServer
 
     public static class BagRoutes
     {
-        const int CanBuy = 1, CanSell = 2, CanGive = 4, GiftOffset = 214, Ticket = 16, LuckyStone = 15, ForgingMinEnergy = 10;
+        /// A gift's item id is its gift id and this.
+        public const int GiftOffset = 214;
+        const int CanBuy = 1, CanSell = 2, CanGive = 4, Ticket = 16, LuckyStone = 15, ForgingMinEnergy = 10;
 
-        static readonly Dictionary<int, Item> Items = Config<List<Item>>("ItemTemplate").ToDictionary(i => i.id);
-        static readonly List<JObject> CannonMulti = Config<List<JObject>>("CannonMulti");
+        static readonly Dictionary<int, Item> Items = GameState.Config("ItemTemplate").ToObject<List<Item>>().ToDictionary(i => i.id);
+        static readonly List<JObject> CannonMulti = GameState.Config("CannonMulti").ToObject<List<JObject>>();
         static readonly int[] Materials = { 11, 12, 13, 14 };
 
         /// What tickets exchange for, with the field names of the client's S_ExchangeConfigItem
@@ -42,11 +44,6 @@ namespace StandInServer
             { id: 2, name: '金币', type: 0, Id: 1, count: 10000, need: 10 },
             { id: 3, name: '钻石', type: 0, Id: 0, count: 10, need: 20 },
             { id: 4, name: '幸运石', type: 1, Id: 15, count: 1, need: 30 } ]");
-
-        static T Config<T>(string name)
-        {
-            return JsonConvert.DeserializeObject<T>(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "Config", name + ".json")));
-        }
 
         public static void Register(GameServer server, GameState state)
         {

@@ -1,7 +1,7 @@
 // Stand-in game server routes of the casino hub: the mini-games with the VIP level and the money a
 // player needs to enter each (a plain table of the stand-in's own, which the games' routes ask too;
-// the lottery's VIP level is the version check's miniVip), and the operators' command
-// that changes a player's data. A game whose bit is off in the player's miniMask is closed.
+// the lottery's VIP level is the version check's miniVip). A game whose bit is off in the
+// player's miniMask is closed.
 using System;
 using System.Linq;
 using Newtonsoft.Json.Linq;
@@ -71,20 +71,6 @@ namespace StandInServer
                 var reply = GameServer.Ok();
                 reply["id"] = game.id;
                 return reply;
-            });
-
-            server.Command("set", line =>
-            {
-                string[] words = line.Split(' ');
-                Player player;
-                var field = typeof(Player).GetField(words.Length == 3 ? words[1] : "");
-                if (field == null || !state.Players.TryGetValue(int.Parse(words[0]), out player))
-                {
-                    Console.WriteLine("set UID FIELD VALUE: a field of a player");
-                    return;
-                }
-                field.SetValue(player, Convert.ChangeType(words[2], field.FieldType));
-                Console.WriteLine("player " + player.uid + ": " + field.Name + " = " + words[2]);
             });
         }
 

@@ -114,6 +114,12 @@ namespace StandInServer
         /// A player has entered the world (under the state's lock, while answering the entry).
         public event Action<Session> Entered;
 
+        /// Called (under the state's lock) when an entered player's connection ends.
+        public event Action<Session> Closed;
+
+        /// How long (ms) each answer waits, as over a weak network.
+        public int Lag;
+
         public GameServer(GameState state)
         {
             _state = state;
@@ -121,6 +127,11 @@ namespace StandInServer
             {
                 DropAll();
                 Console.WriteLine("dropped every game connection");
+            });
+            Command("lag", ms =>
+            {
+                Lag = int.Parse(ms);
+                Console.WriteLine("answers wait {0} ms", Lag);
             });
             PlayerRoutes.Register(this, state);
             ProfileRoutes.Register(this, state);
@@ -134,6 +145,7 @@ namespace StandInServer
             SlotRoutes.Register(this, state);
             DiceRoutes.Register(this, state);
             HallRoutes.Register(this, state);
+            TableRoutes.Register(this, state);
         }
 
         /// A command typed on the server's input, for what other players or the operators do:
@@ -236,6 +248,10 @@ namespace StandInServer
                 foreach (Session session in new List<Session>(_sessions.Values))
                 {
                     session.Close();
+                    if (Closed != null)
+                    {
+                        Closed(session);
+                    }
                 }
                 _sessions.Clear();
             }
@@ -271,6 +287,7 @@ namespace StandInServer
                     int id = (int?)message["id"] ?? 0;
                     string route = (string)message["route"];
                     JObject body = message["body"] as JObject ?? new JObject();
+                    Thread.Sleep(Lag);
                     session.Answer(id, () => Handle(session, route, body));
                 }
             }
@@ -285,6 +302,10 @@ namespace StandInServer
                 if (session.Uid != 0 && SessionOf(session.Uid) == session)
                 {
                     _sessions.Remove(session.Uid);
+                    if (Closed != null)
+                    {
+                        Closed(session);
+                    }
                 }
             }
         }

@@ -1,8 +1,10 @@
 // Stand-in server state, kept in memory: accounts, players and the service's settings.
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Threading;
 using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
 
 namespace StandInServer
 {
@@ -44,8 +46,8 @@ namespace StandInServer
         /// The player's items: item id, count.
         [JsonIgnore] public readonly Dictionary<int, int> bag = new Dictionary<int, int>();
         [JsonIgnore] public readonly List<Mail> mails = new List<Mail>();
-        /// The id of the fishing table the player sits at (null: none); the table routes set it.
-        [JsonIgnore] public string table;
+        /// The fishing table the player sits at (null: none).
+        [JsonIgnore] public Table table;
         /// The private room entries bought.
         [JsonIgnore] public int privateBought;
     }
@@ -56,6 +58,8 @@ namespace StandInServer
         public readonly List<Account> Accounts = new List<Account>();
         public readonly Dictionary<int, Player> Players = new Dictionary<int, Player>();
         public readonly List<Social> Socials = new List<Social>();
+
+        public readonly Fishing Fishing = new Fishing();
         readonly Random _random = new Random();
         int _nextUid = 10000;
 
@@ -171,6 +175,15 @@ namespace StandInServer
                     }
                 }
             }, null, 100, 100);
+        }
+
+        /// The client's own configuration (src/Assets/Resources/Config), built into the server.
+        public static JArray Config(string name)
+        {
+            using (var reader = new StreamReader(typeof(GameState).Assembly.GetManifestResourceStream(name + ".json")))
+            {
+                return JArray.Parse(reader.ReadToEnd());
+            }
         }
 
         public string NewToken()
