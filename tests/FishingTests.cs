@@ -546,8 +546,7 @@ public class FishingTests : GameTest
         Do("key esc");
         Until(() => Message() == Word.QueryQuite);
         Do("press MessageBox(Clone) OnOKButtonClicked");
-        Until(() => The<MainPageControler>() != null && The<MainPageControler>().GoldText.text == Me.money.ToString());
-        Assert.Null(Me.table);
+        Until(() => The<MainPageControler>() != null && The<MainPageControler>().GoldText.text == Me.money.ToString() && Me.table == null);
         Assert.Empty(Server.State.Fishing.Tables);
     }
 

@@ -219,7 +219,7 @@ namespace StandInServer
                 payFlag = false,
                 miniVip = _state.CasinoVip,
                 miniMoney = 0,
-                appMask = 0,
+                appMask = _state.AppMask,
                 miniMask = 15,
                 loginAuth = _state.LoginAuth
             };

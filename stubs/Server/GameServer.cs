@@ -146,6 +146,7 @@ namespace StandInServer
             DiceRoutes.Register(this, state);
             HallRoutes.Register(this, state);
             TableRoutes.Register(this, state);
+            PvpRoutes.Register(this, state);
         }
 
         /// A command typed on the server's input, for what other players or the operators do:

@@ -60,6 +60,7 @@ namespace StandInServer
         public readonly List<Social> Socials = new List<Social>();
 
         public readonly Fishing Fishing = new Fishing();
+        public readonly Pvp Pvp = new Pvp();
         readonly Random _random = new Random();
         int _nextUid = 10000;
 
@@ -69,6 +70,9 @@ namespace StandInServer
 
         /// Set when the service is closed for maintenance: the notice shown to players.
         public string ClosedNotice;
+
+        /// The version check's appMask: with 1 set, the main page's PVP competition is not open.
+        public int AppMask;
 
         /// Whether a phone number and its SMS code are asked for when signing up.
         public bool LoginAuth;

@@ -15,7 +15,8 @@ namespace StandInServer
         /// ask for another SMS code, 60000), --lottery-round MS (a lottery round, 30000), --casino-vip N
         /// (the VIP level the lottery asks for, 0), --dice-bet MS and --dice-balance MS (how long
         /// the dice room's players bet, 15000, and how long its balance and rest take, 20000), --luck N
-        /// (a hit fish is caught with the chance N / its multiple, 1). Each line on standard input is a command
+        /// (a hit fish is caught with the chance N / its multiple, 1), --app-mask N (the version
+        /// check's appMask: 1 closes the PVP competition, 0). Each line on standard input is a command
         /// of the game server (GameServer.Command): "drop" closes every game connection, as when
         /// the network goes down.
         public static void Main(string[] args)
@@ -38,6 +39,7 @@ namespace StandInServer
                     case "--dice-bet": server.State.DiceBetTime = int.Parse(args[i + 1]); break;
                     case "--dice-balance": server.State.DiceBalanceTime = int.Parse(args[i + 1]); break;
                     case "--luck": server.State.Fishing.Luck = double.Parse(args[i + 1]); break;
+                    case "--app-mask": server.State.AppMask = int.Parse(args[i + 1]); break;
                     default: throw new ArgumentException("unknown option " + args[i]);
                 }
             }

@@ -84,6 +84,36 @@ namespace StandInServer
         public bool suddenReady;
         public int buffType;
         public long buffUntil;
+
+        /// Takes a shot of that multiple off the money and tells what is left, or -1 when it is
+        /// not enough (a seat of a PVP match takes one of its bullets).
+        public virtual long Shoot(long multi)
+        {
+            if (player.money < multi)
+            {
+                return -1;
+            }
+            return player.money -= multi;
+        }
+
+        /// Pays a catch to the money (a seat of a PVP match scores it).
+        public virtual void Win(long price)
+        {
+            player.money += price;
+        }
+
+        /// What the seat's board shows after a catch: the money (at a PVP match, the score).
+        public virtual long Purse
+        {
+            get { return player.money; }
+        }
+
+        /// Whether the seat is kept for its player, who may not sit elsewhere nor be made to
+        /// leave: a seat of a PVP match, until the match ends.
+        public virtual bool Kept
+        {
+            get { return false; }
+        }
     }
 
     /// A fish on a table, with the field names of the client's S_Fish.
@@ -199,14 +229,14 @@ namespace StandInServer
                 }
                 Table table = seat.player.table;
                 long multi = Multi(seat.energy);
-                if (seat.player.money < multi)
+                long left = seat.Shoot(multi);
+                if (left < 0)
                 {
                     var error = GameServer.Error(11003);
                     error["chairId"] = seat.chairId;
                     error["bulletId"] = body["bulletId"];
                     return error;
                 }
-                seat.player.money -= multi;
                 ulong id = ++table.nextBullet;
                 bool crazy = seat.crazyUntil > PlayerRoutes.Now();
                 table.bullets[id] = new TableBullet { chairId = seat.chairId, multi = multi, crazy = crazy, clientId = (string)body["bulletId"] };
@@ -223,7 +253,7 @@ namespace StandInServer
                     ["hitRewardType"] = seat.buffUntil > PlayerRoutes.Now() ? seat.buffType + 1 : 0,
                     ["createTime"] = PlayerRoutes.Now()
                 };
-                PushTable(server, table, "onChairFire", new JObject { ["sendBullet"] = bullet, ["money"] = seat.player.money });
+                PushTable(server, table, "onChairFire", new JObject { ["sendBullet"] = bullet, ["money"] = left });
                 var reply = GameServer.Ok();
                 reply["chairId"] = seat.chairId;
                 return reply;
@@ -651,6 +681,15 @@ namespace StandInServer
         public static JObject Enter(GameServer server, GameState state, int uid, int roomType, Table table)
         {
             Player player = state.Players[uid];
+            Seat kept = SeatOf(state, uid);
+            if (kept != null && kept.Kept)
+            {
+                return GameServer.Error(1011);
+            }
+            if (table != null && table.seats.Any(s => s != null && s.Kept))
+            {
+                return GameServer.Error(1008);
+            }
             Leave(server, state, uid);
             if (table == null)
             {
@@ -710,7 +749,7 @@ namespace StandInServer
         public static void Leave(GameServer server, GameState state, int uid)
         {
             Seat seat = SeatOf(state, uid);
-            if (seat == null)
+            if (seat == null || seat.Kept)
             {
                 return;
             }
@@ -731,7 +770,7 @@ namespace StandInServer
         {
             seat.player.table.fishes.Remove(fish);
             long price = Price(fish.fishType) * multi;
-            seat.player.money += price;
+            seat.Win(price);
             GoldenPool golden = Golden(fishing, seat.player.uid);
             golden.pool += price / 10;
             if (!seat.suddenReady)
@@ -778,7 +817,7 @@ namespace StandInServer
             {
                 return;
             }
-            PushTable(server, seat.player.table, "onChairCatchFish", new JObject { ["catchFish"] = caught, ["money"] = seat.player.money });
+            PushTable(server, seat.player.table, "onChairCatchFish", new JObject { ["catchFish"] = caught, ["money"] = seat.Purse });
             if (seat.hitExp >= fishing.EnergyTotal && !seat.suddenReady)
             {
                 seat.suddenReady = true;
@@ -918,7 +957,7 @@ namespace StandInServer
             player.bag[id] = Held(player.bag, id) + count;
         }
 
-        static Seat SeatOf(GameState state, int uid)
+        public static Seat SeatOf(GameState state, int uid)
         {
             Player player;
             if (!state.Players.TryGetValue(uid, out player) || player.table == null)
@@ -928,7 +967,7 @@ namespace StandInServer
             return player.table.seats.FirstOrDefault(s => s != null && s.player == player);
         }
 
-        static JObject Role(Seat seat)
+        public static JObject Role(Seat seat)
         {
             Player p = seat.player;
             return new JObject
@@ -947,7 +986,7 @@ namespace StandInServer
         }
 
         /// A push on the table channel to everyone seated there.
-        static void PushTable(GameServer server, Table table, string command, JObject body)
+        public static void PushTable(GameServer server, Table table, string command, JObject body)
         {
             body["command"] = command;
             foreach (Seat seat in table.seats.Where(s => s != null))
@@ -980,7 +1019,7 @@ namespace StandInServer
 
         /// Sends fish of the given kinds to the table, or a wave of kinds picked at random (the
         /// cheaper, the likelier), one after another; PSR fish or not, or by PsrChance.
-        static void SendFish(GameServer server, GameState state, Table table, List<int> kinds, bool? psr)
+        public static void SendFish(GameServer server, GameState state, Table table, List<int> kinds, bool? psr)
         {
             Fishing fishing = state.Fishing;
             long now = PlayerRoutes.Now();

@@ -1,7 +1,8 @@
 // Stand-in for Unity's scenes, prefabs and Resources folder. Scenes and prefabs are not Unity
 // assets here: one plain text file, Resources/Views.txt, lists each view by name with its
 // objects, their components and the field links a job needs; Instantiate makes a real copy.
-// Unset inspector fields get blank placeholders, as a prefab with no art would hold.
+// Unset inspector fields get blank placeholders, as a prefab with no art would hold; a field set
+// to None stays empty.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -235,7 +236,7 @@ namespace UnityEngine
             {
                 foreach (Component c in pair.Value.components.ToArray())
                 {
-                    Placeholders.Fill(c, new List<Type>());
+                    Placeholders.Fill(c, new List<Type>(), pair.Key.Fields.FindAll(f => f.Value == "None").ConvertAll(f => f.Key));
                 }
             }
             return roots;
@@ -322,6 +323,10 @@ namespace UnityEngine
 
         static object Convert(Type type, string value, List<GameObject> roots, GameObject owner, string name)
         {
+            if (value == "None")
+            {
+                return null;
+            }
             if ((type.IsArray || type.IsGenericType) && value.StartsWith("@"))
             {
                 Type element = type.IsArray ? type.GetElementType() : type.GetGenericArguments()[0];
@@ -457,7 +462,7 @@ namespace UnityEngine
             return t.IsDefined(typeof(SerializableAttribute), false) && !typeof(Delegate).IsAssignableFrom(t) && (t.Namespace == null || !t.Namespace.StartsWith("System"));
         }
 
-        internal static void Fill(Component c, List<Type> chain)
+        internal static void Fill(Component c, List<Type> chain, List<string> none = null)
         {
             if (c.GetType().Assembly == typeof(Object).Assembly)
             {
@@ -466,7 +471,7 @@ namespace UnityEngine
             chain.Add(c.GetType());
             foreach (FieldInfo f in SerializedFields(c.GetType()))
             {
-                if (f.GetValue(c) == null && !chain.Contains(f.FieldType) && chain.Count < 5 && (!f.IsDefined(typeof(HideInInspector), false) || f.FieldType.IsGenericType))
+                if (f.GetValue(c) == null && !chain.Contains(f.FieldType) && chain.Count < 5 && (!f.IsDefined(typeof(HideInInspector), false) || f.FieldType.IsGenericType) && (none == null || !none.Contains(f.Name)))
                 {
                     f.SetValue(c, Make(f.FieldType, c.gameObject, f.Name, chain));
                 }
