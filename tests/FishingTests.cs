@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using System.Reflection;
 using StandInServer;
 using UnityEngine;
 using UnityEngine.UI;
@@ -48,25 +47,18 @@ public class FishingTests : GameTest
         Until(() => Table != null && Table.Me != null && Global.Instance.BagInfo != null);
     }
 
-    /// Whether the dialog factory was last asked for that dialog: it is on top of its stack, or
-    /// an empty place is, while the view of a dialog of another area is not in the table.
-    static bool Requested(string dialog)
+    /// Whether that dialog is open on top of the dialog factory's stack.
+    static bool Showing(string dialog)
     {
         var stack = DialogFactory.Instance.DialogStack;
-        return stack.Count > 0 && (stack.Peek() == null || stack.Peek().name == dialog);
+        return stack.Count > 0 && stack.Peek().name == dialog && stack.Peek().gameObject.activeInHierarchy;
     }
 
-    /// A press that opens a dialog of another area (without its view the press fails after asking).
+    /// A press that opens a dialog.
     static void Opens(string command, string dialog)
     {
-        try
-        {
-            Do(command);
-        }
-        catch (TargetInvocationException)
-        {
-        }
-        Assert.True(Requested(dialog), dialog + " was not asked for");
+        Do(command);
+        Assert.True(Showing(dialog), dialog + " is not open");
     }
 
     long Bullets
@@ -296,6 +288,7 @@ public class FishingTests : GameTest
         Do("press UnLockCannonMulti");
         Assert.Equal("X1", The<UnlockCannonMulti>().NeedDiamonText.text);
         Opens("press UnlockCannonMulti OnClickUnlockButton", "Shop");
+        Until(() => The<Shop>().TitleImage.sprite == The<Shop>().DiamonSprite);
         Assert.Equal(1, Me.energy);
     }
 
@@ -325,7 +318,7 @@ public class FishingTests : GameTest
         Do("press Frozen OnClicked");
         if (jewelLeft == jewel && items == 0)
         {
-            Until(() => Requested("LowDiamonQuickPay"));
+            Until(() => Showing("LowDiamonQuickPay"));
         }
         else
         {
@@ -381,7 +374,7 @@ public class FishingTests : GameTest
         Server.State.Fishing.ReliefsPerPlayer = 1;
         EnterTable(player => player.money = 3);
         Do("down 640 600 EventListener");
-        Until(() => Table.Me.BankWaiting.gameObject.activeSelf && Requested("LowGoldQuickPay"));
+        Until(() => Table.Me.BankWaiting.gameObject.activeSelf && Showing("LowGoldQuickPay"));
         Do("up");
         Assert.Equal(0, Me.money);
         Do("press ApplyBankSafe");
@@ -393,7 +386,7 @@ public class FishingTests : GameTest
 
         int asked = DialogFactory.Instance.DialogStack.Count;
         Server.Game.RunCommand("set " + Me.uid + " money 0");
-        Until(() => DialogFactory.Instance.DialogStack.Count > asked && Requested("LowGoldQuickPay"));
+        Until(() => DialogFactory.Instance.DialogStack.Count > asked && Showing("LowGoldQuickPay"));
         Assert.False(Table.Me.BankWaiting.gameObject.activeSelf);
     }
 
@@ -413,6 +406,16 @@ public class FishingTests : GameTest
         Do("press GiftItem(Clone)#4 OnClick");
         Until(() => Message() == Word.NOT_ENOUGH_MONEY);
         Assert.Equal(9000, Me.money);
+        Do("press MessageBox(Clone) OnOKButtonClicked");
+
+        Do("press UserInfo OnClickAddFriend");
+        Until(() => Message() == Word.AddFriendSuccess);
+        Social asked = Server.State.Socials.Single(s => s.from == Me.uid && s.to == bob);
+        Do("press MessageBox(Clone) OnOKButtonClicked");
+        asked.type = 1;
+        Do("press Cannon(Clone)#1 OnClickCannon");
+        Until(() => The<UserInfo>() != null && The<UserInfo>().NameText.text == "bob");
+        Assert.False(The<UserInfo>().AddFriendButton.activeSelf);
     }
 
     [Fact]
@@ -463,7 +466,7 @@ public class FishingTests : GameTest
         Do("press ShowLuckyDraw");
         Until(() => The<LuckyDraw>() != null && The<LuckyDraw>().NotEnoughProgressText.text == "0/5");
         Do("press ShowBounsFishDetail");
-        Until(() => Requested("Low"));
+        Until(() => Showing("Low"));
     }
 
     [Theory]
@@ -478,7 +481,7 @@ public class FishingTests : GameTest
             player.money = money;
         });
         Do("press ShowSpeciesInstructions");
-        Assert.True(Requested(dialog));
+        Assert.True(Showing(dialog));
         Do("press " + dialog + " Close");
         Assert.Empty(DialogFactory.Instance.DialogStack);
     }
@@ -508,7 +511,7 @@ public class FishingTests : GameTest
             EngineLoop.Step();
             Do("up");
         }
-        Until(() => Requested("EnergyBarBalance"));
+        Until(() => Showing("EnergyBarBalance"));
         Assert.Matches("^[1-9][0-9]*(金币|钻石)$", VisualTreeHelper.FindChild<Text>(DialogFactory.Instance.DialogStack.Peek()).text);
     }
 
@@ -543,11 +546,8 @@ public class FishingTests : GameTest
         Until(() => Bullets >= 3);
         Do("up");
         Until(() => Gold(0).text == Me.money.ToString());
-        Do("key esc");
-        Until(() => Message() == Word.QueryQuite);
-        Do("press MessageBox(Clone) OnOKButtonClicked");
-        Until(() => The<MainPageControler>() != null && The<MainPageControler>().GoldText.text == Me.money.ToString());
-        Assert.Null(Me.table);
+        LeaveTable();
+        Until(() => The<MainPageControler>().GoldText.text == Me.money.ToString() && Me.table == null);
         Assert.Empty(Server.State.Fishing.Tables);
     }
 
@@ -640,7 +640,7 @@ public class FishingTests : GameTest
         long money = Me.money;
         EngineLoop.RunUntil(() => false, 0.6f);
         Do("press FingerGuess(Clone) OnBalanceButtonClicked");
-        Until(() => Requested("FingerGuessBalanceAnimation"));
+        Until(() => Showing("FingerGuessBalanceAnimation"));
         Assert.Equal(total.ToString(), VisualTreeHelper.FindChild<Text>(DialogFactory.Instance.DialogStack.Peek()).text);
         Assert.Equal(money + total, Me.money);
         Assert.Equal(Me.money.ToString(), Gold(0).text);

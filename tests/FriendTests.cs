@@ -258,7 +258,7 @@ public class FriendTests : GameTest
         }
         Until(() => Application.loadedLevelName == "GameLoading");
         Assert.Equal(bob.Uid, ((GameContext)Global.Instance.Context).TrackUID);
-        Until(() => Server.State.Players[Me].table != null);
+        Until(() => Seated() && The<GameControler>().GetCannonByUID(bob.Uid) != null);
         Assert.Same(Server.State.Players[bob.Uid].table, Server.State.Players[Me].table);
     }
 

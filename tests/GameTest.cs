@@ -101,6 +101,29 @@ public abstract class GameTest : IDisposable
         Do("press CasinoEntrance On" + game + "Clicked");
     }
 
+    /// Whether the fishing table is shown with the player seated at it.
+    protected static bool Seated()
+    {
+        return The<GameControler>() != null && The<GameControler>().Me != null;
+    }
+
+    /// From the main page, quick start to a fishing table, where the player is seated.
+    protected static void SitAtATable()
+    {
+        Until(() => Global.Instance.TableConfig != null);
+        Do("press QuicklyStart");
+        Until(Seated);
+    }
+
+    /// Leaves the fishing table for the main page: Back, and OK to the question.
+    protected static void LeaveTable()
+    {
+        Do("key esc");
+        Until(() => Message() == Word.QueryQuite);
+        Do("press MessageBox(Clone) OnOKButtonClicked");
+        Until(() => The<MainPageControler>() != null);
+    }
+
     /// Picks the first good of the shop that is open and pays for it: PayWay opens in the factory
     /// given, and the billing stand-in answers unpaid.
     protected static void BuyUnpaid(Transform factory)

@@ -36,6 +36,7 @@ public class HallTests : GameTest
         Assert.True(Page.FirstPayButton.activeSelf && Page.RealNameButton.activeSelf);
         Assert.False(Page.VIPFrame.activeSelf);
 
+        SitAtATable();
         lock (Server.State.Lock)
         {
             Me.money = 23456;
@@ -44,9 +45,8 @@ public class HallTests : GameTest
             Me.firstPay = false;
             Me.authPhone = true;
         }
-        SceneControler.CurrentPage = SceneControler.PageEnum.GamePage;
-        SceneControler.Go2MainPage();
-        Until(() => Page != null && Page.GoldText.text == "23456");
+        LeaveTable();
+        Until(() => Page.GoldText.text == "23456");
         Assert.Equal(new[] { "LV.7", "3" }, new[] { Page.LevelText.text, Page.VIPText.text });
         Assert.True(Page.VIPFrame.activeSelf);
         Assert.False(Page.FirstPayButton.activeSelf || Page.RealNameButton.activeSelf);
@@ -184,7 +184,7 @@ public class HallTests : GameTest
     {
         lock (Server.State.Lock)
         {
-            Server.State.BullBetTime = 5000;
+            Server.State.BullBetTime = 2000;
             Server.State.BullRestTime = 300;
             Server.State.LotteryRound = 60000;
             Server.State.BullCards.AddRange(BullFightTests.Cards);
@@ -273,7 +273,7 @@ public class HallTests : GameTest
     }
 
     [Theory]
-    [InlineData(1, SceneControler.PageEnum.GameLoading)]
+    [InlineData(1, SceneControler.PageEnum.GamePage)]
     [InlineData(3, SceneControler.PageEnum.BullFight)]
     [InlineData(4, SceneControler.PageEnum.Lottery)]
     [InlineData(5, SceneControler.PageEnum.WaterSlotMachine)]
@@ -287,7 +287,7 @@ public class HallTests : GameTest
         Listed();
         Do("press NewActivityItem(Clone)#" + item + " OnClick");
         Do("press NewActivity Go");
-        Until(() => SceneControler.CurrentPage == page);
+        Until(() => SceneControler.CurrentPage == page && (page != SceneControler.PageEnum.GamePage || Seated()));
     }
 
     [Theory]

@@ -183,27 +183,30 @@ public class LotteryTests : GameTest
         Assert.Null(The<Lottery>());
     }
 
-    [Fact]
-    public void TheOverlayOnTheTableBetsThroughTheTableAndClosesBackToIt()
+    [Theory]
+    [InlineData(0)]
+    [InlineData(1)]
+    public void TheTablesLotteryButtonOpensTheOverlayThatBetsThroughTheTableAndClosesBackToIt(int casinoVip)
     {
+        Server.State.CasinoVip = casinoVip;
         EnterAsGuest();
         lock (Server.State.Lock)
         {
             Me.money = 100000;
         }
-        // as the fishing table's lottery button opens it (GameControler.OnLotteryButtonClick)
-        Global.Instance.PlayerInfo.money = 100000;
-        GameObject prefab = Resources.Load("Lottery") as GameObject;
-        prefab.GetComponent<Canvas>().worldCamera = Camera.main;
-        Global.Instance.Context = true;
-        Object.Instantiate(prefab, Vector3.zero, Quaternion.identity);
+        SitAtATable();
+        Do("press GameControler OnLotteryButtonClick");
+        if (casinoVip > Me.vip_level)
+        {
+            Assert.Equal("VIPQuickPay", DialogFactory.Instance.DialogStack.Peek().name);
+            return;
+        }
         Until(() => Screen != null && Screen.CountDownText.text.Length > 0);
-
         Do("press Lottery(Clone) OnBetButtonClicked 2");
-        Until(() => Screen.MyGoldText.text == "80000");
+        Until(() => Screen.MyGoldText.text == "80000" && The<GameControler>().Me.Gold == 80000);
         Assert.Equal(80000, Me.money);
         Do("press Lottery(Clone) OnReturnButtonClicked");
         Until(() => The<Lottery>() == null);
-        Assert.NotNull(The<MainPageControler>());
+        Assert.True(Seated());
     }
 }

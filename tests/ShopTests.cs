@@ -145,7 +145,7 @@ public class ShopTests : GameTest, IDisposable
     }
 
     [Fact]
-    public void PrivateRoomSellsEntriesAndGoesToTheGameLoading()
+    public void PrivateRoomSellsEntriesAndEnteringItsTableUsesOne()
     {
         EnterAsGuest();
         Do("press OnPrivateRoomClicked");
@@ -164,8 +164,11 @@ public class ShopTests : GameTest, IDisposable
         Server.Game.RunCommand("energy " + Global.Instance.UID + " 10");
         Until(() => Global.Instance.PlayerInfo.energy == 10);
         Do("press PrivateRoom Go");
-        Assert.Equal(SceneControler.PageEnum.GameLoading, SceneControler.CurrentPage);
-        Assert.Equal(ConfigManager.GameConfig.PrivateRoomType, ((GameContext)Global.Instance.Context).RoomType);
+        Until(Seated);
+        Assert.Equal(ConfigManager.GameConfig.PrivateRoomType, Me.table.roomType);
+        LeaveTable();
+        Do("press OnPrivateRoomClicked");
+        Until(() => The<PrivateRoom>().ProgressText.text == "1/2");
     }
 
     [Fact]

@@ -264,7 +264,7 @@ namespace StandInServer
             }
         }
 
-        static Social Between(GameState state, int uid, int other)
+        public static Social Between(GameState state, int uid, int other)
         {
             return state.Socials.Find(s => s.from == uid && s.to == other || s.from == other && s.to == uid);
         }

@@ -48,8 +48,8 @@ namespace StandInServer
         [JsonIgnore] public readonly List<Mail> mails = new List<Mail>();
         /// The fishing table the player sits at (null: none).
         [JsonIgnore] public Table table;
-        /// The private room entries bought.
-        [JsonIgnore] public int privateBought;
+        /// The private room entries bought, and those used by entering the private table.
+        [JsonIgnore] public int privateBought, privateUsed;
     }
 
     public class GameState

@@ -4,7 +4,7 @@
 // onPlayerLostOrder), once per order id; each yuan paid is one VIP experience point; the first
 // pay adds a trade's "first" bonus; the noble pack makes the player noble (auto fire) and is not
 // offered to a noble player. The private room gives 1 + VIP level entries and as many buys of
-// one more entry, 20 diamonds each, with no daily reset.
+// one more entry, 20 diamonds each, with no daily reset; entering the private table uses one.
 using System.Collections.Generic;
 using System.Linq;
 using Newtonsoft.Json.Linq;
@@ -181,12 +181,12 @@ namespace StandInServer
             return new JObject { ["vipLevel"] = player.vip_level, ["currVipExp"] = player.vip_exp, ["nextVipExp"] = next, ["needExp"] = System.Math.Max(0, next - player.vip_exp) };
         }
 
-        static JObject PrivateInfo(Player player)
+        public static JObject PrivateInfo(Player player)
         {
             int total = 1 + player.vip_level + player.privateBought;
             return new JObject
             {
-                ["currCount"] = total,
+                ["currCount"] = total - player.privateUsed,
                 ["totalCount"] = total,
                 ["buyCount"] = 1 + player.vip_level - player.privateBought,
                 ["needJewel"] = PrivateRoomPrice,

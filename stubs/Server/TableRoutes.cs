@@ -166,7 +166,16 @@ namespace StandInServer
             server.Closed += session => Leave(server, state, session.Uid);
 
             server.Route("connector.entryTableHandler.enter", (session, body) => Enter(server, state, session.Uid, (int)body["enterType"], null));
-            server.Route("connector.entryPrivateHandler.enter", (session, body) => Enter(server, state, session.Uid, 0, null));
+            server.Route("connector.entryPrivateHandler.enter", (session, body) =>
+            {
+                Player player = state.Players[session.Uid];
+                if ((int)ShopRoutes.PrivateInfo(player)["currCount"] == 0)
+                {
+                    return GameServer.Error(1010);
+                }
+                player.privateUsed++;
+                return Enter(server, state, session.Uid, 0, null);
+            });
             server.Route("connector.entryTrackTableHandler.enter", (session, body) =>
             {
                 Player friend;
@@ -369,7 +378,8 @@ namespace StandInServer
                     ["cannon"] = p.cannon,
                     ["energy"] = p.energy,
                     ["beerCount"] = Held(p.bag, BagRoutes.GiftOffset + Beer),
-                    ["bombCount"] = Held(p.bag, BagRoutes.GiftOffset + BombGift)
+                    ["bombCount"] = Held(p.bag, BagRoutes.GiftOffset + BombGift),
+                    ["isFriendly"] = FriendRoutes.Between(state, seat.player.uid, p.uid)?.type == 1
                 };
                 reply["giftConfig"] = GiftConfig;
                 return reply;
