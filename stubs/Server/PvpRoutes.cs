@@ -159,6 +159,7 @@ namespace StandInServer
                 return reply;
             });
 
+            // Leaving a fishing table, a match or a queue.
             server.Route("table.tableHandler.onLeaveTable", (session, body) =>
             {
                 Unqueue(server, state, session.Uid);

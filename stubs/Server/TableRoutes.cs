@@ -216,12 +216,6 @@ namespace StandInServer
                 return Enter(server, state, session.Uid, friend.table.roomType, friend.table);
             });
 
-            server.Route("table.tableHandler.onLeaveTable", (session, body) =>
-            {
-                Leave(server, state, session.Uid);
-                return GameServer.Ok();
-            });
-
             server.Route("table.tableHandler.checkTime", (session, body) =>
             {
                 var reply = GameServer.Ok();
