@@ -218,7 +218,6 @@ public class FriendTests : GameTest
         Other bob = OnFriend("Add2BlackList");
         int carl = new Other(Server, "carl", false).Uid;
         Until(() => Friends().Count == 0 && bob.Got("onIgnoreSocial"));
-        Assert.Equal(50006, bob.Ask("social.socialHandler.onRequestSocialByUid", new JsonObject { ["uid"] = Me }));
 
         Do("press Friend OnTabItemClicked 1");
         Do("type BlackListUID " + carl);

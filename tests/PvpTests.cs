@@ -151,18 +151,16 @@ public class PvpTests : GameTest
 
         Do("down 640 600 EventListener");
         Until(() => Match.RightBulletCount.BulletCount == "0" && The<DialogFactory>().DialogStack.Any(d => d != null && d.name == "WaitPVPCompleted"));
-        Do("up");
         Assert.Equal(9000, Me.money);
 
-        // The refused shot's bullet, checked once the network warning is up, nets the fish it
-        // meets: the player waits on at the table, not dropped.
-        Server.Game.RunCommand("fish 1");
-        Until(() => BulletFactory.Instance.ClientBulletCount > 0 && (fish = FishFactory.Instance.FishPool.Values.FirstOrDefault(f => !f.IsDying)) != null);
-        Bullet bullet = BulletFactory.Instance.BulletPool.Values.First(b => b.Config.IsClientBullet);
-        Until(() => !GameControler.Instance.IsHeighNetWorkQuality);
-        Do("wait 1.5");
-        Until(() => { fish.transform.position = bullet.transform.position; return BulletFactory.Instance.ClientBulletCount == 0; });
-        Assert.True(ServerProxy.IsServerAvailiable);
+        // The finger stays down past the last bullet for longer than the network watchdog's ten
+        // checks: the refused shots wait for nothing, so the player stays at the table to the end.
+        float held = Time.time + 13;
+        Until(() => Time.time > held);
+        Assert.True(ServerProxy.IsServerAvailiable && Match != null && GameControler.Instance.IsHeighNetWorkQuality);
+        Do("up");
+        ((PvpSeat)TableRoutes.SeatOf(Server.State, Me.uid)).match.end = PlayerRoutes.Now();
+        Until(() => The<PVPBalance>() != null);
     }
 
     [Fact]

@@ -15,6 +15,11 @@ public class BulletFactory : MonoBehaviour
 
     public Dictionary<ulong, Bullet> BulletPool = new Dictionary<ulong, Bullet>();
 
+    /// <summary>
+    /// 服务端已拒绝、还没上屏的本地子弹
+    /// </summary>
+    HashSet<ulong> _refusedBulletIDs = new HashSet<ulong>();
+
     void Awake()
     {
         Instance = this;
@@ -50,6 +55,10 @@ public class BulletFactory : MonoBehaviour
         Bullet bullet = trans.GetComponent<Bullet>();
         BulletPool[config.IsClientBullet ? config.ClientBulletID : config.ID] = bullet;
         bullet.Config = config;
+        if (config.IsClientBullet && _refusedBulletIDs.Remove(config.ClientBulletID))
+        {
+            bullet.ResetBulletID(0);
+        }
         return trans;
     }
 
@@ -77,13 +86,17 @@ public class BulletFactory : MonoBehaviour
     }
 
     /// <summary>
-    /// 服务端确认了本地子弹：换成服务端的ID。ID为0表示服务端拒绝了这颗子弹，仍按客户端ID登记。
+    /// 服务端确认了本地子弹：换成服务端的ID。ID为0表示服务端拒绝了这颗子弹，仍按客户端ID登记；子弹还没上屏的，上屏时再拒绝。
     /// </summary>
     public void ResetID(ulong clientBulletID, ulong bulletID)
     {
         Bullet bullet = GetBullet(clientBulletID);
         if (bullet == null)
         {
+            if (bulletID == 0)
+            {
+                _refusedBulletIDs.Add(clientBulletID);
+            }
             return;
         }
         bullet.ResetBulletID(bulletID);

@@ -84,8 +84,6 @@ namespace StandInServer
         public bool suddenReady;
         public int buffType;
         public long buffUntil;
-        /// The client ids of the seat's shots refused for want of money (or bullets).
-        public readonly HashSet<string> refused = new HashSet<string>();
 
         /// Takes a shot of that multiple off the money and tells what is left, or -1 when it is
         /// not enough (a seat of a PVP match takes one of its bullets).
@@ -237,7 +235,6 @@ namespace StandInServer
                 long left = seat.Shoot(multi);
                 if (left < 0)
                 {
-                    seat.refused.Add((string)body["bulletId"]);
                     var error = GameServer.Error(11003);
                     error["chairId"] = seat.chairId;
                     error["bulletId"] = body["bulletId"];
@@ -507,14 +504,12 @@ namespace StandInServer
                 return GameServer.Ok();
             });
 
-            // A bullet the client fired and still waits for: known while it flies, a refused shot
-            // answers its refusal (11003), else 11005.
+            // A bullet the client fired and still waits for: known while it flies, else 11005.
             server.Route("table.tableHandler.checkBullet", (session, body) =>
             {
                 Seat seat = SeatOf(state, session.Uid);
                 bool flying = seat != null && seat.player.table.bullets.Values.Any(b => b.clientId == (string)body["clientId"]);
-                bool refused = seat != null && seat.refused.Contains((string)body["clientId"]);
-                var reply = flying ? GameServer.Ok() : GameServer.Error(refused ? 11003 : 11005);
+                var reply = flying ? GameServer.Ok() : GameServer.Error(11005);
                 reply["clientId"] = body["clientId"];
                 return reply;
             });

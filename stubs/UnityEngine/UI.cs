@@ -78,7 +78,14 @@ namespace UnityEngine.UI
 
     public class Text : MaskableGraphic
     {
-        public string text { get; set; } = "";
+        string _text = "";
+
+        /// Keeps an empty string for null, as Unity's does.
+        public string text
+        {
+            get { return _text; }
+            set { _text = value ?? ""; }
+        }
         public Font font { get; set; }
         public int fontSize { get; set; } = 14;
         public FontStyle fontStyle { get; set; }
