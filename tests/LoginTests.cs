@@ -18,6 +18,22 @@ public class LoginTests : GameTest
 
         Until(() => Message() == message);
         Assert.Equal(canGoOn, The<MessageBox>().CancelButton.gameObject.activeSelf);
+        EngineLoop.RunUntil(() => false, 1);
+        Assert.Null(The<Loading>());
+    }
+
+    [Theory]
+    [InlineData("Login")]
+    [InlineData("MobileLogin")]
+    [InlineData("ChannelLogin")]
+    public void AFailedVersionCheckSaysSoAndTakesTheLoadingAway(string scene)
+    {
+        ConfigManager.GameConfig.ServerURL += "/down";
+        UnityEngine.Application.LoadLevel(scene);
+
+        Until(() => Message() == Word.CHECK_VERSION_ERROR);
+        EngineLoop.RunUntil(() => false, 1);
+        Assert.Null(The<Loading>());
     }
 
     [Fact]
@@ -92,6 +108,8 @@ public class LoginTests : GameTest
 
         Do("press ShowSwitchPage");
         Until(() => The<SwitchItem>() != null);
+        Do("press SwitchAccount OnOKButtonClicked");
+        Assert.NotNull(The<SwitchAccount>());
         Do("press SwitchItem(Clone)#3 OnDeleteButtonClicked");
         Assert.Equal(new[] { "alice", "bob" }, new Authen().AccountPassWordMap.Keys);
         Do("press SwitchItem(Clone)#2 OnClick");
@@ -177,9 +195,20 @@ public class LoginTests : GameTest
         Until(() => Message() == Word.PHONE_CODE_AUTH_FAIL);
         Do("press MessageBox(Clone) OnOKButtonClicked");
         Do("type AuthenCodeText " + code);
-        Do("press MobileFastCreate OnOKButtonClicked");
-        Entered("13800000002");
+        var log = new System.IO.StringWriter();
+        var console = System.Console.Out;
+        System.Console.SetOut(log);
+        try
+        {
+            Do("press MobileFastCreate OnOKButtonClicked");
+            Entered("13800000002");
+        }
+        finally
+        {
+            System.Console.SetOut(console);
+        }
         Assert.Equal("13800000002", Server.State.Accounts.Single().phone);
+        Assert.DoesNotContain(Server.State.Accounts.Single().token, log.ToString());
     }
 
     [Fact]

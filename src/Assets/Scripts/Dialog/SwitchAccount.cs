@@ -112,6 +112,10 @@ public class SwitchAccount : DialogBase
     public void OnOKButtonClicked()
     {
         SoundControler.Instance.PlaySound(SoundTypeEnum.Close);
+        if (SelectedItemData == null)
+        {
+            return;
+        }
         string userName = SelectedItemData.NickName;
         string password = _authon.AccountPassWordMap[userName];
         _authon.LoginRequestEx(userName, password);
@@ -121,6 +125,10 @@ public class SwitchAccount : DialogBase
     public void RemoveItem( SwitchItemData itemData )
     {
         AccountList.Remove(itemData);
+        if (itemData == SelectedItemData)
+        {
+            SelectedItemData = null;
+        }
         _authon.AccountPassWordMap.Remove(itemData.NickName);
         _authon.AccountPassWordMap = _authon.AccountPassWordMap;
         this.Scroller.Refresh( AccountList, 73f);

@@ -87,6 +87,7 @@ public class ChannelLogin : MonoBehaviour
         WWW www = new WWW(ConfigManager.GameConfig.VERSIONCHECK_URL, data, header);
 
         yield return www;
+        Loading.Hidden();
         print(www.error);
         if (!string.IsNullOrEmpty(www.error))
         {
@@ -126,7 +127,6 @@ public class ChannelLogin : MonoBehaviour
                 }
             });
         }
-        Loading.Hidden();
     }
 
     IEnumerator RecordLoginResult(bool isSuccess)
@@ -230,7 +230,6 @@ public class ChannelLogin : MonoBehaviour
             yield break;
 
         }
-        Debug.Log(www.text + ":::::::::::::");
         if (_authen.CheckLoginRegisterResult(www.text, true))
         {
             SceneControler.Go2MainPage();

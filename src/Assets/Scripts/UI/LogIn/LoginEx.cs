@@ -261,6 +261,7 @@ public class LoginEx : DialogBase
         WWW www = new WWW(ConfigManager.GameConfig.VERSIONCHECK_URL, data, header);
 
         yield return www;
+        Loading.Hidden();
 
         if (!string.IsNullOrEmpty(www.error))
         {
@@ -297,7 +298,6 @@ public class LoginEx : DialogBase
                 }
             });
         }
-        Loading.Hidden();
     }
 
     // 同意相关

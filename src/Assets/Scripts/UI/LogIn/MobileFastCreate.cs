@@ -82,7 +82,6 @@ public class MobileFastCreate : DialogBase
             MessageBox.ShowDialog(Word.RegisterError, MessageBox.StyleEnum.OK);
             yield break;
         }
-        Debug.Log(www.text);
 
         S_QuickStartInfo info = JsonConvert.DeserializeObject<S_QuickStartInfo>(www.text);
 

@@ -127,7 +127,6 @@ public class MobileRegister : DialogBase
             MessageBox.ShowDialog(Word.RegisterError, MessageBox.StyleEnum.OK);
             yield break;
         }
-        Debug.Log(www.text);
         if (_authon.CheckLoginRegisterResult(www.text, true))
         {
             _authon.CurUserName = userName;

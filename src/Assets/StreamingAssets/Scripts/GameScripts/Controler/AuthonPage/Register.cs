@@ -96,7 +96,6 @@ public class Register : DialogBase
             MessageBox.ShowDialog(Word.RegisterError, MessageBox.StyleEnum.OK);
             yield break;
         }
-        Debug.Log(www.text);
         if (_authon.CheckLoginRegisterResult(www.text, true))
         {
             _authon.CurUserName = userName;

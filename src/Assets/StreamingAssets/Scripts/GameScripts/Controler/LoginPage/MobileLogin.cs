@@ -383,6 +383,7 @@ public class MobileLogin : DialogBase
         byte[] data = System.Text.Encoding.UTF8.GetBytes(input.ToString());
         WWW www = new WWW(ConfigManager.GameConfig.VERSIONCHECK_URL, data, header);
         yield return www;
+        Loading.Hidden();
 
         if (!string.IsNullOrEmpty(www.error))
         {
@@ -421,7 +422,6 @@ public class MobileLogin : DialogBase
                 }
             });
         }
-        Loading.Hidden();
     }
 
     private bool IsAgree 
