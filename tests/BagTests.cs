@@ -179,6 +179,17 @@ public class BagTests : GameTest
         Assert.Equal(new[] { 0, 0, 0, 0, 0 }, new[] { 11, 12, 13, 14, 15 }.Select(id => Held(Me, id)));
         Assert.Equal("80", The<MainPageControler>().DiamonText.text);
 
+        // the stone is spent: once the dialog shows it, the box is off and the next forge asks for none
+        foreach (int id in new[] { 11, 12, 13, 14 })
+        {
+            Server.Game.RunCommand(string.Format("give {0} {1} 2", Global.Instance.UID, id));
+        }
+        Until(() => The<Forging>().MaterialCountTexts[0].text == "2/2");
+        Assert.Equal("0/1", The<Forging>().LuckyStoneText.text);
+        Assert.False(The<Forging>().CheckImage.activeSelf);
+        Do("press Forging OnForgingButtonClicked");
+        Until(() => Held(Me, 11) == 0);
+
         Server.Game.RunCommand("energy " + Global.Instance.UID + " 19");
         Do("press Forging Close");
         Do("press OnForgingClicked");

@@ -324,6 +324,19 @@ public class HallTests : GameTest
     }
 
     [Fact]
+    public void ActivityMissingFromTheConfigurationHasNoLinkAndStillJumps()
+    {
+        Global.Instance.ActivityConfigInfo = new List<S_ActivityConfigItem>();
+        EnterAsGuest();
+        Until(() => Children(The<NewActivity>().Scroller.listItemContainer).Count() == 7);
+        Do("press NewActivityItem(Clone)#7 OnClick");
+        Assert.False(The<NewActivity>().GoButton.activeSelf);
+        Do("press NewActivityItem(Clone)#1 OnClick");
+        Do("press NewActivity Go");
+        Until(() => SceneControler.CurrentPage == SceneControler.PageEnum.GamePage && Seated());
+    }
+
+    [Fact]
     public void NoticesShowTextOrTheirImage()
     {
         QuickStart();

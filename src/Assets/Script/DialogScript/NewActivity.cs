@@ -176,10 +176,10 @@ public class NewActivity : DialogBase {
 
     public string GetOpenURL(int? activityID) {
         if (!activityID.HasValue) {
-            return null;
+            return "none";
         }
         if (Global.Instance.ActivityConfigInfo == null) {
-            return null;
+            return "none";
         }
         foreach (var item in Global.Instance.ActivityConfigInfo) {
             if (item.id == activityID.Value && activityID.HasValue) {
@@ -187,6 +187,6 @@ public class NewActivity : DialogBase {
                 return item.jumpUrl;
             }
         }
-        return null;
+        return "none";
     }
 }

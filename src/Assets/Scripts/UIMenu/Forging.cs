@@ -52,7 +52,7 @@ public class Forging : DialogBase {
 
     public void OnCheckBoxCheck() {
         SoundControler.Instance.PlaySound(SoundTypeEnum.Click);
-        if (_foringInfo.stone < ConfigManager.GameConfig.ForgingNeedLuckyStone) {
+        if (!_isCheck && _foringInfo.stone < ConfigManager.GameConfig.ForgingNeedLuckyStone) {
             MessageBox.ShowDialog(Word.LackOfLuckStone, MessageBox.StyleEnum.OK);
             return;
         }
@@ -71,6 +71,8 @@ public class Forging : DialogBase {
             MaterialCountTexts[i].text = string.Format("{0}/{1}", hold, need);
         }
         LuckyStoneText.text = string.Format("{0}/{1}", _foringInfo.stone, ConfigManager.GameConfig.ForgingNeedLuckyStone);
+        _isCheck = _isCheck && _foringInfo.stone >= ConfigManager.GameConfig.ForgingNeedLuckyStone;
+        CheckImage.SetActive(_isCheck);
         DiamondText.text = string.Format(Word.Forging_Daimond, _foringInfo.needJewel);
     }
 
