@@ -149,9 +149,7 @@ public class BagTests : GameTest
         Assert.Equal("1元", The<Converter>().TicketCountText.text);
 
         Do("press ConverterItem(Clone)#1 OnClick");
-        Do("type PhoneText 13800138000");
-        Do("press PhoneNum(Clone) OnOKButtonClick");
-        OkMessage(Word.TicketIsNotEnough);
+        OkMessage(string.Format(Word.TicketNotEnough, "10元"));
         Do("press Converter OnCloseButtonClosed");
         Do("press ShowConverter");
         Until(() => The<Converter>().TicketCountText.text == "1元");

@@ -39,6 +39,7 @@ public class NewActivityItem : ListItemBase {
             ItemSelected();
         }
 
+        FlagImage.gameObject.SetActive(true);
         switch (ItemData.Flags) {
             case 0:
                 FlagImage.gameObject.SetActive(false);

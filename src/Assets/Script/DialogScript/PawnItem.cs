@@ -21,18 +21,23 @@ public class PawnItem : ListItemBase {
     }
 
     public void OnPawnClick() {
-        Pawn.Instance.PawnGift(_itemData, System.Convert.ToInt32(AccountInput.text));
+        int count;
+        if (int.TryParse(AccountInput.text, out count)) {
+            Pawn.Instance.PawnGift(_itemData, count);
+        }
     }
 
     public void OnIncreaseButtonClicked() {
-        int AccountOld = System.Convert.ToInt32(AccountInput.text);
+        int AccountOld;
+        int.TryParse(AccountInput.text, out AccountOld);
         AccountOld++;
         AccountOld = Mathf.Clamp(AccountOld, 1, _itemData.count);
         AccountInput.text = AccountOld.ToString();
     }
 
     public void OnDecreaseButtonClicked() {
-        int AccountOld = System.Convert.ToInt32(AccountInput.text);
+        int AccountOld;
+        int.TryParse(AccountInput.text, out AccountOld);
         AccountOld--;
         AccountOld = Mathf.Clamp(AccountOld, 1, _itemData.count);
         AccountInput.text = AccountOld.ToString();

@@ -178,7 +178,7 @@ public class Bag : DialogBase
                 obj.GetComponent<BagItem>().OnClicked();
                 frstSelect = false;
             }
-            if (SelectedID != 0 && item.id == SelectedID)
+            else if (SelectedID != 0 && item.id == SelectedID)
             {
                 obj.GetComponent<BagItem>().OnClicked();
             }

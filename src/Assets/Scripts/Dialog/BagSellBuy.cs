@@ -76,6 +76,7 @@ public class BagSellBuy : WorldBehaviour, IDialog
     public void OnIncreaseButtonDown(GameObject obj)
     {
         IsButtonDown = true;
+        StopAllCoroutines();
         StartCoroutine(DetectAction(true));
     }
 
@@ -87,6 +88,7 @@ public class BagSellBuy : WorldBehaviour, IDialog
     public void OnDecreaseButtonDown(GameObject obj)
     {
         IsButtonDown = true;
+        StopAllCoroutines();
         StartCoroutine(DetectAction(false));
     }
 
@@ -161,6 +163,7 @@ public class BagSellBuy : WorldBehaviour, IDialog
         Global.Instance.OnBagInfoChanged();
         MessageBox.ShowDialog(string.Format( Word.PropSellResult,result.modify), MessageBox.StyleEnum.OK, null);
         _data.count -= CurrentCount;
+        SellMaxCount = _data.count;
         CurrentCount = Mathf.Min(_data.count, CurrentCount);
     }
 

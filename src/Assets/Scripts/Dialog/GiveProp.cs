@@ -47,6 +47,7 @@ public class GiveProp : WorldBehaviour, IDialog
     public void OnIncreaseButtonDown(GameObject obj)
     {
         IsButtonDown = true;
+        StopAllCoroutines();
         StartCoroutine(DetectAction(true));
     }
 
@@ -83,6 +84,7 @@ public class GiveProp : WorldBehaviour, IDialog
     public void OnDecreaseButtonDown(GameObject obj)
     {
         IsButtonDown = true;
+        StopAllCoroutines();
         StartCoroutine(DetectAction(false));
     }
 
@@ -99,7 +101,12 @@ public class GiveProp : WorldBehaviour, IDialog
             MessageBox.ShowDialog(Word.UIDCAN_NOT_EMPTY, MessageBox.StyleEnum.OK, null);
             return;
         }
-        int intUid = Convert.ToInt32(uid);
+        int intUid;
+        if (!int.TryParse(uid, out intUid))
+        {
+            MessageBox.ShowDialog(Word.InvalideUID, MessageBox.StyleEnum.OK, null);
+            return;
+        }
         if (intUid == Global.Instance.PlayerInfo.uid)
         {
             MessageBox.ShowDialog(Word.CanNotSendSlef, MessageBox.StyleEnum.OK, null);

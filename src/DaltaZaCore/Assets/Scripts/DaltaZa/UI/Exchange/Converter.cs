@@ -117,6 +117,7 @@ public class Converter : DialogBase
         Global.Instance.PlayerInfo.jewel = result.jewel;
         Global.Instance.BagInfo = result.bag;
         TicketCountText.text = Utility.ConvertTelephoneFare2String(result.itemCount);
+        _config.ticketCount = result.itemCount;
 
         Global.Instance.OnPlayerInfoChanged();
         Global.Instance.OnBagInfoChanged();
