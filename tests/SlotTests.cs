@@ -76,6 +76,26 @@ public class SlotTests : GameTest
     }
 
     [Fact]
+    public void ASpinRefusedAsClosedCanBeSpunAgainOnceOpen()
+    {
+        EnterSlot(10000, Win);
+        lock (Server.State.Lock)
+        {
+            Me.miniMask = 7;
+        }
+        Do("press WaterSlotControler OnStartButtonClicked");
+        Until(() => Message() != null);
+        Do("press MessageBox(Clone) OnOKButtonClicked");
+        Assert.Equal(10000, Me.money);
+        lock (Server.State.Lock)
+        {
+            Me.miniMask = 15;
+        }
+        Do("press WaterSlotControler OnStartButtonClicked");
+        Until(() => Slot.ProgressText.text == string.Format(Word.WATER_WIN, 1000) && Slot.ProgressText.gameObject.activeSelf);
+    }
+
+    [Fact]
     public void AutoSpinCollectsEachWinUntilOutOfMoney()
     {
         EnterSlot(900, Win, Lose);

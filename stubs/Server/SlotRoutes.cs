@@ -6,7 +6,7 @@
 // then be gambled once on two dice: half of it, all of it or double (multi 1, 2 or 4 halves),
 // on big (8-12), seven or small (2-6), paid two, six and two times the stake. The cards and dice
 // are the next of GameState.SlotCards / SlotDice, or else random. These rules are the
-// stand-in's own; a spin asks the slot's VIP level of the casino hub (CasinoRoutes).
+// stand-in's own; a spin asks the casino hub (CasinoRoutes) that the slot is open and its VIP level.
 using System.Collections.Generic;
 using System.Linq;
 using Newtonsoft.Json.Linq;
@@ -46,6 +46,10 @@ namespace StandInServer
                 if (multi <= 0)
                 {
                     return GameServer.Error(3006);
+                }
+                if (CasinoRoutes.Refusal(player, CasinoRoutes.Game(state, CasinoRoutes.WaterSlot)) == 9024)
+                {
+                    return GameServer.Error(9024);
                 }
                 if (player.vip_level < CasinoRoutes.Game(state, CasinoRoutes.WaterSlot).vip)
                 {

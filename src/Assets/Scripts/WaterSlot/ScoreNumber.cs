@@ -22,7 +22,7 @@ public class ScoreNumber : MonoBehaviour
         {
             int tempNumber = number / (int)Mathf.Pow(10, i);
 
-            if (tempNumber == 0)
+            if (tempNumber == 0 && i > 0)
             {
                 arr.Add(-1);
             }

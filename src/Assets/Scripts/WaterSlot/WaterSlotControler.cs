@@ -295,7 +295,7 @@ public class WaterSlotControler : WorldBehaviour
     public void OnHangUpButtonClicked()
     {
         IsHangUp = !IsHangUp;
-        if (IsHangUp && CurrentState == StateEnum.Completed)
+        if (IsHangUp && (CurrentState == StateEnum.Completed || CurrentState == StateEnum.GotScore))
         {
             StartAction();
         }
@@ -557,6 +557,7 @@ public class WaterSlotControler : WorldBehaviour
                     break;
             }
             MessageBox.ShowDialog(message, MessageBox.StyleEnum.OK, null);
+            CurrentState = StateEnum.Completed;
         }
     }
 
