@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 
-public class BullfightTrend : MonoBehaviour
+public class BullFightTrend : MonoBehaviour
 {
     private const int TREND_COUNT = 10;
     private const int DOOR_COUNT = 4;

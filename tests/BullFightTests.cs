@@ -250,6 +250,33 @@ public class BullFightTests : GameTest
     }
 
     [Fact]
+    public void EverySeatWinningOnADoorGetsItsCoins()
+    {
+        int bob = Bob();
+        int carol = Bob("carol");
+        Bull(bob, "onPlayerSeatRole", "{\"chairId\":2}");
+        Bull(carol, "onPlayerSeatRole", "{\"chairId\":3}");
+        EnterRoom();
+        // the seats where the room's art places them
+        Vector3[] seats = { new Vector3(-300, 200, 0), new Vector3(300, 200, 0) };
+        Program.Find("Seat2").transform.position = seats[0];
+        Program.Find("Seat3").transform.position = seats[1];
+        UntilNewRound(Cards);
+        lock (Server.State.Lock)
+        {
+            Server.State.BullRestTime = 15000;
+        }
+        Bull(bob, "onPlayerBullMulti", "{\"multi\":10000,\"type\":0}");
+        Bull(carol, "onPlayerBullMulti", "{\"multi\":10000,\"type\":0}");
+        Until(() => The<PopupNumber>() != null);
+        Transform coins = BullFightFactory.Instance.CoinPool.transform;
+        foreach (Vector3 seat in seats)
+        {
+            Assert.Contains(Enumerable.Range(0, coins.childCount), i => Vector3.Distance(coins.GetChild(i).position, seat) < 1);
+        }
+    }
+
+    [Fact]
     public void TakeASeatAskAnotherToBeAFriendAndStandUp()
     {
         int bob = Bob();
@@ -350,7 +377,7 @@ public class BullFightTests : GameTest
         UntilNewRound(Cards);
         UntilBalance();
         Do("press BullFight OnTrendButtonClicked");
-        Until(() => The<BullfightTrend>() != null);
+        Until(() => The<BullFightTrend>() != null);
         string[] last = Enumerable.Range(1, 4).Select(door => Program.Find("Grid/" + door + "_9").GetComponent<UnityEngine.UI.Image>().sprite.name).ToArray();
         Assert.Equal(new[] { "WinSprite", "LoseSprite", "LoseSprite", "WinSprite" }, last);
         Assert.Equal("TransParentSprite", Program.Find("Grid/1_8").GetComponent<UnityEngine.UI.Image>().sprite.name);

@@ -676,15 +676,14 @@ public class BullFight : BullFightBehaver
                         float time = CoinFlyManager.Instance.MoveFromPool2Seat(golds, targetPos);
                         maxTime = time > maxTime ? time : maxTime;
                     }
-
-                    if(Doors[doorIndex].GoldPool.Count>0)
-                    {
-                        float time = CoinFlyManager.Instance.MoveFromPool2Seat(Doors[doorIndex].GoldPool, NoChairSeat.position);
-                        maxTime = time > maxTime ? time : maxTime;
-                    }
                 }                                
             }
 
+            if(Doors[doorIndex].GoldPool.Count>0)
+            {
+                float time = CoinFlyManager.Instance.MoveFromPool2Seat(Doors[doorIndex].GoldPool, NoChairSeat.position);
+                maxTime = time > maxTime ? time : maxTime;
+            }
         }
         yield return new WaitForSeconds(maxTime);
     }
@@ -842,7 +841,7 @@ public class BullFight : BullFightBehaver
         SoundControler.Instance.PlaySound(SoundTypeEnum.Click);
         Transform t = BullFightFactory.Instance.Spwan(BullFightFactory.PrefabTypeEnum.Trend);
         List<List<bool>> outcome = Newtonsoft.Json.JsonConvert.DeserializeObject<List<List<bool>>>(json["outCome"].ToString());
-        t.GetComponent<BullfightTrend>().SetData(outcome);
+        t.GetComponent<BullFightTrend>().SetData(outcome);
     }
 
     public void Talk(string message)

@@ -123,7 +123,10 @@ public class Master : SeatPlayer
         {
             foreach (var item in fellowers)
             {
-                AsyncImageDownload.CreateSingleton().SetAsyncImage(item, BankerFellowers[FellowerCount++], null, true);
+                if (FellowerCount < BankerFellowers.Count)
+                {
+                    AsyncImageDownload.CreateSingleton().SetAsyncImage(item, BankerFellowers[FellowerCount++], null, true);
+                }
             }
         }
     }

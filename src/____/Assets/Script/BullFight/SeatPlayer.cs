@@ -173,13 +173,13 @@ public class SeatPlayer : MonoBehaviour {
         if (modify > 0)
         {
             obj = BullFightFactory.Instance.Spwan(BullFightFactory.PrefabTypeEnum.WinPopupNum);
-            msg = string.Format("+{0}", BullFightUtility.ConvertNumber2String((long)Mathf.Abs((float)modify)));
+            msg = string.Format("+{0}", BullFightUtility.ConvertNumber2String(System.Math.Abs(modify)));
         }
         else
         {
             //金额小于0就是输了
             obj = BullFightFactory.Instance.Spwan(BullFightFactory.PrefabTypeEnum.LosePopupNum);
-            msg = string.Format("-{0}", BullFightUtility.ConvertNumber2String((long)Mathf.Abs((float)modify)));
+            msg = string.Format("-{0}", BullFightUtility.ConvertNumber2String(System.Math.Abs(modify)));
         }
 
         obj.position = GetPopupLocation();

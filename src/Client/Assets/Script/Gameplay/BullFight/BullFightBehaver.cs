@@ -325,6 +325,9 @@ public class BullFightBehaver : WorldBehaviour
                 case "onGetBullPool":
                     onGetBullPool(json);
                     break;
+                case "onGetRoomCache":
+                    onGetRoomCache(json);
+                    break;
                 case "onPlayerOffBanker":
                     onPlayerOffBanker(json);
                     break;
