@@ -37,6 +37,8 @@ public class LotteryTrend : DialogBase
         {
             Destroy(dot);
         }
+        Lines.Clear();
+        Dots.Clear();
         LeanTween.delayedCall(gameObject, 0.1f, () =>
         {
             GetLotteryTrend();
