@@ -213,6 +213,28 @@ public class FriendTests : GameTest
     }
 
     [Fact]
+    public void DeleteAFriendWhileTheListIsRefreshed()
+    {
+        Other bob = OnFriend("DeleteFriend");
+        var carl = new Other(Server, "carl");
+        var dan = new Other(Server, "dan");
+        Social asked = Relate(Me, carl.Uid, 0);
+        Until(() => Message() == Word.DeleteFriendConfirm);
+        carl.Ask("social.socialHandler.onAcceptSocialId", new JsonObject { ["socialId"] = asked.socialId });
+        Until(() => Friends().Count == 2);
+        Do("press MessageBox(Clone) OnOKButtonClicked");
+        Until(() => Names().SequenceEqual(new[] { "carl" }) && bob.Got("onRelieveSocialId"));
+
+        asked = Relate(Me, dan.Uid, 0);
+        Do("press FriendItem(Clone) OnAddButtonClick");
+        dan.Ask("social.socialHandler.onAcceptSocialId", new JsonObject { ["socialId"] = asked.socialId });
+        Until(() => Friends().Count == 2);
+        Do("press FriendAction DeleteFriend");
+        Assert.Null(Message());
+        Assert.Equal(2, Server.State.Socials.Count);
+    }
+
+    [Fact]
     public void BlacklistAFriendOrAUidAndTakeOneOff()
     {
         Other bob = OnFriend("Add2BlackList");

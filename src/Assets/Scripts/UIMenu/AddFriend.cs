@@ -20,7 +20,7 @@ public class AddFriend : DialogBase {
             return;
         }
         int uid = 0;
-        if(!int.TryParse(UIDInput.text, out uid) && uid == 0) {
+        if(!int.TryParse(UIDInput.text, out uid) || uid == 0) {
             MessageBox.ShowDialog(Word.InvalideUID, MessageBox.StyleEnum.OK);
             return;
         }

@@ -44,6 +44,7 @@ public class FriendChat : DialogBase
     private FriendItem _selectedFriendItem;
     private int? _selectedUID;
     private S_SocialList _currentSocialList;
+    private int _trackUID;
 
     public static FriendChat Instance;
 
@@ -219,6 +220,7 @@ public class FriendChat : DialogBase
 
     public void OnSearchValueChanged(string content)
     {
+        if (_currentSocialList == null) return;
         List<S_Friend> list = new List<S_Friend>();
         if (string.IsNullOrEmpty(content))
         {
@@ -257,6 +259,7 @@ public class FriendChat : DialogBase
                 S_Friend data = GetSocialData(socialID);
                 if (data != null) data.unRead = false;
             }
+            if (_currentSocialList == null) return;
 
             bool hasOfflineMessage = false;
             foreach (var friend in _currentSocialList.socials)
@@ -554,14 +557,23 @@ public class FriendChat : DialogBase
         {
             return;
         }
-        Ignoresocial(Convert.ToInt32(BlackListUID.text));
+        int uid;
+        if (!int.TryParse(BlackListUID.text, out uid))
+        {
+            MessageBox.ShowDialog(Word.InvalideUID, MessageBox.StyleEnum.OK);
+            return;
+        }
+        Ignoresocial(uid);
         BlackListUID.text = string.Empty;
     }
 
     public void Track()
     {
         if (_selectedFriendItem != null && _selectedFriendItem.FriendData != null && _selectedFriendItem.FriendData.uid != 0)
-            CheckSocialCanTrack(_selectedFriendItem.FriendData.uid);
+        {
+            _trackUID = _selectedFriendItem.FriendData.uid;
+            CheckSocialCanTrack(_trackUID);
+        }
     }
 
     protected override void CheckSocialCanTrackCallBack(JsonObject json)
@@ -590,7 +602,7 @@ public class FriendChat : DialogBase
         else
         {
             GameContext context = new GameContext();
-            context.TrackUID = _selectedFriendItem.FriendData.uid;
+            context.TrackUID = _trackUID;
             Global.Instance.Context = context;
             Close();
             SceneControler.Go2GameLoading();
@@ -613,7 +625,7 @@ public class FriendChat : DialogBase
                     tip = Word.HAVE_NO_SUCH_SOCIAL;
                     break;
                 case ServerErrorCode.SOCIAL_STATUS_NO_ALLOW_THIS:
-                    tip = Word.BLACK_YOU_CAN_NOT_OP_SELF;
+                    tip = Word.SOCIAL_STATUS_NO_ALLOW_THIS;
                     break;
                 case ServerErrorCode.FA_ERROR_PARAMS:
                     tip = Word.FA_ERROR_PARAMSL;
@@ -628,11 +640,16 @@ public class FriendChat : DialogBase
 
     public void DeleteFriend()
     {
+        if (_selectedFriendItem == null)
+        {
+            return;
+        }
+        string socialId = _selectedFriendItem.FriendData.socialId;
         MessageBox.ShowDialog(Word.DeleteFriendConfirm, MessageBox.StyleEnum.OKCancel, (bool isok) =>
         {
             if (isok)
             {
-                Relievesocial(_selectedFriendItem.FriendData.socialId);
+                Relievesocial(socialId);
             }
         });
     }
@@ -653,7 +670,7 @@ public class FriendChat : DialogBase
                     tip = Word.HAVE_NO_SUCH_SOCIAL;
                     break;
                 case ServerErrorCode.SOCIAL_STATUS_NO_ALLOW_THIS:
-                    tip = Word.BLACK_YOU_CAN_NOT_OP_SELF;
+                    tip = Word.SOCIAL_STATUS_NO_ALLOW_THIS;
                     break;
                 case ServerErrorCode.FA_ERROR_PARAMS:
                     tip = Word.FA_ERROR_PARAMSL;

@@ -31,7 +31,8 @@ public class SendGift : DialogBase
     {
         if (_callBack != null)
         {
-            int count = Convert.ToInt32(GiftAccount.text);
+            int count;
+            int.TryParse(GiftAccount.text, out count);
             _callBack(_config, count);
         }
         Close();
