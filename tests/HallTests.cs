@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using Newtonsoft.Json.Linq;
 using SimpleJson;
 using StandInServer;
 using UnityEngine;
@@ -220,6 +221,22 @@ public class HallTests : GameTest
     }
 
     [Fact]
+    public void AnotherPlayersLotteryWinLeavesTheGold()
+    {
+        EnterAsGuest();
+        Back();
+        int other;
+        lock (Server.State.Lock)
+        {
+            other = Server.State.CreateAccount("alice", "secret", "other").uid;
+        }
+        Server.Game.SessionOf(Me.uid).PushWorld("onPlayerColorReward", new JObject { ["uid"] = other, ["total"] = 100000, ["money"] = 110000 });
+        Server.Game.RunCommand("warn 彩金已派发");
+        Until(() => The<GlobalTips>() != null && The<GlobalTips>().MessageText.text == "彩金已派发");
+        Assert.Equal("10000", Page.GoldText.text);
+    }
+
+    [Fact]
     public void WeeklySignInPaysOnceADayAndForDaysSignedInTheWeek()
     {
         Server.Game.RunCommand("date 2025-01-10");
@@ -247,6 +264,30 @@ public class HallTests : GameTest
         Do("press WeeklySignIn OnConueSignInButtonClicked 3");
         Until(() => Message() == Word.IS_GET_SIGN_REWARD_ALREADY);
         Assert.Equal(33000, Me.money);
+    }
+
+    [Fact]
+    public void ClaimingTheDaysRewardLeavesTodaysSignInOpen()
+    {
+        EnterAsGuest();
+        Back();
+        for (int day = 6; day <= 8; day++)
+        {
+            Server.Game.RunCommand("date 2025-01-0" + day);
+            Sign((day - 6).ToString());
+            Until(() => The<WeeklySignIn>().DayCountText.text == (day - 5).ToString());
+            Do("press WeeklySignIn Close");
+        }
+
+        Server.Game.RunCommand("date 2025-01-09");
+        Do("press OnSignInButtonClick");
+        Until(() => The<WeeklySignIn>() != null && The<WeeklySignIn>().DayCountText.text == "3");
+        Do("press WeeklySignIn OnConueSignInButtonClicked 3");
+        Until(() => Page.GoldText.text == "21000");
+        Assert.True(The<WeeklySignIn>().GetRewardButton.interactable);
+        Do("press WeeklySignIn OnClickSignInButton");
+        Until(() => Page.GoldText.text == "25000");
+        Assert.False(The<WeeklySignIn>().GetRewardButton.interactable);
     }
 
     [Fact]

@@ -49,6 +49,21 @@ public class MailTests : GameTest
     }
 
     [Fact]
+    public void LeftTimeCountsFromNowNotFromSending()
+    {
+        EnterAsGuest();
+        Server.Game.RunCommand("mail " + Global.Instance.UID + " 0 0 - 通知");
+        lock (Server.State.Lock)
+        {
+            Player.mails[0].time -= 3 * 24 * 3600 * 1000L;
+            Player.mails[0].clearTime -= 3 * 24 * 3600 * 1000L;
+        }
+        Do("press ShowMail");
+        Until(() => Headers().Count == 1);
+        Assert.Equal("剩余3天23小时", Headers()[0].LeftTime.text);
+    }
+
+    [Fact]
     public void ClaimingGivesTheAttachmentOnlyOnce()
     {
         OpenMailBox("500 10 215:2 礼包");

@@ -15,6 +15,21 @@ public class MainPageTests : GameTest
     }
 
     [Fact]
+    public void PlayerInfoIsHandedToTheDeviceOnceItArrives()
+    {
+        Global.Instance.SetGamePlayerInfo = true;
+        try
+        {
+            EnterAsGuest();
+            Assert.False(Global.Instance.SetGamePlayerInfo);
+        }
+        finally
+        {
+            Global.Instance.SetGamePlayerInfo = false;
+        }
+    }
+
+    [Fact]
     public void LostConnectionOffersReconnectOrReturn()
     {
         EnterAsGuest();

@@ -231,7 +231,7 @@ public class WeeklySignIn : DialogBase
         Global.Instance.PlayerInfo.jewel = rewardInfo.jewel;
         Global.Instance.OnPlayerInfoChanged();
 
-        GetRewardButton.interactable = false;
+        GetRewardButton.interactable = !_singnInData.isSigned;
         SoundControler.Instance.PlaySound(SoundTypeEnum.GoldFinger);
         var rewardFX = DialogFactory.Instance.Spwan(DialogFactory.PrefabTypeEnum.GetReward);
         LeanTween.delayedCall(2f, () =>
@@ -283,7 +283,7 @@ public class WeeklySignIn : DialogBase
 
     S_SignInPageInfo ConvertReward2PageInfo(S_SigninNewInfo info)
     {
-        _singnInData.isSigned = true;
+        _singnInData.isSigned = (info.rewardCount & (1 << _singnInData.weekDate)) != 0;
         _singnInData.rewardCount = info.rewardCount;
         _singnInData.nextRewardCount = info.nextRewardCount;
         _singnInData.dateCount = info.dateCount;

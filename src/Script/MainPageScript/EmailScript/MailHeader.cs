@@ -82,7 +82,7 @@ public class MailHeader : ListItemBase
         System.DateTime sendTime = Utility.ConvertIntDateTime(ItemData.time);
 
         System.DateTime leftTime = Utility.ConvertIntDateTime(this.ItemData.clearTime);
-        System.TimeSpan delta = leftTime - sendTime;
+        System.TimeSpan delta = leftTime - Utility.ConvertIntDateTime(TimeStampManager.Now);
 
         SendTime.text = Utility.ConvertIntDateTime(ItemData.time).ToString();
         LeftTime.text = string.Format(Word.MailLeftTime, delta.Days, delta.Hours);

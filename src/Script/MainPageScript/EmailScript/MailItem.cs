@@ -44,7 +44,7 @@ public class MailItem : ListItemBase
         
         //邮件失效时间
         System.DateTime dueTime = Utility.ConvertIntDateTime(_mailItem.clearTime);
-        System.TimeSpan leftTime = dueTime - receiveTime;
+        System.TimeSpan leftTime = dueTime - Utility.ConvertIntDateTime(TimeStampManager.Now);
         LeftTime.text = leftTime.ToString();
 
         ReceiveMailTime.text = receiveTime.ToString(Word.DateTimeFormat);

@@ -133,7 +133,7 @@ public class MainPageControler : WorldBehaviour
         }
     }
 
-    void Start()
+    IEnumerator Start()
     {
         Screen.sleepTimeout = SleepTimeout.NeverSleep;
         if (!ServerProxy.IsServerAvailiable || SceneControler.PrePage == SceneControler.PageEnum.Null || SceneControler.PrePage == SceneControler.PageEnum.MainPage)
@@ -182,6 +182,7 @@ public class MainPageControler : WorldBehaviour
                 _uGUIEvents.Call("SetPlayerInfo", Global.Instance.PlayerInfo.nickname.ToString(), Global.Instance.PlayerInfo.uid.ToString(), Global.Instance.PlayerInfo.money, Global.Instance.PlayerInfo.level.ToString(), Global.Instance.PlayerInfo.vip_level.ToString());
                 Global.Instance.SetGamePlayerInfo = false;
             }
+            yield return null;
         }
     }
 
@@ -710,9 +711,9 @@ public class MainPageControler : WorldBehaviour
             var winAnimation = Instantiate(winAnimationPrefeb) as GameObject;
             yield return StartCoroutine(winAnimation.GetComponent<LotteryWinAnimation>().Show(Utility.ConvertNumber2String(reward)));
             Destroy(winAnimation);
+            Global.Instance.PlayerInfo.money += reward;
+            Global.Instance.OnPlayerInfoChanged();
         }
-        Global.Instance.PlayerInfo.money += reward;
-        Global.Instance.OnPlayerInfoChanged();
     }
 
     /// <summary>
