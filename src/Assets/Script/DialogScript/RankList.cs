@@ -50,12 +50,14 @@ public class RankList : DialogBase {
                 list[i].Index = i + 1;
             }
 
-            var firstItem = list[FIRST_INDEX];
+            if (list.Count > FIRST_INDEX) {
+                var firstItem = list[FIRST_INDEX];
 
-            NameText.text = firstItem.nickName;
-            LevelText.text = firstItem.level.ToString();
-            GoldText.text = firstItem.score.ToString();
-            AsyncImageDownload.CreateSingleton().SetAsyncImage(firstItem.avatar, Avatar, null,true);
+                NameText.text = firstItem.nickName;
+                LevelText.text = firstItem.level.ToString();
+                GoldText.text = firstItem.score.ToString();
+                AsyncImageDownload.CreateSingleton().SetAsyncImage(firstItem.avatar, Avatar, null,true);
+            }
 
 
             ListBox.Reload(list.ToObjects(), 90, 0);

@@ -34,6 +34,15 @@ public class GlobalTips : MonoBehaviour
                 Destroy(go);
             });
 		}
+        else
+        {
+            GameObject shown = Instance.gameObject;
+            LeanTween.cancel(shown);
+            LeanTween.delayedCall(shown, TipsDisplayTime, () =>
+            {
+                Destroy(shown);
+            });
+        }
         Instance.Message = message;
     }
 

@@ -39,7 +39,7 @@ public class LoudSpeaker : MonoBehaviour
 
     private void AddHistory(string message)
     {
-        if (MessageHistory.Count > ConfigManager.GameConfig.LoudSpeakerItemCount)
+        if (MessageHistory.Count >= ConfigManager.GameConfig.LoudSpeakerItemCount)
         {
             MessageHistory.RemoveAt(MessageHistory.Count - 1);
         }

@@ -54,9 +54,11 @@ public class AsyncImageDownload : MonoBehaviour
         if (!string.IsNullOrEmpty(www.error))
         {
             Debug.LogError(string.Format("download {0} failed: {1}", url, www.error));
+            www.Dispose();
             yield break;
         }
         Texture2D texture = www.texture;
+        www.Dispose();
         Sprite sprite = Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), new Vector2(0.5f, 0.5f));
         sprite.name = url;
         if (isCache)

@@ -172,9 +172,12 @@ public static class Utility
         if (!string.IsNullOrEmpty(www.error))
         {
             Debug.LogError(www.error);
+            www.Dispose();
             yield break;
         }
-        callback(JsonConvert.DeserializeObject<S_FragmentConfig>(www.text));
+        string text = www.text;
+        www.Dispose();
+        callback(JsonConvert.DeserializeObject<S_FragmentConfig>(text));
     }
 
     /// <summary>

@@ -15,6 +15,7 @@ public class CurveMoveControl : MonoBehaviour
             transform.position = currentPos;
             yield return null;
         }
+        transform.position = endPosition;
     }
 
 }

@@ -59,6 +59,8 @@ public class SelectedHeader : DialogBase {
         if (!Convert.ToBoolean(json["error"].ToString())) {
             Global.Instance.PlayerInfo.avatar = _selectedItem.URL;
 			Global.Instance.OnPlayerInfoChanged();
+        } else {
+            OnCreate();
         }
     }
 }

@@ -46,7 +46,7 @@ public class UserDetailInfo : DialogBase {
             Diamond.text = playerInfo.jewel.ToString();
             ExpSlider.value = (float) playerInfo.curr_exp/playerInfo.next_exp;
             ProgressText.text = string.Format("{0}/{1}", playerInfo.curr_exp, playerInfo.next_exp);
-            AsyncImageDownload.CreateSingleton().SetAsyncImage(Global.Instance.PlayerInfo.avatar, HeaderImage, null, true);
+            AsyncImageDownload.CreateSingleton().SetAsyncImage(playerInfo.avatar, HeaderImage, null, true);
             Global.Instance.PlayerInfo = playerInfo;
             Global.Instance.OnPlayerInfoChanged();
         }
