@@ -80,10 +80,12 @@ public class MobileFastCreate : DialogBase
         {
             Debug.LogError(www.error);
             MessageBox.ShowDialog(Word.RegisterError, MessageBox.StyleEnum.OK);
+            www.Dispose();
             yield break;
         }
 
         S_QuickStartInfo info = JsonConvert.DeserializeObject<S_QuickStartInfo>(www.text);
+        www.Dispose();
 
         if (info.error)
         {
@@ -199,10 +201,12 @@ public class MobileFastCreate : DialogBase
             Debug.LogError(www.error);
             MessageBox.ShowDialog(Word.GetPLCError, MessageBox.StyleEnum.OK);
             GetAuthenCodeText.text = Word.GetAuthenCode;
+            www.Dispose();
             yield break;
         }
         Debug.Log(www.text + ":::::::::");
         S_AuthenCodeInfo info = JsonConvert.DeserializeObject<S_AuthenCodeInfo>(www.text);
+        www.Dispose();
 
         if (info.error)
         {

@@ -138,17 +138,20 @@ public class RegisterAccount : DialogBase
             Debug.LogError(www.error);
             MessageBox.ShowDialog(Word.GetPLCError, MessageBox.StyleEnum.OK);
             GetAuthenCodeText.text = Word.GetAuthenCode;
+            www.Dispose();
             yield break;
         }
         S_AuthenCodeInfo info = JsonConvert.DeserializeObject<S_AuthenCodeInfo>(www.text);
         if (info.error)
         {
             Debug.Log(www.text);
+            www.Dispose();
             MessageBox.ShowDialog(Word.GetPLCError, MessageBox.StyleEnum.OK);
             GetAuthenCodeText.text = Word.GetAuthenCode;
         }
         else
         {
+            www.Dispose();
             GetAuthenCodeButton.enabled = false;
             int count = info.timer / 1000;
             while (count-- > 0)
