@@ -310,7 +310,7 @@ public class Fish :MonoBehaviour
 		per = Mathf.Clamp01 (elapseLength / movePoints.Count);
 
 		if (per >= CompletePercent) {
-            if (GameControler.Instance.IsPrivateRoom && _fishConfig.Type == ConfigManager.GameConfig.BossFishType)
+            if (GameControler.Instance.IsPrivateRoom && FishConfig.Type == ConfigManager.GameConfig.BossFishType)
             {
                 _preUpdateTime = Time.realtimeSinceStartup;
                 _preLength = ReStartLength;
@@ -396,7 +396,7 @@ public class Fish :MonoBehaviour
 	{
 		if (Setting.IsFXOpen) 
 		{
-			if (FishStatus != FishStatusEnum.Dying && FishStatus != FishStatusEnum.Die) 
+			if (!IsDying && !IsDie) 
 			{
 				FishStatus |= FishStatusEnum.Hurt;
 				_hurtTime = FishHurtLifeTime;

@@ -77,6 +77,15 @@ public class FishingTests : GameTest
         }
     }
 
+    /// Bob, online, sits down at the player's table, on chair 1.
+    Other BobAtTheTable()
+    {
+        var bob = new Other(Server, "bob");
+        Assert.Equal(0, bob.Ask("connector.entryTableHandler.enter", new SimpleJson.JsonObject { ["enterType"] = 1 }));
+        Until(() => Table.GetCannonByChairID(1) != null);
+        return bob;
+    }
+
     /// Sends fish (the server's "fish" command) and waits for one in the cannon's reach (or
     /// caught already, by a bullet still flying).
     Fish SendFish(string fish)
@@ -350,6 +359,36 @@ public class FishingTests : GameTest
         Do("up");
         Until(() => Gold(0).text == Me.money.ToString());
         Assert.Empty(Me.table.fishes);
+    }
+
+    [Fact]
+    public void AnotherPlayersBombSoonAfterMineLetsBothBlastsClearAway()
+    {
+        EnterTable();
+        Other bob = BobAtTheTable();
+        var shown = FXFactory.Instance.FXPool.Spwaned;
+        Do("press Bomb OnClicked");
+        Until(() => Table.PropButtons[3].IsInProgress);
+        Do("down 640 360 EventListener");
+        EngineLoop.Step();
+        Do("up");
+        Until(() => shown.Any(t => t.name == "Bomb"));
+        Assert.Equal(0, bob.Ask("table.tableHandler.onTableChairUseItem", new SimpleJson.JsonObject { ["Type"] = 4, ["x"] = 100, ["y"] = 100 }));
+        Until(() => shown.Count(t => t.name == "Bomb") == 2);
+        Until(() => !shown.Any(t => t.name == "Bomb" || t.name == "GoldFingerMulti"));
+    }
+
+    [Fact]
+    public void AnotherPlayersGoldFingerOnAFishThatLeftTheScreenShowsTheDiamondsItCost()
+    {
+        EnterTable();
+        Other bob = BobAtTheTable();
+        Server.Game.RunCommand("fish 1");
+        int id = Me.table.fishes.Last().id;
+        Until(() => FishFactory.Instance.GetFish(id) != null);
+        Until(() => FishFactory.Instance.GetFish(id) == null);
+        Assert.Equal(0, bob.Ask("table.tableHandler.onTableChairUseItem", new SimpleJson.JsonObject { ["Type"] = 6, ["x"] = 0, ["y"] = 0, ["targetId"] = id }));
+        Until(() => Table.GetCannonByChairID(1).Diamond == 50);
     }
 
     [Fact]

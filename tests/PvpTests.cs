@@ -105,6 +105,19 @@ public class PvpTests : GameTest
     }
 
     [Fact]
+    public void ARoomOpenInALaterOfItsHoursTakesThePlayerIn()
+    {
+        int hour = (DateTime.Now.Hour + 1) % 24;
+        Room["openTime"] = new Newtonsoft.Json.Linq.JArray(Pvp.Hours(hour, 0, hour, 30)[0], Pvp.Hours(0, 0, 23, 59)[0]);
+        EnterAsGuest();
+        Do("key esc");
+        OpenRooms();
+        Do("press Competitive OnEnterButtonClick");
+        Until(() => The<SignUp>() != null && The<SignUp>().PeopleNumberText.text == "1");
+        Assert.Equal(9000, Me.money);
+    }
+
+    [Fact]
     public void TheQueueCountsWhoComesAndGoesAndCancellingGivesTheFeeBack()
     {
         Room["count"] = 3;

@@ -32,7 +32,7 @@ public class ResourcesManager
 	
 	public static GameObject GetCannonPrefab(int type)
 	{
-		string path = string.Format("Cannon/{0}", 0);
+		string path = string.Format("Cannon/{0}", type);
         return Resources.Load(path) as GameObject;
 	}
 
@@ -78,11 +78,12 @@ public class ResourcesManager
 
 	public static void LoadCannonSprite(int type, out Sprite gun, out Sprite platform)
 	{
+        int gunType = type;
         if (type <= 2)
         {
-            type = 9;
+            gunType = 9;
         }
-		gun = Resources.Load<Sprite>(string.Format("Cannon/Gun/{0}", type));
+		gun = Resources.Load<Sprite>(string.Format("Cannon/Gun/{0}", gunType));
         if (type <= 2)
         {
             platform = Resources.Load<Sprite>("Cannon/Platform/base");

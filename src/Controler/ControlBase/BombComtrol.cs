@@ -79,8 +79,6 @@ public class BombComtrol: SkillControlBase
             _BombState = ActionStateEnum.PreWarm;
         }
 
-        LeanTween.cancel(_propButton.gameObject);
-
         var aimAnimation = FXFactory.Instance.Spwan(FXFactory.FXTypeEnum.BombAim);
         aimAnimation.transform.position = mousePos;
         LeanTween.delayedCall(_propButton.gameObject, 1, delegate()

@@ -93,6 +93,10 @@ public class GoldFingerControl : SkillControlBase
     {
         SoundControler.Instance.PlaySound(SoundTypeEnum.GoldFinger);
         Fish fish = FishFactory.Instance.GetFish(finger.targetId);
+        if (fish == null)
+        {
+            return;
+        }
         fish.Pause = true;
 
         Transform goldFingerFX = FXFactory.Instance.Spwan(FXFactory.FXTypeEnum.GoldFinger);

@@ -166,8 +166,7 @@ public class Competitive : DialogBase
 
         if (_selectedConfig.openTime != null && _selectedConfig.openTime.Count > 0)
         {
-            S_PVPTime time = _selectedConfig.openTime[0];
-            if(time != null && !CheckInTime(time.start.hour, time.start.min, time.end.hour, time.end.min))
+            if(!_selectedConfig.openTime.Exists(time => time == null || CheckInTime(time.start.hour, time.start.min, time.end.hour, time.end.min)))
             {
                 MessageBox.ShowDialog(Word.PVPCurrentTimeIsNotSuite, MessageBox.StyleEnum.OK);
                 return;

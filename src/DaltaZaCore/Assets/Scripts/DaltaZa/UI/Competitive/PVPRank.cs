@@ -74,7 +74,7 @@ public class PVPRank : MonoBehaviour
         {
             case 6:
             case 7:
-                result.AddRange(data.GetRange(selfIndex - 1, 2));
+                result.AddRange(data.GetRange(selfIndex - 1, Mathf.Min(2, data.Count - selfIndex + 1)));
                 break;
 
            case 8:
