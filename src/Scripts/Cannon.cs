@@ -797,14 +797,16 @@ public class Cannon : MonoBehaviour
         
         if (_frozenText != null)
         {
+            LeanTween.cancel(_frozenText.gameObject);
             FXFactory.Instance.DeSpwan(_frozenText);
             _frozenText = null;
         }
         _frozenText = FXFactory.Instance.Spwan(FXFactory.FXTypeEnum.FrozenText);
         _frozenText.position = TextPositiom.position;
-        LeanTween.delayedCall(gameObject, FrozenTextStayTime, () =>
+        LeanTween.delayedCall(_frozenText.gameObject, FrozenTextStayTime, () =>
         {
             FXFactory.Instance.DeSpwan(_frozenText);
+            _frozenText = null;
         });
     }
 
@@ -813,12 +815,13 @@ public class Cannon : MonoBehaviour
 
         if (_SurroundAnimation != null)
         {
+            LeanTween.cancel(_SurroundAnimation.gameObject);
             FXFactory.Instance.DeSpwan(_SurroundAnimation);
             _SurroundAnimation = null;
         }
         _SurroundAnimation = FXFactory.Instance.Spwan(FXFactory.FXTypeEnum.SurroundAnimation);
         _SurroundAnimation.transform.position = this.transform.position;
-        LeanTween.delayedCall(gameObject, SurrendAnimaStyTime, () =>
+        LeanTween.delayedCall(_SurroundAnimation.gameObject, SurrendAnimaStyTime, () =>
         {
             if (_SurroundAnimation != null)
             {
@@ -861,7 +864,7 @@ public class Cannon : MonoBehaviour
         _Note = FXFactory.Instance.Spwan(FXFactory.FXTypeEnum.MessageText);
         _Note.transform.position = TextPositiom.position;
         _Note.GetComponent<MessageText>().Show(word);
-        LeanTween.delayedCall(gameObject, 2.0f, () =>
+        LeanTween.delayedCall(_Note.gameObject, 2.0f, () =>
             {
                 if (_Note != null)
                 {

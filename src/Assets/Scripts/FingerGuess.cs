@@ -211,7 +211,7 @@ public class FingerGuess : MonoBehaviour
 		LeanTween.value (gameObject, v => {
 			LeftTimeText.text = string.Format (Word.FingerGuessLeftTime, Mathf.RoundToInt (v));
 		}, (float)leftTime, 0f, (float)leftTime).onComplete = () => {
-			OnBalanceButtonClicked ();
+			OnCloseButtonClicked ();
 		};
 	}
 

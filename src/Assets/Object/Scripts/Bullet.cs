@@ -39,6 +39,7 @@ public class Bullet : MonoBehaviour
 
         Utility.SetRotation(transform, config.Angle);
         transform.position = new Vector3(config.BeginPosition.x, config.BeginPosition.y, 0);
+        BulletSpeed = ScreenCalibration.CalibratBulletSpeed(config.Angle, config.ChairID);
         if (config.TargetID != 0)
         {
             ProcessTargetBullet();
@@ -48,7 +49,6 @@ public class Bullet : MonoBehaviour
             ProcessNormalBullet();
         }
         _preTime = Time.realtimeSinceStartup;
-        BulletSpeed = ScreenCalibration.CalibratBulletSpeed(config.Angle, config.ChairID);
         if (Config.IsClientBullet)
         {
             Invoke("CheckNetWorkQuality", ConfigManager.GameConfig.BulletCheckTime);

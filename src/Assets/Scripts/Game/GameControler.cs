@@ -1127,7 +1127,7 @@ public class GameControler : CatchFishBehaviour
                     message = Word.FA_ERROR_PARAMSL;
                     break;
                 case ServerErrorCode.FA_ERROR_HAVE_NO_TABLE_IN_MANAGER:
-                    message = Word.FA_ERROR_HAVE_NO_ROLE_IN_MANAGER;
+                    message = Word.FA_ERROR_HAVE_NO_TABLE_IN_MANAGER;
                     break;
                 case ServerErrorCode.YOU_CAN_NOT_DO_THIS_YET:
                     message = Word.FINGER_GUESS_YOU_CAN_NOT_DO_THIS_YET;
@@ -1203,6 +1203,7 @@ public class GameControler : CatchFishBehaviour
                 default:
                     break;
             }
+            MessageBox.ShowDialog(message, MessageBox.StyleEnum.OK, null);
         }
     }
 

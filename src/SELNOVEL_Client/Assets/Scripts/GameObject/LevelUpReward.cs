@@ -57,6 +57,7 @@ public class LevelUpControl
                 {
                     DialogParent.GetComponent<GUIRayIgnore>().Isignore = true;
                 }
+                SynchronousRewardInfo(reward);
                 yield break;
             }
         }

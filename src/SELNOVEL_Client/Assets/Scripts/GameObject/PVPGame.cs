@@ -86,11 +86,11 @@ public class PVPGameControler : GameControler
         int sec = timer % 60;
         if (sec < 10)
         {
-            LeftTime.text = string.Format("0{0}:0{1}", min, sec);
+            LeftTime.text = string.Format("{0:00}:0{1}", min, sec);
         }
         else
         {
-            LeftTime.text = string.Format("0{0}:{1}", min, sec);
+            LeftTime.text = string.Format("{0:00}:{1}", min, sec);
         }
     }
 

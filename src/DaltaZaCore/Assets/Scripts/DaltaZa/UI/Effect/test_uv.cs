@@ -13,8 +13,8 @@ public class test_uv : MonoBehaviour
 
     void Update()
     {
-        v1.x += Time.fixedDeltaTime * x1speed;
-        v1.y += Time.fixedDeltaTime * y1speed;
+        v1.x += Time.deltaTime * x1speed;
+        v1.y += Time.deltaTime * y1speed;
         GetComponent<Renderer>().materials[0].mainTextureOffset = v1;
     }
 }
