@@ -127,6 +127,20 @@ public class SlotTests : GameTest
     }
 
     [Fact]
+    public void OnlyThePlayersOwnLotteryWinAddsToTheSlotsGold()
+    {
+        EnterSlot(10000);
+        int other;
+        lock (Server.State.Lock)
+        {
+            other = Server.State.CreateAccount("alice", "secret", "other").uid;
+        }
+        Server.Game.SessionOf(Me.uid).PushWorld("onPlayerColorReward", new Newtonsoft.Json.Linq.JObject { ["uid"] = other, ["total"] = 100000, ["money"] = 110000 });
+        Server.Game.SessionOf(Me.uid).PushWorld("onPlayerColorReward", new Newtonsoft.Json.Linq.JObject { ["uid"] = Me.uid, ["total"] = 500, ["money"] = 10500 });
+        Until(() => Slot.GoldText.text == "10500");
+    }
+
+    [Fact]
     public void PaytableMuteAndBackToTheMainPage()
     {
         EnterSlot(10000);

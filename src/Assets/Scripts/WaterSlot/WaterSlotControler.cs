@@ -585,8 +585,8 @@ public class WaterSlotControler : WorldBehaviour
             GameObject winAnimation = Instantiate(winAnimationPrefeb) as GameObject;
             yield return StartCoroutine(winAnimation.GetComponent<LotteryWinAnimation>().Show(Utility.ConvertNumber2String(reward)));
             Destroy(winAnimation);
+            CurrentMoney += reward;
         }
-        CurrentMoney += reward;
     }
 
     private void NetWorkStateChanged(NetWorkState state)
