@@ -44,6 +44,7 @@ public class Cannon : MonoBehaviour
             _isCrazy = value;
             if (value)
             {
+                LeanTween.cancel(gameObject);
                 LeanTween.delayedCall(gameObject, SurrendAnimaStyTime, () =>
                 {
                     // recover normal mode
@@ -1065,7 +1066,8 @@ public class Cannon : MonoBehaviour
         {
             _energyBuffInfo = info;
             GoldBuffFlag.gameObject.SetActive(true);
-            LeanTween.delayedCall(info.rewardTime / 1000.0f, () =>
+            LeanTween.cancel(GoldBuffFlag.gameObject);
+            LeanTween.delayedCall(GoldBuffFlag.gameObject, info.rewardTime / 1000.0f, () =>
                 {
                     GoldBuffFlag.gameObject.SetActive(false);
                     _energyBuffInfo = null;
@@ -1075,7 +1077,8 @@ public class Cannon : MonoBehaviour
         {
             _energyBuffInfo = info;
             DiamondBuffFlag.gameObject.SetActive(true);
-            LeanTween.delayedCall(info.rewardTime / 1000.0f, () =>
+            LeanTween.cancel(DiamondBuffFlag.gameObject);
+            LeanTween.delayedCall(DiamondBuffFlag.gameObject, info.rewardTime / 1000.0f, () =>
             {
                 DiamondBuffFlag.gameObject.SetActive(false);
                 _energyBuffInfo = null;

@@ -130,7 +130,7 @@ public class GameControler : CatchFishBehaviour
 
     void OnDestroy()
     {
-        base.Dispose();
+        Dispose();
         LeaveTable();
 
         //当切换场景的时候会出现FishFactory没有被销毁

@@ -31,6 +31,10 @@ public class ImageAuthenCode : DialogBase
     protected override void OnDispose()
     {
         _PhoneNumber = null;
+        if (Handler != null)
+        {
+            Handler(null, null, null);
+        }
         Handler = null;
         currentAuthenCode = null;
         InputText.text = string.Empty;
@@ -49,6 +53,7 @@ public class ImageAuthenCode : DialogBase
             string timeStamp;
             string result = Utility.EncryptImageAuthenCode(_PhoneNumber, currentAuthenCode, out timeStamp);
             Handler(result, currentAuthenCode, timeStamp);
+            Handler = null;
         }
 
         DialogFactory.Instance.DeSpwan(this.transform);

@@ -169,6 +169,10 @@ public class MobileRegister : DialogBase
         {
             yield return null;
         }
+        if (authen == null)
+        {
+            yield break;
+        }
         Dictionary<string, string> header = new Dictionary<string, string>();
         header["content-type"] = "application/json";
         header["x-device_id"] = Utility.DeviceID;
@@ -179,6 +183,7 @@ public class MobileRegister : DialogBase
         input["timeTmp"] = resultTimeStamp;
         input["sign"] = authen;
         CountDownText.text = Word.GetingAuthenCode;
+        GetPLCButton.enabled = false;
         byte[] data = System.Text.Encoding.UTF8.GetBytes(input.ToString());
         WWW www = new WWW(ConfigManager.GameConfig.GetPLCCURL, data, header);
         yield return www;
@@ -188,6 +193,7 @@ public class MobileRegister : DialogBase
             Debug.LogError(www.error);
             MessageBox.ShowDialog(Word.GetPLCError, MessageBox.StyleEnum.OK);
             CountDownText.text = Word.GetAuthenCode;
+            GetPLCButton.enabled = true;
             yield break;
         }
         S_AuthenCodeInfo info = JsonConvert.DeserializeObject<S_AuthenCodeInfo>(www.text);
@@ -196,10 +202,10 @@ public class MobileRegister : DialogBase
             Debug.Log(www.text);
             MessageBox.ShowDialog(Word.GetPLCError, MessageBox.StyleEnum.OK);
             CountDownText.text = Word.GetAuthenCode;
+            GetPLCButton.enabled = true;
         }
         else
         {
-            GetPLCButton.enabled = false;
             int count = info.timer / 1000;
             while (count-- > 0)
             {

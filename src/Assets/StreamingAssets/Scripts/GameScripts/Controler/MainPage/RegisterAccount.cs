@@ -119,6 +119,10 @@ public class RegisterAccount : DialogBase
         {
             yield return null;
         }
+        if (authen == null)
+        {
+            yield break;
+        }
         Dictionary<string, string> header = new Dictionary<string, string>();
         header["content-type"] = "application/json";
         header["x-device_id"] = Utility.DeviceID;
@@ -129,6 +133,7 @@ public class RegisterAccount : DialogBase
         input["timeTmp"] = resultTimeStamp;
         input["sign"] = authen;
         GetAuthenCodeText.text = Word.GetingAuthenCode;
+        GetAuthenCodeButton.enabled = false;
         byte[] data = System.Text.Encoding.UTF8.GetBytes(input.ToString());
         WWW www = new WWW(ConfigManager.GameConfig.GetPLCCURL, data, header);
         yield return www;
@@ -138,6 +143,7 @@ public class RegisterAccount : DialogBase
             Debug.LogError(www.error);
             MessageBox.ShowDialog(Word.GetPLCError, MessageBox.StyleEnum.OK);
             GetAuthenCodeText.text = Word.GetAuthenCode;
+            GetAuthenCodeButton.enabled = true;
             www.Dispose();
             yield break;
         }
@@ -148,11 +154,11 @@ public class RegisterAccount : DialogBase
             www.Dispose();
             MessageBox.ShowDialog(Word.GetPLCError, MessageBox.StyleEnum.OK);
             GetAuthenCodeText.text = Word.GetAuthenCode;
+            GetAuthenCodeButton.enabled = true;
         }
         else
         {
             www.Dispose();
-            GetAuthenCodeButton.enabled = false;
             int count = info.timer / 1000;
             while (count-- > 0)
             {
