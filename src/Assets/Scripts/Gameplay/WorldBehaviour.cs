@@ -41,7 +41,7 @@ public abstract class WorldBehaviour : MonoBehaviour
 
     protected virtual void EnterWorldFailed(int code)
     {
-        if(code==10001)
+        if(code==(int)ServerErrorCode.YOU_ARE_BANED)
         {
             MessageBox.ShowDialog(Word.YOU_ARE_BANED,MessageBox.StyleEnum.OK, isOK =>
             {
