@@ -14,44 +14,17 @@ using SimpleJson;
 
 namespace Pomelo.DotNetClient
 {
-    /// The state changes the client raises. The game's files name them in several spellings;
-    /// names of one meaning share a value: 1 the connection is lost, 2 a request timed out,
-    /// 3 another login put this one off, 4 the server put the player off. The names that one
-    /// switch lists beside NETWORK_DISCONNECT_STATE keep values of their own.
+    /// The state changes the client raises: DISCONNECTED when the connection is lost, KICK when
+    /// another login put this one off, KICK_BY_SERVER when the server put the player off. The game
+    /// also listens for CLOSED, TIMEOUT and ERROR, which this client does not raise.
     public enum NetWorkState
     {
-        DISCONNECTED = 1,
-        CONNECT_FAILED = 1,
-        CONNECTFAILED = 1,
-        CONNECT_ERROR = 1,
-        ConnectFail = 1,
-        NETWORK_DISCONNECT_STATE = 1,
-        CLOSED = 1,
-        ERROR = 1,
-        RECONNECT_FAILED = 1,
-        RECONNECTIONFAILED = 1,
-        ReconnectFail = 1,
-        REQUEST_FAIL = 1,
-        NETWORK_CLOSED_STATE = 5,
-        NETWORK_NO_STATE = 6,
-        TIMEOUT = 2,
-        Timeout = 2,
-        TimeOutAndReconnectFail = 2,
-        REQUEST_TIMEOUT = 2,
-        REQUESET_TIMEOUT = 2,
-        CONNECT_TIMEOUT = 2,
-        NETWORK_WEAK_STATE = 2,
-        KICK = 3,
-        Kick = 3,
-        NOT_LOGIN_SOCIAL = 3,
-        LOGIN_ERROR = 3,
-        NETWORK_KICK_STATE_1 = 3,
-        KICKED = 4,
-        KickByServer = 4,
-        KICK_BY_SERVER = 4,
-        KICKEDBYSERVER = 4,
-        SERVER_KICK = 4,
-        NETWORK_KICK_STATE_2 = 4
+        CLOSED,
+        DISCONNECTED,
+        TIMEOUT,
+        ERROR,
+        KICK,
+        KICK_BY_SERVER
     }
 
     public class PomeloClient : IDisposable
@@ -184,7 +157,7 @@ namespace Pomelo.DotNetClient
             JsonObject raw = (JsonObject)global::SimpleJson.SimpleJson.DeserializeObject(line);
             if (raw.ContainsKey("kick"))
             {
-                Lost(raw["kick"].ToString() == "server" ? NetWorkState.KICKED : NetWorkState.KICK);
+                Lost(raw["kick"].ToString() == "server" ? NetWorkState.KICK_BY_SERVER : NetWorkState.KICK);
                 return;
             }
             JsonObject body = raw.ContainsKey("body") ? raw["body"] as JsonObject ?? new JsonObject() : new JsonObject();

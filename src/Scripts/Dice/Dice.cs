@@ -446,9 +446,8 @@ public class Dice : DiceBehavior
     {
         MainThreadDispatcher.Post(() =>
         {
-            if (state == NetWorkState.CONNECT_ERROR ||
-            state == NetWorkState.CONNECT_TIMEOUT ||
-            state == NetWorkState.REQUESET_TIMEOUT ||
+            if (state == NetWorkState.DISCONNECTED ||
+            state == NetWorkState.TIMEOUT ||
             state == NetWorkState.KICK)
             {
                 Loading.Hidden();
@@ -466,7 +465,7 @@ public class Dice : DiceBehavior
                 });
 
             }
-            else if (state == NetWorkState.LOGIN_ERROR)
+            else if (state == NetWorkState.KICK)
             {
                 ServerProxy.Dispose();
                 Loading.Hidden();

@@ -914,10 +914,8 @@ public class BullFight : BullFightBehaver
     {
         UniRx.MainThreadDispatcher.Post(() =>
         {
-            if (state == Pomelo.DotNetClient.NetWorkState.ConnectFail ||
-                state == Pomelo.DotNetClient.NetWorkState.ReconnectFail ||
-                state == Pomelo.DotNetClient.NetWorkState.Timeout ||
-                state == Pomelo.DotNetClient.NetWorkState.TimeOutAndReconnectFail)
+            if (state == Pomelo.DotNetClient.NetWorkState.DISCONNECTED ||
+                state == Pomelo.DotNetClient.NetWorkState.TIMEOUT)
             {
                 Loading.Hidden();
                 ServerProxy.Dispose();
@@ -934,7 +932,7 @@ public class BullFight : BullFightBehaver
                 });
 
             }
-            else if (state == Pomelo.DotNetClient.NetWorkState.Kick)
+            else if (state == Pomelo.DotNetClient.NetWorkState.KICK)
             {
                 ServerProxy.Dispose();
                 Loading.Hidden();
@@ -947,7 +945,7 @@ public class BullFight : BullFightBehaver
                 });
 
             }
-            else if (state == Pomelo.DotNetClient.NetWorkState.KickByServer)
+            else if (state == Pomelo.DotNetClient.NetWorkState.KICK_BY_SERVER)
             {
                 ServerProxy.Dispose();
                 Loading.Hidden();

@@ -78,10 +78,10 @@ public class NetWorkQualityControl
         {
             switch (state)
             {
-                case NetWorkState.NETWORK_DISCONNECT_STATE:
-                case NetWorkState.NETWORK_WEAK_STATE:
-                case NetWorkState.NETWORK_NO_STATE:
-                case NetWorkState.NETWORK_CLOSED_STATE:
+                case NetWorkState.DISCONNECTED:
+                case NetWorkState.TIMEOUT:
+                case NetWorkState.ERROR:
+                case NetWorkState.CLOSED:
                     {
                         ServerProxy.Dispose();
                         MessageBox.ShowDialog(Word.DisConnectWithServer, MessageBox.StyleEnum.OK, (isOK) =>
@@ -93,7 +93,7 @@ public class NetWorkQualityControl
                         });
                         break;
                     }
-                case NetWorkState.NETWORK_KICK_STATE_1:
+                case NetWorkState.KICK:
                     {
                         ServerProxy.Dispose();
                         MessageBox.ShowDialog(Word.Kick, MessageBox.StyleEnum.OK, (isOK) =>
@@ -105,7 +105,7 @@ public class NetWorkQualityControl
                         });
                         break;
                     }
-                case NetWorkState.NETWORK_KICK_STATE_2:
+                case NetWorkState.KICK_BY_SERVER:
                     {
                         ServerProxy.Dispose();
                         MessageBox.ShowDialog(Word.KickByServer, MessageBox.StyleEnum.OK, (isOK) =>

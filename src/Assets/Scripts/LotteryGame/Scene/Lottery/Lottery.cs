@@ -507,10 +507,9 @@ public class Lottery : DialogBase
     {
         UniRx.MainThreadDispatcher.Post(() =>
         {
-            if (state == Pomelo.DotNetClient.NetWorkState.CONNECT_FAILED ||
-                state == Pomelo.DotNetClient.NetWorkState.ERROR ||
+            if (state == Pomelo.DotNetClient.NetWorkState.ERROR ||
                 state == Pomelo.DotNetClient.NetWorkState.DISCONNECTED ||
-                state == Pomelo.DotNetClient.NetWorkState.REQUEST_TIMEOUT)
+                state == Pomelo.DotNetClient.NetWorkState.TIMEOUT)
             {
                 ServerProxy.Dispose();
                 Loading.Hidden();
@@ -538,7 +537,7 @@ public class Lottery : DialogBase
                         SceneControler.Go2Login();
                     }
                 });
-            }else if (state == Pomelo.DotNetClient.NetWorkState.SERVER_KICK)//被服务器踢
+            }else if (state == Pomelo.DotNetClient.NetWorkState.KICK_BY_SERVER)//被服务器踢
             {
                 ServerProxy.Dispose();
                 Loading.Hidden();

@@ -463,7 +463,7 @@ public class MainPageControler : WorldBehaviour
     {
         MainThreadDispatcher.Post(() =>
         {
-            if (state == NetWorkState.TIMEOUT || state == NetWorkState.REQUEST_FAIL || state == NetWorkState.CONNECT_FAILED || state == NetWorkState.RECONNECT_FAILED)
+            if (state == NetWorkState.TIMEOUT || state == NetWorkState.DISCONNECTED)
             {
                 Loading.Hidden();
                 ServerProxy.Dispose();
@@ -480,7 +480,7 @@ public class MainPageControler : WorldBehaviour
                      }
                  });
             }
-            else if (state == NetWorkState.NOT_LOGIN_SOCIAL)
+            else if (state == NetWorkState.KICK)
             {
                 ServerProxy.Dispose();
                 Debug.LogError(string.Format("NetWorkStateChanged current state is {0}", state));
@@ -491,7 +491,7 @@ public class MainPageControler : WorldBehaviour
                            SceneControler.Go2Login();
                    });
             }
-            else if (state == NetWorkState.KICKED)
+            else if (state == NetWorkState.KICK_BY_SERVER)
             {
                 ServerProxy.Dispose();
                 Loading.Hidden();

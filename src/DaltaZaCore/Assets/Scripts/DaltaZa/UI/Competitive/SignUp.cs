@@ -50,9 +50,7 @@ public class SignUp : MonoBehaviour
     {
         MainThreadDispatcher.Post(() =>
         {
-            if (state == NetWorkState.CONNECTFAILED ||
-              state == NetWorkState.DISCONNECTED ||
-              state == NetWorkState.RECONNECTIONFAILED ||
+            if (state == NetWorkState.DISCONNECTED ||
               state == NetWorkState.TIMEOUT)
             {
                 Loading.Hidden();
@@ -72,7 +70,7 @@ public class SignUp : MonoBehaviour
                     }
                 });
             }
-            else if (state == NetWorkState.KICKED)
+            else if (state == NetWorkState.KICK)
             {
                 Release();
 
@@ -87,7 +85,7 @@ public class SignUp : MonoBehaviour
                     }
                 });
             }
-            else if(state == NetWorkState.KICKEDBYSERVER)
+            else if(state == NetWorkState.KICK_BY_SERVER)
             {
                 Release();
                 ServerProxy.Dispose();
