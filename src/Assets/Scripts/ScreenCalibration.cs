@@ -4,16 +4,15 @@ public class ScreenCalibration : MonoBehaviour
 {
     public static float CalibratAngleClent2Server(float angle, int charID)
     {
-        int tmpID;
+        CannonLayoutEnum layout;
         if (charID == 0 || charID == 1)
         {
-            tmpID = 1;
+            layout = CannonLayoutEnum.Down;
         }
         else
         {
-            tmpID = 0;
+            layout = CannonLayoutEnum.Up;
         }
-        CannonLayoutEnum layout = (CannonLayoutEnum)tmpID; 
         if (layout == CannonLayoutEnum.Down)
         {
             if (angle >= 90.0f)
@@ -70,16 +69,15 @@ public class ScreenCalibration : MonoBehaviour
 
     public static float CalibratAngleServer2Client(float angle, int charID)
     {
-        int tmpID;
+        CannonLayoutEnum layout;
         if (charID == 0 || charID == 1)
         {
-            tmpID = 1;
+            layout = CannonLayoutEnum.Down;
         }
         else
         {
-            tmpID = 0;
+            layout = CannonLayoutEnum.Up;
         }
-        CannonLayoutEnum layout = (CannonLayoutEnum)tmpID; 
 
         if (layout == CannonLayoutEnum.Up && angle > 180)
         {
@@ -181,20 +179,18 @@ public class ScreenCalibration : MonoBehaviour
 	}
 	public static Vector2 CalibratToolBarScale()
 	{
-		float angle = Camera.main.aspect / ConfigManager.GameConfig.StandAspectRatio;
-		return new Vector2 (angle, angle);
+		float scale = Camera.main.aspect / ConfigManager.GameConfig.StandAspectRatio;
+		return new Vector2 (scale, scale);
 }
 	public static Vector2 CalibratPosClient2Server(Vector2 pos)
 	{
-		float originPos = pos.x;
-		float targetPos = originPos * (ConfigManager.GameConfig.StandAspectRatio / Camera.main.aspect);
+		float targetPos = pos.x * (ConfigManager.GameConfig.StandAspectRatio / Camera.main.aspect);
 		return new Vector2 (targetPos, pos.y);
 	}
 
 	public static Vector2 CalibratPosServer2Client(Vector2 pos)
 	{
-		float originPos = pos.x;
-		float targetPos = originPos * (Camera.main.aspect / ConfigManager.GameConfig.StandAspectRatio);
+		float targetPos = pos.x * (Camera.main.aspect / ConfigManager.GameConfig.StandAspectRatio);
 		return new Vector2 (targetPos, pos.y);
 	}
 
