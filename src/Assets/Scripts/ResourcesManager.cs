@@ -12,7 +12,7 @@ public class ResourcesManager
     public static List<Material> LoadFishMaterial(int type)
     {
         List<Material> mas = new List<Material>();
-        for (int i = 0; i < 5; ++i)
+        for (int i = 0; i < (int)FishMaterialType.Max; ++i)
         {
             string path = ConfigManager.GameConfig.FishMaterialPath + type.ToString() + "/" + ((FishMaterialType)i).ToString();
             Material ma = Resources.Load<Material>(path);

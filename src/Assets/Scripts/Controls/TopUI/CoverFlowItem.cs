@@ -33,7 +33,7 @@ public class CoverFlowItem : MonoBehaviour
 			switch (value) {
 			case CoverFlowTypeEnum.Left:
 				{
-					transform.localPosition = new Vector3 (-340f, 0, 0);
+					transform.localPosition = new Vector3 (_LeftXPosition, 0, 0);
 					GetComponent<Image> ().color = new Color (0.5f, 0.5f, 0.5f);
 					transform.localScale = new Vector3 (0.8f, 0.8f, 0.8f);
 
@@ -41,7 +41,7 @@ public class CoverFlowItem : MonoBehaviour
 				break;
 			case CoverFlowTypeEnum.Center:
 				{
-					transform.localPosition = new Vector3 (0, 0, 0);
+					transform.localPosition = new Vector3 (_MiddleXPosition, 0, 0);
 					GetComponent<Image> ().color = new Color (1f, 1f, 1f);
 					transform.localScale = new Vector3 (1f, 1f, 1f);
 
@@ -49,7 +49,7 @@ public class CoverFlowItem : MonoBehaviour
 				break;
 			case CoverFlowTypeEnum.Right:
 				{
-					transform.localPosition = new Vector3 (340f, 0, 0);
+					transform.localPosition = new Vector3 (_RightXPosition, 0, 0);
 					GetComponent<Image> ().color = new Color (0.5f, 0.5f, 0.5f);
 					transform.localScale = new Vector3 (0.8f, 0.8f, 0.8f);
 				}
@@ -94,7 +94,7 @@ public class CoverFlowItem : MonoBehaviour
 			}
 			//second stage
 			if (_Progress > 0.5f) {
-				transform.localPosition = new Vector3 (340f, 0, 0);
+				transform.localPosition = new Vector3 (_RightXPosition, 0, 0);
 				float scale = Mathf.Lerp (0f, 0.8f, (Mathf.Clamp (Progress, 0.5f, 1f) - 0.5f) * 2);
 				transform.localScale = new Vector3 (scale, scale, scale);
 			}
@@ -148,7 +148,7 @@ public class CoverFlowItem : MonoBehaviour
 			}
 			//second stage
 			if (Progress > 0.5f) {
-				transform.localPosition = new Vector3 (-340f, 0, 0);
+				transform.localPosition = new Vector3 (_LeftXPosition, 0, 0);
 				float scale = Mathf.Lerp (0f, 0.8f, (Mathf.Clamp (Progress, 0.5f, 1f) - 0.5f) * 2);
 				transform.localScale = new Vector3 (scale, scale, scale);
 			}
