@@ -13,8 +13,7 @@ public class Test : MonoBehaviour
 
     public IEnumerator HttpPut(string url, string input, Dictionary<string, string> header)
     {
-        string jsonString = input.ToString();
-        byte[] bs = Encoding.GetBytes(jsonString);
+        byte[] bs = Encoding.GetBytes(input);
         var request = new Request("PUT", url, bs);
         foreach (var item in header)
         {

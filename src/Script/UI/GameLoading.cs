@@ -23,7 +23,7 @@ public class GameLoading : MonoBehaviour
 
     void Start()
     {
-        Screen.sleepTimeout = (int)SleepTimeout.NeverSleep;
+        Screen.sleepTimeout = SleepTimeout.NeverSleep;
         if (Global.Instance.SelectedPVPConfig != null)
         {
             StartCoroutine(LoadAllResources());
@@ -53,7 +53,6 @@ public class GameLoading : MonoBehaviour
 
         foreach (var fish in ConfigManager.AllFishes)
         {
-            var config = ConfigManager.GetFishConfig(fish);
             ProgressImage.fillAmount = (++processCount / fishCount) * 0.8f;
 
             //load
@@ -65,7 +64,6 @@ public class GameLoading : MonoBehaviour
         processCount = 0;
         foreach (var t in ConfigManager.AllPathes)
         {
-            var config = ConfigManager.GetTrackConfig(t);
             ProgressImage.fillAmount = 0.8f + (++processCount / pathCount) * 0.2f;
             if (processCount % 10 == 0)
                 yield return new WaitForSeconds(0.005f);

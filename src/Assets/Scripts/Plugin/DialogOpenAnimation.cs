@@ -18,7 +18,7 @@ public class DialogOpenAnimation : MonoBehaviour
                 }
                 else
                 {
-                    _blackImage  = _blackImage = GameObject.Find("BlackImage");
+                    _blackImage = GameObject.Find("BlackImage");
                 }
             }
             return _blackImage;
@@ -87,8 +87,8 @@ public class DialogOpenAnimation : MonoBehaviour
     {
         get
         {
-            var LevelUpReward = GameObject.Find("LevelUpReward");
-            if (LevelUpReward != null)
+            var levelUpReward = GameObject.Find("LevelUpReward");
+            if (levelUpReward != null)
                 return false;
 
             for (int i = 0; i < BlackImage.transform.childCount; i++)

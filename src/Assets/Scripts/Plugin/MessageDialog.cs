@@ -18,7 +18,7 @@ public class MessageDialog : MonoBehaviour
         if (Instance == null)
         {
             GameObject obj = Resources.Load("Parts/MessageDialog") as GameObject;
-            GameObject instance = Instantiate(obj) as GameObject;
+            GameObject instance = Instantiate(obj);
             Instance = instance.GetComponent<MessageDialog>();
         }
 
