@@ -1,6 +1,6 @@
 // Stand-in for Unity's scenes, prefabs and Resources folder. Scenes and prefabs are not Unity
 // assets here: one plain text file, Resources/Views.txt, lists each view by name with its
-// objects, their components and the field links a job needs; Instantiate makes a real copy.
+// objects, their components and the field links the code needs; Instantiate makes a real copy.
 // Unset inspector fields get blank placeholders, as a prefab with no art would hold; a field set
 // to None stays empty.
 using System;
