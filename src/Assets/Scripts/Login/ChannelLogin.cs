@@ -116,7 +116,7 @@ public class ChannelLogin : MonoBehaviour
         if (version.error)
         {
             IsForceUpdate = version.change;
-            MessageBox.StyleEnum stype = version.change ? MessageBox.StyleEnum.Forceupdate : MessageBox.StyleEnum.OptionalUpdate;
+            MessageBox.StyleEnum stype = version.change ? MessageBox.StyleEnum.Update : MessageBox.StyleEnum.UpdateOrGoOnGame;
             MessageBox.ShowDialog(Word.UpdateSuggest, stype, isok =>
             {
 

@@ -10,11 +10,7 @@ public class MessageBox : MonoBehaviour
         DeleteOrGet = 2,
         ReconnectOrReturn = 3,
         Update = 4,
-        UpdateOrGoOnGame = 5,
-        YES = OK,
-        YESNO = OKCancel,
-        Forceupdate = Update,
-        OptionalUpdate = UpdateOrGoOnGame
+        UpdateOrGoOnGame = 5
     }
 
     //OKCancle 按钮位置

@@ -287,7 +287,7 @@ public class LoginEx : DialogBase
         if (version.error)
         {
             IsForceUpdate = version.change;
-            MessageBox.StyleEnum stype = version.change ? MessageBox.StyleEnum.Forceupdate : MessageBox.StyleEnum.OptionalUpdate;
+            MessageBox.StyleEnum stype = version.change ? MessageBox.StyleEnum.Update : MessageBox.StyleEnum.UpdateOrGoOnGame;
             MessageBox.ShowDialog(Word.UpdateSuggest, stype, isok =>
             {
 

@@ -412,7 +412,7 @@ public class MobileLogin : DialogBase
         if (version.error)
         {
             IsForceUpdate = version.change;
-            MessageBox.StyleEnum stype = version.change ? MessageBox.StyleEnum.YES : MessageBox.StyleEnum.YESNO;
+            MessageBox.StyleEnum stype = version.change ? MessageBox.StyleEnum.OK : MessageBox.StyleEnum.OKCancel;
             MessageBox.ShowDialog(Word.UpdateSuggest, stype, (bool isok) =>
             {
 
