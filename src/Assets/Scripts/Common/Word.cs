@@ -77,7 +77,6 @@ public static class Word
 
     #region 手机 验证码
     public const string PHONE_NO_CANNOT_EMPTY = "手机号不能为空";
-    public const string Phone_NO_CanNotEmpty = "手机号不能为空";
     public const string PHONEMISSING = "缺少手机号码";
     public const string PLAYER_PHONE_NUM_MISSING = "请填写正确的手机号码";
     public const string PhoneNoError = "手机号码错误";

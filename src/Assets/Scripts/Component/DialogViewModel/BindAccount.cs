@@ -72,7 +72,7 @@ public class BindAccount : DialogBase
 
         if (string.IsNullOrEmpty(phoneNo))
         {
-            MessageBox.ShowDialog(Word.Phone_NO_CanNotEmpty, MessageBox.StyleEnum.OK, null);
+            MessageBox.ShowDialog(Word.PHONE_NO_CANNOT_EMPTY, MessageBox.StyleEnum.OK, null);
             return;
         }
 
