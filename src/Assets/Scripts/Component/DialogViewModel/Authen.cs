@@ -18,14 +18,14 @@ public class Authen
         {
             if (_AccountPassWordMap == null)
             {
-                var temp = PlayerPrefs.GetString("AccountPassWordMap", null);
-                if (string.IsNullOrEmpty(temp))
+                var json = PlayerPrefs.GetString("AccountPassWordMap", null);
+                if (string.IsNullOrEmpty(json))
                 {
                     _AccountPassWordMap = new Dictionary<string, string>();
                 }
                 else
                 {
-                    _AccountPassWordMap = JsonConvert.DeserializeObject<Dictionary<string, string>>(temp);
+                    _AccountPassWordMap = JsonConvert.DeserializeObject<Dictionary<string, string>>(json);
                 }
             }
             return _AccountPassWordMap;
@@ -33,8 +33,8 @@ public class Authen
         set
         {
             _AccountPassWordMap = value;
-            var temp = JsonConvert.SerializeObject(value);
-            PlayerPrefs.SetString("AccountPassWordMap", temp);
+            var json = JsonConvert.SerializeObject(value);
+            PlayerPrefs.SetString("AccountPassWordMap", json);
         }
     }
 
@@ -49,8 +49,7 @@ public class Authen
 
     public void ChangeCurAccount(string nickname)
     {
-        var tem = AccountPassWordMap.ContainsKey(nickname);
-        if (tem)
+        if (AccountPassWordMap.ContainsKey(nickname))
         {
             CurUserName = nickname;
             CurPassWord = AccountPassWordMap[nickname].ToString();
@@ -159,94 +158,94 @@ public class Authen
             Debug.LogError(result);
             switch (Convert.ToInt32(jsonResult["code"]))
             {
-                case 4001:
+                case (int)ServerErrorCode.USERNAME_OR_PASSWORDMISSING:
                     MessageBox.ShowDialog(Word.USERNAME_OR_PASSWORDMISSING, MessageBox.StyleEnum.OK, null);
                     break;
-                case 4002:
+                case (int)ServerErrorCode.PASSWORD_INVALID_LENGTH:
                     MessageBox.ShowDialog(Word.PASSWORD_INVALID_LENGTH, MessageBox.StyleEnum.OK, null);
                     break;
-                case 4003:
+                case (int)ServerErrorCode.USERNAME_INVALID:
                     MessageBox.ShowDialog(Word.USERNAME_INVALID, MessageBox.StyleEnum.OK, null);
                     break;
-                case 4004:
+                case (int)ServerErrorCode.USERNAME_HASTOKEN:
                     MessageBox.ShowDialog(Word.USERNAME_HASTOKEN, MessageBox.StyleEnum.OK, null);
                     break;
-                case 4005:
+                case (int)ServerErrorCode.LOGIN_INVALID:
                     MessageBox.ShowDialog(Word.LOGIN_INVALID, MessageBox.StyleEnum.OK, null);
                     break;
-                case 4006:
+                case (int)ServerErrorCode.SIMIDMISSING:
                     MessageBox.ShowDialog(Word.SIMIDMISSING, MessageBox.StyleEnum.OK, null);
                     break;
-                case 4007:
+                case (int)ServerErrorCode.SIMWITHMAXUSER:
                     MessageBox.ShowDialog(Word.SIMWITHMAXUSER, MessageBox.StyleEnum.OK, null);
                     break;
-                case 4008:
+                case (int)ServerErrorCode.PLAYER_NOT_EXIST:
                     MessageBox.ShowDialog(Word.PLAYER_NOT_EXIST, MessageBox.StyleEnum.OK, null);
                     break;
-                case 4009:
+                case (int)ServerErrorCode.USERNAME_INVALID_LENGTH:
                     MessageBox.ShowDialog(Word.USERNAME_INVALID_LENGTH, MessageBox.StyleEnum.OK, null);
                     break;
-                case 4010:
+                case (int)ServerErrorCode.ACCOUNT_IS_BANED:
                     MessageBox.ShowDialog(Word.ACCOUNT_IS_BANED, MessageBox.StyleEnum.OK, null);
                     break;
-                case 4011:
+                case (int)ServerErrorCode.UID_INVALID:
                     MessageBox.ShowDialog(Word.UID_INVALID, MessageBox.StyleEnum.OK, null);
                     break;
-                case 5001:
+                case (int)ServerErrorCode.PLAYER_NICKNAME_TOO_LONG:
                     MessageBox.ShowDialog(Word.NICKNAME_TOO_LONG, MessageBox.StyleEnum.OK, null);
                     break;
-                case 5002:
+                case (int)ServerErrorCode.PLAYER_NICKNAME_TOO_SHUT:
                     MessageBox.ShowDialog(Word.NICKNAME_TOO_SHORT, MessageBox.StyleEnum.OK, null);
                     break;
-                case 5003:
+                case (int)ServerErrorCode.PLAYER_NICKNAME_ALREADY_EXIST:
                     MessageBox.ShowDialog(Word.PLAYER_NICKNAME_ALREADY_EXIST, MessageBox.StyleEnum.OK, null);
                     break;
-                case 5004:
+                case (int)ServerErrorCode.PLAYER_SEX_IS_OUT_RANGE:
                     MessageBox.ShowDialog(Word.PLAYER_SEX_IS_OUT_RANGE, MessageBox.StyleEnum.OK, null);
                     break;
-                case 5005:
+                case (int)ServerErrorCode.PLAYER_PROFILE_MISSING:
                     MessageBox.ShowDialog(Word.PLAYER_PROFILE_MISSING, MessageBox.StyleEnum.OK, null);
                     break;
-                case 5006:
+                case (int)ServerErrorCode.PLAYER_SIGNATURE_TOO_LONG:
                     MessageBox.ShowDialog(Word.PLAYER_SIGNATURE_TOO_LONG, MessageBox.StyleEnum.OK, null);
                     break;
-                case 5007:
+                case (int)ServerErrorCode.PLAYER_PROFILE_DB_ERR:
                     MessageBox.ShowDialog(Word.PLAYER_PROFILE_DB_ERR, MessageBox.StyleEnum.OK, null);
                     break;
-                case 9008:
+                case (int)ServerErrorCode.YOU_CAN_NOT_DO_THIS_OP:
                     MessageBox.ShowDialog(Word.YOU_CAN_NOT_DO_THIS_OP, MessageBox.StyleEnum.OK, null);
                     break;
-                case 5008:
+                case (int)ServerErrorCode.PLAYER_PHONE_NUM_MISSING:
                     MessageBox.ShowDialog(Word.PLAYER_PHONE_NUM_MISSING, MessageBox.StyleEnum.OK, null);
                     break;
-                case 9002:
+                case (int)ServerErrorCode.WITH_OUT_OP_TARGET:
                     MessageBox.ShowDialog(Word.WITH_OUT_OP_TARGET, MessageBox.StyleEnum.OK, null);
                     break;
-                case 4012:
+                case (int)ServerErrorCode.ACCOUNT_ALREADY_EXIST:
                     MessageBox.ShowDialog(Word.ACCOUNT_ALREADY_EXIST, MessageBox.StyleEnum.OK, null);
                     break;
-                case 500:
+                case (int)ServerErrorCode.FAIL:
                     MessageBox.ShowDialog(Word.FAIL, MessageBox.StyleEnum.OK, null);
                     break;
-                case 4014:
+                case (int)ServerErrorCode.PHONEMISSING:
                     MessageBox.ShowDialog(Word.PHONEMISSING, MessageBox.StyleEnum.OK, null);
                     break;
-                case 10001:
+                case (int)ServerErrorCode.YOU_ARE_BANED:
                     MessageBox.ShowDialog(Word.YOU_ARE_BANED, MessageBox.StyleEnum.OK, null);
                     break;
-                case 4015:
+                case (int)ServerErrorCode.USERNAME_OR_PASSWORD_WRONG:
                     MessageBox.ShowDialog(Word.USERNAME_OR_PASSWORD_WRONG, MessageBox.StyleEnum.OK, null);
                     break;
-                case 4016:
+                case (int)ServerErrorCode.PASSWORD_TOO_SIMPLE:
                     MessageBox.ShowDialog(Word.PASSWORD_TOO_SIMPLE, MessageBox.StyleEnum.OK, null);
                     break;
-                case 4018:
+                case (int)ServerErrorCode.PHONE_CODE_AUTH_FAIL:
                     MessageBox.ShowDialog(Word.PHONE_CODE_AUTH_FAIL, MessageBox.StyleEnum.OK, null);
                     break;
-                case 4019: 
+                case (int)ServerErrorCode.IP_INVALID: 
                     MessageBox.ShowDialog(Word.IP_INVALID, MessageBox.StyleEnum.OK, null);
                     break;
-                case 4020:
+                case (int)ServerErrorCode.TIMER_COOL_DOWN:
                     MessageBox.ShowDialog(Word.TIMER_COOL_DOWN, MessageBox.StyleEnum.OK, null);
                     break;
                 default:
