@@ -86,7 +86,7 @@ public class SwitchAccount : DialogBase
                 switchItemData.IsSelected = false;
                 AccountList.Add(switchItemData);
             }
-            this.Scroller.Reload(AccountList, 73f, 0f);
+            this.Scroller.Reload(AccountList, ItemHeight, 0f);
         }
     }
 
@@ -131,6 +131,6 @@ public class SwitchAccount : DialogBase
         }
         _authon.AccountPassWordMap.Remove(itemData.NickName);
         _authon.AccountPassWordMap = _authon.AccountPassWordMap;
-        this.Scroller.Refresh( AccountList, 73f);
+        this.Scroller.Refresh( AccountList, ItemHeight);
     }
 }
