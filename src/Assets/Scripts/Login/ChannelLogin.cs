@@ -37,7 +37,7 @@ public class ChannelLogin : MonoBehaviour
         ServerProxy.Dispose();
         Application.runInBackground = true;
         Application.targetFrameRate = ConfigManager.GameConfig.targetFrameRate;
-        Screen.sleepTimeout = ((int)SleepTimeout.NeverSleep);
+        Screen.sleepTimeout = SleepTimeout.NeverSleep;
 
         this.gameObject.name = "ChannelLogin";
 
@@ -97,7 +97,7 @@ public class ChannelLogin : MonoBehaviour
         }
 
         print(www.text);
-        S_VersionCheck version = JsonConvert.DeserializeObject<S_VersionCheck>(www.text.ToString());
+        S_VersionCheck version = JsonConvert.DeserializeObject<S_VersionCheck>(www.text);
         Global.Instance.IsOpen = version.isOpen;
         Global.Instance.IsSwitch2AiPay = version.payFlag;
         Global.Instance.CasinoVIPLimit = version.miniVip;
@@ -200,9 +200,9 @@ public class ChannelLogin : MonoBehaviour
     #region quickstart
 
 
-    IEnumerator AuthenToken(string token)
+    IEnumerator AuthenToken(string loginResult)
     {
-        Message mes = JsonConvert.DeserializeObject<Message>(token);
+        Message mes = JsonConvert.DeserializeObject<Message>(loginResult);
 
         Debug.Log("playerid" + mes.UserID);
 

@@ -40,7 +40,7 @@ public class LoginEx : DialogBase
         Application.runInBackground = true;
         Application.targetFrameRate = ConfigManager.GameConfig.targetFrameRate;
 
-        Screen.sleepTimeout = ((int)SleepTimeout.NeverSleep);
+        Screen.sleepTimeout = SleepTimeout.NeverSleep;
 
         if (!string.IsNullOrEmpty(_authon.CurUserName)
            && !string.IsNullOrEmpty(_authon.CurPassWord)
@@ -271,7 +271,7 @@ public class LoginEx : DialogBase
         }
 
         Debug.Log(www.text);
-        S_VersionCheck version = JsonConvert.DeserializeObject<S_VersionCheck>(www.text.ToString());
+        S_VersionCheck version = JsonConvert.DeserializeObject<S_VersionCheck>(www.text);
         Global.Instance.IsOpen = version.isOpen;
         Global.Instance.IsSwitch2AiPay = version.payFlag;
         Global.Instance.CasinoVIPLimit = version.miniVip;

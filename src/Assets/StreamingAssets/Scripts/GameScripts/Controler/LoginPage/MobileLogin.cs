@@ -21,7 +21,6 @@ public class MobileLogin : DialogBase
     private string m_refershtoken;
     private string m_openid;
     private static float time = 0;
-    private static GenericDelegate<bool> nw;
     //单例
     public static MobileLogin Instance = null;
     #endregion
@@ -44,7 +43,7 @@ public class MobileLogin : DialogBase
         Application.runInBackground = true;
         Application.targetFrameRate = ConfigManager.GameConfig.targetFrameRate;
 
-        Screen.sleepTimeout = -1;
+        Screen.sleepTimeout = SleepTimeout.NeverSleep;
         if (!string.IsNullOrEmpty(_authon.CurUserName) && !string.IsNullOrEmpty(_authon.CurPassWord))
         {
             Account.SetActive(true);
@@ -393,7 +392,7 @@ public class MobileLogin : DialogBase
         }
 
         Debug.Log(www.text);
-        S_VersionCheck version = JsonConvert.DeserializeObject<S_VersionCheck>(www.text.ToString());
+        S_VersionCheck version = JsonConvert.DeserializeObject<S_VersionCheck>(www.text);
 
         Global.Instance.IsOpen = version.isOpen;
         Global.Instance.IsSwitch2AiPay = version.payFlag;
