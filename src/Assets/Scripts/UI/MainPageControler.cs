@@ -178,8 +178,8 @@ public class MainPageControler : WorldBehaviour
             if (Global.Instance.PlayerInfo != null)
             {
                 AndroidJavaClass jc = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
-                AndroidJavaObject _uGUIEvents = jc.GetStatic<AndroidJavaObject>("currentActivity");
-                _uGUIEvents.Call("SetPlayerInfo", Global.Instance.PlayerInfo.nickname.ToString(), Global.Instance.PlayerInfo.uid.ToString(), Global.Instance.PlayerInfo.money, Global.Instance.PlayerInfo.level.ToString(), Global.Instance.PlayerInfo.vip_level.ToString());
+                AndroidJavaObject currentActivity = jc.GetStatic<AndroidJavaObject>("currentActivity");
+                currentActivity.Call("SetPlayerInfo", Global.Instance.PlayerInfo.nickname.ToString(), Global.Instance.PlayerInfo.uid.ToString(), Global.Instance.PlayerInfo.money, Global.Instance.PlayerInfo.level.ToString(), Global.Instance.PlayerInfo.vip_level.ToString());
                 Global.Instance.SetGamePlayerInfo = false;
             }
             yield return null;
@@ -314,9 +314,8 @@ public class MainPageControler : WorldBehaviour
     private bool CheckCanEnterRoom(int roomType, bool needShowDialog = true)
     {
         int energy = (int)Global.Instance.PlayerInfo.energy;
-        int level = Global.Instance.PlayerInfo.level;
         var config = Global.Instance.TableConfig[roomType];
-        if (roomType == 1)
+        if (roomType == ConfigManager.GameConfig.LowRoomType)
         {
             if (energy > config.maxMulti)
             {
@@ -326,7 +325,7 @@ public class MainPageControler : WorldBehaviour
         }
         else
         {
-            if (roomType == 3 && Global.Instance.PlayerInfo.money < ConfigManager.GameConfig.EnterHeighRoomLimit)
+            if (roomType == ConfigManager.GameConfig.HighRoomType && Global.Instance.PlayerInfo.money < ConfigManager.GameConfig.EnterHeighRoomLimit)
             {
                 if (needShowDialog) MessageBox.ShowDialog(Word.CanNotEnterHeighRoom);
                 return false;
@@ -344,7 +343,7 @@ public class MainPageControler : WorldBehaviour
     public void ShowBag()
     {
         if (!Utility.CheckNetWorkReachability()) return;
-        Transform dialogTransform = DialogFactory.Instance.Spwan(DialogFactory.PrefabTypeEnum.Bag);
+        DialogFactory.Instance.Spwan(DialogFactory.PrefabTypeEnum.Bag);
     }
 
     //显示排行榜界面
@@ -352,7 +351,7 @@ public class MainPageControler : WorldBehaviour
     {
         if (!Utility.CheckNetWorkReachability()) return;
         SoundControler.Instance.PlaySound(SoundTypeEnum.Click);
-        Transform dialogTransform = DialogFactory.Instance.Spwan(DialogFactory.PrefabTypeEnum.RankList);
+        DialogFactory.Instance.Spwan(DialogFactory.PrefabTypeEnum.RankList);
     }
 
     //显示邮件界面
@@ -360,7 +359,7 @@ public class MainPageControler : WorldBehaviour
     {
         if (!Utility.CheckNetWorkReachability()) return;
         SoundControler.Instance.PlaySound(SoundTypeEnum.Click);
-        Transform dialogTransform = DialogFactory.Instance.Spwan(DialogFactory.PrefabTypeEnum.Mail);
+        DialogFactory.Instance.Spwan(DialogFactory.PrefabTypeEnum.Mail);
     }
 
     //显示活动界面
@@ -368,7 +367,7 @@ public class MainPageControler : WorldBehaviour
     {
         if (!Utility.CheckNetWorkReachability()) return;
         SoundControler.Instance.PlaySound(SoundTypeEnum.Click);
-        Transform dialogTransform = DialogFactory.Instance.Spwan(DialogFactory.PrefabTypeEnum.Activity);
+        DialogFactory.Instance.Spwan(DialogFactory.PrefabTypeEnum.Activity);
     }
 
     //展示VIP
@@ -376,7 +375,7 @@ public class MainPageControler : WorldBehaviour
     {
         if (!Utility.CheckNetWorkReachability()) return;
         SoundControler.Instance.PlaySound(SoundTypeEnum.Click);
-        Transform dialogTransform = DialogFactory.Instance.Spwan(DialogFactory.PrefabTypeEnum.VIP);
+        DialogFactory.Instance.Spwan(DialogFactory.PrefabTypeEnum.VIP);
     }
 
     //展示个人详细信息
@@ -401,7 +400,7 @@ public class MainPageControler : WorldBehaviour
         if (!Utility.CheckNetWorkReachability()) return;
         SoundControler.Instance.PlaySound(SoundTypeEnum.Click);
         Global.Instance.Context = true;
-        Transform dialogTransform = DialogFactory.Instance.Spwan(DialogFactory.PrefabTypeEnum.Shop);
+        DialogFactory.Instance.Spwan(DialogFactory.PrefabTypeEnum.Shop);
     }
 
     public void ShowDiamonShop()
@@ -409,7 +408,7 @@ public class MainPageControler : WorldBehaviour
         if (!Utility.CheckNetWorkReachability()) return;
         SoundControler.Instance.PlaySound(SoundTypeEnum.Click);
         Global.Instance.Context = false;
-        Transform dialogTransform = DialogFactory.Instance.Spwan(DialogFactory.PrefabTypeEnum.Shop);
+        DialogFactory.Instance.Spwan(DialogFactory.PrefabTypeEnum.Shop);
     }
 
     //显示设置界面
@@ -451,7 +450,7 @@ public class MainPageControler : WorldBehaviour
     {
         SoundControler.Instance.PlaySound(SoundTypeEnum.Click);
         if (!Utility.CheckNetWorkReachability()) return;
-        Transform dialogTransform = DialogFactory.Instance.Spwan(DialogFactory.PrefabTypeEnum.PrivateRoom);
+        DialogFactory.Instance.Spwan(DialogFactory.PrefabTypeEnum.PrivateRoom);
     }
 
     protected override void onWorldHornChat(JsonObject json)
@@ -574,7 +573,7 @@ public class MainPageControler : WorldBehaviour
     {
         SoundControler.Instance.PlaySound(SoundTypeEnum.Click);
         if (!Utility.CheckNetWorkReachability()) return;
-        for (int roomType = 3; roomType > 0; roomType--)
+        for (int roomType = ConfigManager.GameConfig.HighRoomType; roomType > 0; roomType--)
         {
             if (CheckCanEnterRoom(roomType, false))
             {
@@ -589,7 +588,7 @@ public class MainPageControler : WorldBehaviour
 
     private int GetCanEnterRoom()
     {
-        for (int roomType = 3; roomType > 0; roomType--)
+        for (int roomType = ConfigManager.GameConfig.HighRoomType; roomType > 0; roomType--)
         {
             if (CheckCanEnterRoom(roomType, false))
             {
@@ -708,7 +707,7 @@ public class MainPageControler : WorldBehaviour
         {
             var winAnimationPrefeb = Resources.Load("Parts/LotteryWinAnimation") as GameObject;
             winAnimationPrefeb.GetComponent<Canvas>().worldCamera = Camera.main;
-            var winAnimation = Instantiate(winAnimationPrefeb) as GameObject;
+            var winAnimation = Instantiate(winAnimationPrefeb);
             yield return StartCoroutine(winAnimation.GetComponent<LotteryWinAnimation>().Show(Utility.ConvertNumber2String(reward)));
             Destroy(winAnimation);
             Global.Instance.PlayerInfo.money += reward;
@@ -807,8 +806,8 @@ public class MainPageControler : WorldBehaviour
             }
         }
         var dialog = DialogFactory.Instance.Spwan(DialogFactory.PrefabTypeEnum.Competitive);
-        var Competitive = dialog.gameObject.GetComponent<Competitive>();
-        Competitive.SetData(tableConfig);
+        var competitive = dialog.gameObject.GetComponent<Competitive>();
+        competitive.SetData(tableConfig);
     }
 
     protected override void CheckEntranceCallBack(SimpleJson.JsonObject json)

@@ -59,10 +59,8 @@ public class CasinoEntrance : DialogBase
     {
         for (int i = 0; i < Entrances.Count; ++i)
         {
-            var go = Entrances[i];
-
             //( Global.Instance.MiniMask & (1 << i)) == 0 表示不可用,i从0开始
-            go.SetActive(!((Global.Instance.MiniMask & (1 << i)) == 0));
+            Entrances[i].SetActive(!((Global.Instance.MiniMask & (1 << i)) == 0));
         }
     }
 
