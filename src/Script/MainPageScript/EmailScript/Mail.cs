@@ -220,7 +220,7 @@ public class Mail : DialogBase
             {
                 if (dic.ContainsKey(id))
                 {
-                    dic[id].status = 2; //状态置为以领取
+                    dic[id].status = (int)MailStateEnum.AlreadReceiveAttachment; //状态置为以领取
                 }
             }
 
@@ -234,14 +234,14 @@ public class Mail : DialogBase
 
         LeanTween.delayedCall(1f, () =>
         {
-            GameObject canvas = Instantiate(RewardCanvasPrefab) as GameObject;
+            GameObject canvas = Instantiate(RewardCanvasPrefab);
             Destroy(canvas, 2f);  //2秒之后删除自己
 
             Transform content = VisualTreeHelper.FindChild(canvas.transform, "Content");
 
             if (reveiveAttachment.modifyMoney != 0)
             {
-                GameObject money = Instantiate(AttachmentPrefab) as GameObject;
+                GameObject money = Instantiate(AttachmentPrefab);
                 money.GetComponent<Attachment>()
                      .SetData(ConfigManager.GameConfig.GoldDropID, (int)reveiveAttachment.modifyMoney);
                 money.transform.SetParent(content, false);
@@ -249,7 +249,7 @@ public class Mail : DialogBase
 
             if (reveiveAttachment.modifyJewel != 0)
             {
-                GameObject jewel = Instantiate(AttachmentPrefab) as GameObject;
+                GameObject jewel = Instantiate(AttachmentPrefab);
                 jewel.GetComponent<Attachment>()
                      .SetData(ConfigManager.GameConfig.DiamondDropID, (int)reveiveAttachment.modifyJewel);
                 jewel.transform.SetParent(content, false);
@@ -259,7 +259,7 @@ public class Mail : DialogBase
             {
                 foreach (var item in reveiveAttachment.modifyItems)
                 {
-                    GameObject attachment = Instantiate(AttachmentPrefab) as GameObject;
+                    GameObject attachment = Instantiate(AttachmentPrefab);
                     attachment.GetComponent<Attachment>().SetData(item.id, item.count);
                     attachment.transform.SetParent(content, false);
                 }
@@ -328,7 +328,7 @@ public class Mail : DialogBase
             if ((_selectedItem.ItemData.attachment.gold == 0 &&
                     _selectedItem.ItemData.attachment.jewel == 0 &&
                     _selectedItem.ItemData.attachment.items.Count == 0)
-                  || _selectedItem.ItemData.status == 2)
+                  || _selectedItem.ItemData.status == (int)MailStateEnum.AlreadReceiveAttachment)
             {
                 //删除
                 DeleteMail(_selectedItem.ItemData.id);
@@ -347,7 +347,7 @@ public class Mail : DialogBase
         ClearDetail();
         if (item != null)
         {
-            if (item.status == 0)
+            if (item.status == (int)MailStateEnum.UnRead)
             {
                 ReadMail(item.id);
             }
@@ -357,11 +357,11 @@ public class Mail : DialogBase
             Detail.text = item.content;
 
             bool hasAttachment = false;
-            if (item.attachment != null && item.status != 2)
+            if (item.attachment != null && item.status != (int)MailStateEnum.AlreadReceiveAttachment)
             {
                 if (item.attachment.gold != 0)
                 {
-                    GameObject gold = Instantiate(AttachmentPrefab) as GameObject;
+                    GameObject gold = Instantiate(AttachmentPrefab);
                     gold.GetComponent<Attachment>().SetData(ConfigManager.GameConfig.GoldDropID, (int)item.attachment.gold);
                     gold.transform.SetParent(AttachmentList, false);
                     hasAttachment = true;
@@ -369,8 +369,8 @@ public class Mail : DialogBase
 
                 if (item.attachment.jewel != 0)
                 {
-                    GameObject diamond = Instantiate(AttachmentPrefab) as GameObject;
-                    diamond.GetComponent<Attachment>().SetData(ConfigManager.GameConfig.DiamondDropID, (int)item.attachment.jewel);
+                    GameObject diamond = Instantiate(AttachmentPrefab);
+                    diamond.GetComponent<Attachment>().SetData(ConfigManager.GameConfig.DiamondDropID, item.attachment.jewel);
                     diamond.transform.SetParent(AttachmentList, false);
                     hasAttachment = true;
                 }
@@ -379,7 +379,7 @@ public class Mail : DialogBase
                 {
                     foreach (var dropitem in item.attachment.items)
                     {
-                        GameObject attachment = Instantiate(AttachmentPrefab) as GameObject;
+                        GameObject attachment = Instantiate(AttachmentPrefab);
                         attachment.GetComponent<Attachment>().SetData(dropitem.id, dropitem.count);
                         attachment.transform.SetParent(AttachmentList, false);
                         hasAttachment = true;
@@ -436,7 +436,7 @@ public class Mail : DialogBase
         {
             if (item.id == id)
             {
-                item.status = 1;
+                item.status = (int)MailStateEnum.Read;
                 break;
             }
         }
@@ -541,7 +541,7 @@ public class Mail : DialogBase
             {
                 foreach (var mailItem in _mailItems)
                 {
-                    if (mailItem.status == 2)
+                    if (mailItem.status == (int)MailStateEnum.AlreadReceiveAttachment)
                     { 
                         //已经领取附件了
                         continue;
@@ -565,7 +565,7 @@ public class Mail : DialogBase
         {
             foreach (var mailItem in _mailItems)
             {
-                if (mailItem.status == 0)
+                if (mailItem.status == (int)MailStateEnum.UnRead)
                 {
                     isHaveUnread = true;
                     break;

@@ -72,7 +72,7 @@ public class MailDetal : WorldBehaviour
     /// </summary>
     public void OnClickDeleteMailButton()
     {    
-        GameObject messageBoxObject = Instantiate(ResourcesManager.MessageBoxPrefab) as GameObject;
+        GameObject messageBoxObject = Instantiate(ResourcesManager.MessageBoxPrefab);
         messageBoxObject.GetComponent<MessageBox>().Show(Word.ConfirmDeleteMail,
                                                          MessageBox.StyleEnum.DeleteOrGet,
                                                          (isReceiveAttachment) => {

@@ -79,15 +79,13 @@ public class MailHeader : ListItemBase
         }
         Title.text = ItemData.title;
 
-        System.DateTime sendTime = Utility.ConvertIntDateTime(ItemData.time);
-
-        System.DateTime leftTime = Utility.ConvertIntDateTime(this.ItemData.clearTime);
-        System.TimeSpan delta = leftTime - Utility.ConvertIntDateTime(TimeStampManager.Now);
+        System.DateTime clearTime = Utility.ConvertIntDateTime(this.ItemData.clearTime);
+        System.TimeSpan delta = clearTime - Utility.ConvertIntDateTime(TimeStampManager.Now);
 
         SendTime.text = Utility.ConvertIntDateTime(ItemData.time).ToString();
         LeftTime.text = string.Format(Word.MailLeftTime, delta.Days, delta.Hours);
 
-        Icon.sprite = ItemData.status == 0? UnReadIcon : ReadIcon;
+        Icon.sprite = ItemData.status == (int)MailStateEnum.UnRead? UnReadIcon : ReadIcon;
     }
 
     public void OnClick()
@@ -98,7 +96,7 @@ public class MailHeader : ListItemBase
 
     public void SetReadFlag()
     {
-        ItemData.status = 1;
-        Icon.sprite = ItemData.status == 0 ? UnReadIcon : ReadIcon;
+        ItemData.status = (int)MailStateEnum.Read;
+        Icon.sprite = ItemData.status == (int)MailStateEnum.UnRead ? UnReadIcon : ReadIcon;
     }
 }
