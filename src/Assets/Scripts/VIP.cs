@@ -73,7 +73,7 @@ public class VIP : DialogBase
         DialogFactory.Instance.DeSpwan(this.transform);
         SoundControler.Instance.PlaySound(SoundTypeEnum.Click);
         Global.Instance.Context = true;
-        var tra = DialogFactory.Instance.Spwan(DialogFactory.PrefabTypeEnum.Shop);
+        DialogFactory.Instance.Spwan(DialogFactory.PrefabTypeEnum.Shop);
     }
 
     protected override void onGetVipConfig(SimpleJson.JsonObject json)
@@ -146,7 +146,7 @@ public class VIP : DialogBase
 
     void AddRewardItem(S_BagItem bagItem)
     {
-        var item = GameObject.Instantiate(BagItemPrefab) as GameObject;
+        var item = GameObject.Instantiate(BagItemPrefab);
         item.transform.localScale = new Vector3(0.8f, 0.8f, 1);
         item.transform.SetParent(ItemsContainer, false);
         item.GetComponent<BagItem>().SetData(bagItem);

@@ -29,12 +29,12 @@ public class WebView : MonoBehaviour
 
     UniWebView CreateWebView()
     {
-        GameObject gameObject = GameObject.Find("WebView");
-        if (gameObject == null)
+        GameObject webViewObject = GameObject.Find("WebView");
+        if (webViewObject == null)
         {
-            gameObject = new GameObject("WebView");
+            webViewObject = new GameObject("WebView");
         }
-        var webView = gameObject.AddComponent<UniWebView>();
+        var webView = webViewObject.AddComponent<UniWebView>();
         webView.OnLoadComplete += (view, success, errorMessage) =>
         {
             if (success)

@@ -58,8 +58,8 @@ public class SignInDayReward : MonoBehaviour
         set
         {
             _isMiss = value;
-            Material IsGray = value ? GrayMaterial : null;
-            Background.material = IsGray;
+            Material material = value ? GrayMaterial : null;
+            Background.material = material;
         }
     }
 
@@ -76,11 +76,11 @@ public class SignInDayReward : MonoBehaviour
         List<DropItem> drops = new List<DropItem>();
         if (info.reward.gold > 0)
         {
-            drops.Add(new DropItem { id = 1000, count = (int)info.reward.gold });
+            drops.Add(new DropItem { id = ConfigManager.GameConfig.GoldDropID, count = (int)info.reward.gold });
         }
         if (info.reward.jewel > 0)
         {
-            drops.Add(new DropItem { id = 1001, count = info.reward.jewel });
+            drops.Add(new DropItem { id = ConfigManager.GameConfig.DiamondDropID, count = info.reward.jewel });
         }
         if (info.reward.items != null && info.reward.items.Count > 0)
         {
@@ -126,11 +126,11 @@ public class SingnInContinueReward : MonoBehaviour
         {
             if (info.itemId == 1)
             {
-                item.id = 1000;
+                item.id = ConfigManager.GameConfig.GoldDropID;
             }
             else
             {
-                item.id = 1001;
+                item.id = ConfigManager.GameConfig.DiamondDropID;
             }
         }
         else
@@ -244,18 +244,18 @@ public class WeeklySignIn : DialogBase
             {
                 Debug.Log("RewardCanvasPrefab is not null");
             }
-            var item = GameObject.Instantiate(RewardCanvasPrefab) as GameObject;
+            var item = GameObject.Instantiate(RewardCanvasPrefab);
             GameObject.Destroy(item, 2f);
             Transform panel = VisualTreeHelper.FindChild(item.transform, "Content");
             if (rewardInfo.rewardInfo.gold != 0)
             {
-                GameObject goldItem = GameObject.Instantiate(AttachmentPrefab) as GameObject;
+                GameObject goldItem = GameObject.Instantiate(AttachmentPrefab);
                 goldItem.GetComponent<Attachment>().SetData(ConfigManager.GameConfig.GoldDropID, (int)rewardInfo.rewardInfo.gold);
                 goldItem.transform.SetParent(panel, false);
             }
             if (rewardInfo.rewardInfo.jewel != 0)
             {
-                GameObject jewelItem = GameObject.Instantiate(AttachmentPrefab) as GameObject;
+                GameObject jewelItem = GameObject.Instantiate(AttachmentPrefab);
                 jewelItem.GetComponent<Attachment>().SetData(ConfigManager.GameConfig.DiamondDropID, rewardInfo.rewardInfo.jewel);
                 jewelItem.transform.SetParent(panel, false);
             }
@@ -263,7 +263,7 @@ public class WeeklySignIn : DialogBase
             {
                 foreach (var drop in rewardInfo.rewardInfo.items)
                 {
-                    GameObject dropItem = GameObject.Instantiate(AttachmentPrefab) as GameObject;
+                    GameObject dropItem = GameObject.Instantiate(AttachmentPrefab);
                     dropItem.GetComponent<Attachment>().SetData(drop.id, drop.count);
                     dropItem.transform.SetParent(panel, false);
                 }

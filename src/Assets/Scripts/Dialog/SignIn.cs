@@ -111,11 +111,10 @@ public class SignIn : DialogBase
             Global.Instance.OnPlayerInfoChanged();
             LeanTween.delayedCall(1f, () =>
             {
-                var reward = Instantiate(Reward) as GameObject;
+                var reward = Instantiate(Reward);
                 Destroy(reward, 2);
-                var rewards = reward as GameObject;
-                VisualTreeHelper.FindChild(rewards.transform, "VipMulti").GetComponent<Text>().text = signInResult.vipMulti.ToString();
-                VisualTreeHelper.FindChild(rewards.transform, "Money").GetComponent<Text>().text = signInResult.reward.ToString();
+                VisualTreeHelper.FindChild(reward.transform, "VipMulti").GetComponent<Text>().text = signInResult.vipMulti.ToString();
+                VisualTreeHelper.FindChild(reward.transform, "Money").GetComponent<Text>().text = signInResult.reward.ToString();
                 LeanTween.delayedCall(2f, () =>
                 {
                     _allowClose = true;
