@@ -23,10 +23,10 @@ public class LoudSpeaker : MonoBehaviour
         {
             if (instance == null)
             {
-                GameObject go = Resources.Load("Parts/LoudSpeaker") as GameObject;
-                GameObject pm = Instantiate(go) as GameObject;
-                pm.name = "LoudSpeaker";
-                instance = pm.GetComponent<LoudSpeaker>();
+                GameObject prefab = Resources.Load("Parts/LoudSpeaker") as GameObject;
+                GameObject speaker = Instantiate(prefab);
+                speaker.name = "LoudSpeaker";
+                instance = speaker.GetComponent<LoudSpeaker>();
             }
             return instance;
         }
@@ -92,12 +92,12 @@ public class LoudSpeaker : MonoBehaviour
 
     private void DisplayAnmation(string message)
     {
-        float d = CalcWidth(message)+ 910f;
-        float t = d/ConfigManager.GameConfig.LoudSpeakerMoveSpeed;
+        float distance = CalcWidth(message)+ 910f;
+        float duration = distance/ConfigManager.GameConfig.LoudSpeakerMoveSpeed;
        LeanTween.value(gameObject, offset =>
         {
             MessageText.rectTransform.anchoredPosition = new Vector2(offset,0);
-        }, 0, -d, t).onComplete += () => { 
+        }, 0, -distance, duration).onComplete += () => { 
             IsPlay = false;
             if (Message.Count==0)
             {

@@ -62,11 +62,11 @@ public class LoudSpeakerSender : DialogBase
 
     private string GetLoudSpeakerHistory()
     {
-        const string space = "\n";
+        const string lineBreak = "\n";
         string message = null;
         foreach (var text in LoudSpeaker.MessageHistory)
         {
-            message += space;
+            message += lineBreak;
             message += text;
         }
         return message;

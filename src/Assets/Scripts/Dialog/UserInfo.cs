@@ -103,7 +103,7 @@ public class UserInfo : DialogBase
         }
         foreach (var itemData in info.giftConfig)
         {
-            var item = Instantiate(GiftPrefab) as GameObject;
+            var item = Instantiate(GiftPrefab);
             item.GetComponent<GiftItem>().SetData(itemData, this);
             item.transform.SetParent(GiftItemsContainer,false);
         }
@@ -203,16 +203,16 @@ public class UserInfo : DialogBase
             string msg = null;
             switch (code)
             {
-                case 50000:
+                case (int)ServerErrorCode.HAS_SOCIAL_ALREADY:
                     msg = Word.HAS_SOCIAL_ALREADY;
                     break;
-                case 50002:
+                case (int)ServerErrorCode.SOCIAL_STATUS_NO_ALLOW_THIS:
                     msg = Word.SOCIAL_STATUS_NO_ALLOW_THIS;
                     break;
-                case 50004:
+                case (int)ServerErrorCode.YOU_CAN_NOT_OP_SELF:
                     msg = Word.YOU_CAN_NOT_OP_SELF;
                     break;
-                case 50005:
+                case (int)ServerErrorCode.CAN_FIND_SUCH_PLAYER:
                     msg = Word.CAN_FIND_SUCH_PLAYER;
                     break;
                 default:

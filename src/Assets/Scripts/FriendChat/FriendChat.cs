@@ -62,7 +62,7 @@ public class FriendChat : DialogBase
             FriendList.Reset();
             ApplyList.Reset();
 
-            _currentTab = (TabEnum)value;
+            _currentTab = value;
             TabButtons[(int)_currentTab].IsChecked = true;
             ApplyPanel.SetActive(false);
             FriendChatPanel.SetActive(false);
@@ -108,15 +108,15 @@ public class FriendChat : DialogBase
 
     private void OnFriendItemSelected(EnhancedUI.ListItemBase item)
     {
-        FriendItem c_item = item as FriendItem;
-        if (c_item == null) return;
-        if (c_item.FriendData == null) return;
-        if (_selectedUID != null && _selectedUID == c_item.FriendData.uid)
+        FriendItem friendItem = item as FriendItem;
+        if (friendItem == null) return;
+        if (friendItem.FriendData == null) return;
+        if (_selectedUID != null && _selectedUID == friendItem.FriendData.uid)
             return;
-        if (_selectedFriendItem != null && _selectedFriendItem != c_item)
+        if (_selectedFriendItem != null && _selectedFriendItem != friendItem)
             _selectedFriendItem.IsSelected = false;
-        _selectedFriendItem = c_item;
-        _selectedUID = c_item.FriendData.uid;
+        _selectedFriendItem = friendItem;
+        _selectedUID = friendItem.FriendData.uid;
         if (CurrentTab == TabEnum.MyFriend && _selectedFriendItem != null)
         {
             TalkingControler.FriendAvatar = _selectedFriendItem.FriendData.avatar;

@@ -51,10 +51,10 @@ public class Setting : DialogBase
         }
         private set
         {
-            var tmp = value ? "true" : "false";
+            var text = value ? "true" : "false";
 
             _isFXOpen = value;
-            PlayerPrefs.SetString("IsFXOpen", tmp);
+            PlayerPrefs.SetString("IsFXOpen", text);
             
         }
     }

@@ -38,19 +38,19 @@ public class AddFriend : DialogBase {
             int code = Convert.ToInt32(json["code"].ToString());
             string msg = null;
             switch (code) {
-                case 50000:
+                case (int)ServerErrorCode.HAS_SOCIAL_ALREADY:
                     msg = Word.HAS_SOCIAL_ALREADY;
                     break;
-                case 50002:
+                case (int)ServerErrorCode.SOCIAL_STATUS_NO_ALLOW_THIS:
                     msg = Word.SOCIAL_STATUS_NO_ALLOW_THIS;
                     break;
-                case 50004:
+                case (int)ServerErrorCode.YOU_CAN_NOT_OP_SELF:
                     msg = Word.YOU_CAN_NOT_OP_SELF;
                     break;
-                case 50005:
+                case (int)ServerErrorCode.CAN_FIND_SUCH_PLAYER:
                     msg = Word.CAN_FIND_SUCH_PLAYER;
                     break;
-                case 50006:
+                case (int)ServerErrorCode.HAVE_SOCIAL_IGNORE:
                     msg = Word.HAVE_SOCIAL_IGNORE;
                     break;
                 default:

@@ -16,19 +16,19 @@ public class S_Friend : System.IComparable
 
     public int CompareTo(object obj)
     {
-        var Item = obj as S_Friend;
+        var item = obj as S_Friend;
 
-        if (Item == null) return 0;
+        if (item == null) return 0;
 
-        if (Item.unRead && unRead)
+        if (item.unRead && unRead)
         {
             return 0;
         }
-        else if ((!Item.unRead && !unRead))
+        else if ((!item.unRead && !unRead))
         {
             return 0;
         }
-        else if (!Item.unRead && unRead)
+        else if (!item.unRead && unRead)
         {
             return -1;
         }

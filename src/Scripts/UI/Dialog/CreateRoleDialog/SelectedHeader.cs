@@ -18,7 +18,7 @@ public class SelectedHeader : DialogBase {
     protected override void OnCreate() {
         if (ItemsContainer.childCount == 0) {
             for (int i = 0; i < 10; i++) {
-                var go = GameObject.Instantiate(HeaderItemPrefab) as GameObject;
+                var go = GameObject.Instantiate(HeaderItemPrefab);
                 if (go != null) {
                     go.transform.SetParent(ItemsContainer, false);
                     go.GetComponent<HeaderItem>().SetData(ConfigManager.GameConfig.HeaderURLs[i], OnSelectedItemChanged);

@@ -65,8 +65,8 @@ public class UserDetailInfo : DialogBase {
             switch ((PickHeaderEnum)way) {
                 case PickHeaderEnum.SystemHeader:
                     DialogFactory.Instance.DeSpwan(this.transform);
-                    var t = DialogFactory.Instance.Spwan(DialogFactory.PrefabTypeEnum.SelectHeader);
-                    var dialog = t.GetComponent<DialogBase>();
+                    var dialogTransform = DialogFactory.Instance.Spwan(DialogFactory.PrefabTypeEnum.SelectHeader);
+                    var dialog = dialogTransform.GetComponent<DialogBase>();
                     dialog.Parent = DialogFactory.PrefabTypeEnum.UserDetailInfo;
                     break;
                 case PickHeaderEnum.FromAlbumb:
@@ -96,11 +96,11 @@ public class UserDetailInfo : DialogBase {
             MessageBox.ShowDialog(Word.PickImageFail, MessageBox.StyleEnum.OK);
             return;
         }
-        var array = System.IO.File.ReadAllBytes(path);
+        var imageData = System.IO.File.ReadAllBytes(path);
         var url = string.Format(ConfigManager.GameConfig.PutImageURL, Global.Instance.UID);
         _url = url;
         var header = new Dictionary<string, string>();
-		StartCoroutine(Utility.HttpPut(url, array, header, (code) => {
+		StartCoroutine(Utility.HttpPut(url, imageData, header, (code) => {
 			if (code != 200)
             {
 				MessageBox.ShowDialog(Word.UpLoadFailed, MessageBox.StyleEnum.OK);
