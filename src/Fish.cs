@@ -60,7 +60,7 @@ public class Fish :MonoBehaviour
 			{
 				if(_lockingTarget == null)
 				{
-					_lockingTarget = UnityEngine.Object.Instantiate(ResourcesManager.TargetPrefab) as GameObject;
+					_lockingTarget = UnityEngine.Object.Instantiate(ResourcesManager.TargetPrefab);
 					if(_lockingTarget != null)
 					{
 						_lockingTarget.transform.SetParent(transform, false);

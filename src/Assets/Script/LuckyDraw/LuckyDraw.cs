@@ -123,10 +123,10 @@ public class LuckyDraw : DialogBase
     protected override void onUseLuckDraw(JsonObject json)
     {
         Debug.Log("Luckydraw" +json.ToString());
-        int uid = Convert.ToInt32(((object)json["uid"]).ToString());
-        int luckyDrawIndex = Convert.ToInt32(((object)json["index"]).ToString());
-        long money = Convert.ToInt64(((object)json["money"]).ToString());
-        long diamon = Convert.ToInt64(((object)json["jewel"]).ToString());
+        int uid = Convert.ToInt32(json["uid"].ToString());
+        int luckyDrawIndex = Convert.ToInt32(json["index"].ToString());
+        long money = Convert.ToInt64(json["money"].ToString());
+        long diamon = Convert.ToInt64(json["jewel"].ToString());
         if (uid == Global.Instance.UID)
         {
             DisplayAnimation(luckyDrawIndex,money,diamon);
@@ -219,7 +219,7 @@ public class LuckyDraw : DialogBase
     public void DisplayAnimation(int luckyIndex, long money, long diamon)
     {
         DialogFactory.Instance.DeSpwan(transform);
-        GameObject go = Instantiate(AnimationPrefab) as GameObject;
+        GameObject go = Instantiate(AnimationPrefab);
         go.GetComponent<LuckyDrawAnimation>().Refresh(_pageInfo.list[CurrentFitIndex].rewardInfo,luckyIndex,money,diamon);
     }
 }

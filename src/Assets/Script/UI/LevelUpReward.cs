@@ -75,7 +75,7 @@ public class LevelUpReward : MonoBehaviour, IDialog
 
     private void AddChild(int type, long count)
     {
-        GameObject reward = Instantiate(RewardItemPrefab) as GameObject;
+        GameObject reward = Instantiate(RewardItemPrefab);
         Items.Add(reward.transform);
         reward.GetComponent<Image>().sprite = ResourcesManager.LoadPropsSprite(type);
         VisualTreeHelper.FindChild<Text>(reward.transform).text = count.ToString();

@@ -75,7 +75,7 @@ public class NormalFish : Fish
         {
             if (_OneNet == null)
             {
-                _OneNet = FXFactory.Instance.Spwan(FXFactory.FXTypeEnum.OneNet) as Transform;
+                _OneNet = FXFactory.Instance.Spwan(FXFactory.FXTypeEnum.OneNet);
             }
             _OneNet.gameObject.SetActive(true);
             _OneNet.transform.SetParent(transform, false);

@@ -283,7 +283,7 @@ public class GameControler : CatchFishBehaviour
             Destroy(FishFactory.Instance.gameObject);
         GameContext context = new GameContext();
         context.RoomType = 2;
-        Global.Instance.Context = (object)context;
+        Global.Instance.Context = context;
         SceneControler.Go2GameLoading();
     }
 
@@ -924,7 +924,7 @@ public class GameControler : CatchFishBehaviour
         {
             GameObject winAnimationPrefeb = Resources.Load("Parts/LotteryWinAnimation") as GameObject;
             winAnimationPrefeb.GetComponent<Canvas>().worldCamera = Camera.main;
-            GameObject winAnimation = Instantiate(winAnimationPrefeb) as GameObject;
+            GameObject winAnimation = Instantiate(winAnimationPrefeb);
 
             yield return StartCoroutine(winAnimation.GetComponent<LotteryWinAnimation>().Show(Utility.ConvertNumber2String(reward)));
 

@@ -24,7 +24,7 @@ public class Gift2PlayerControl
         Cannon receiver = _cannonControl.GetCannonByChairID(info.toChairId);
         if (info != null && giver != null && receiver != null)
         {
-            GameObject gift = GameObject.Instantiate(GiftPrefabs[info.giftId - 1]) as GameObject;
+            GameObject gift = GameObject.Instantiate(GiftPrefabs[info.giftId - 1]);
             gift.transform.SetParent(DialogParent, false);
             GameControler.Instance.StartCoroutine(gift.GetComponent<Gift>().MoveToPosition(giver.transform.position, receiver.transform.position, GetBindVector(info.chairId, info.toChairId), 0.5f));
             giver.Gold = info.giverMoney;

@@ -23,7 +23,7 @@ public class Lightning : MonoBehaviour
         Vector3 v = end - start;
         float angel = Vector3.Angle(v, Vector3.up);
 
-        GameObject line = Instantiate(LightningLinePrefab) as GameObject;//画数量多的
+        GameObject line = Instantiate(LightningLinePrefab);//画数量多的
         line.transform.SetParent(transform, false);
         line.transform.localPosition = start;
 
@@ -33,8 +33,8 @@ public class Lightning : MonoBehaviour
         line.transform.localScale = new Vector3(0.3f,s, 1);
 
         line.transform.eulerAngles = Quaternion.FromToRotation(Vector3.up,v).eulerAngles;
-        GameObject potStart = Instantiate(LightningPotPrefab) as GameObject;
-        GameObject potEnd = Instantiate(LightningPotPrefab) as GameObject;
+        GameObject potStart = Instantiate(LightningPotPrefab);
+        GameObject potEnd = Instantiate(LightningPotPrefab);
 
         potStart.transform.SetParent(transform, false);
         potEnd.transform.SetParent(transform, false);
