@@ -669,13 +669,13 @@ public class Cannon : MonoBehaviour
         {
             switch (result.code)
             {
-                case 11003:  //   not enough money
+                case (int)ServerErrorCode.FA_NOT_ENOUGH_MONEY:  //   not enough money
                     {
                         BulletFactory.Instance.ResetID(result.bulletId, 0);
                         Gold = 0;
                         break;
                     }
-                case 11004:
+                case (int)ServerErrorCode.FA_OUT_RANGE_ANGLE:
                     {
                         break;
                     }

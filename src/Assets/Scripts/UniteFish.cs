@@ -25,13 +25,13 @@ public class UniteFish : Fish
                     PlayLastWord();
                     switch (FishConfig.DyingWay)
                     {
-                        case 0:
+                        case (int)DyingWayEnum.FadeOut:
                             FadeOut();
                             break;
-                        case 1:
+                        case (int)DyingWayEnum.Struggle:
                             Struggle();
                             break;
-                        case 2:
+                        case (int)DyingWayEnum.Reward:
                             BounsFishDie();
                             break;
 						default:
@@ -179,7 +179,7 @@ public class UniteFish : Fish
         LeanTween.value(gameObject, (v) =>
         { 
             SetRenderAlpha(v);
-            Utility.SetRotation(transform, angle + (1 - v) * 120.0f);
+            Utility.SetRotation(transform, angle + (1 - v) * DyingRotateOffset);
         }, 1, 0, 1);
     }
 
@@ -187,8 +187,8 @@ public class UniteFish : Fish
     {
         foreach (var renderer in FishRender)
         {
-            renderer.GetComponent<Animator>().speed = 10;
-            renderer.GetComponent<Animator>().speed = 10;
+            renderer.GetComponent<Animator>().speed = StruggleSpeedMulti;
+            renderer.GetComponent<Animator>().speed = StruggleSpeedMulti;
         }
     }
 

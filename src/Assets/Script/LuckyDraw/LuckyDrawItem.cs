@@ -25,7 +25,7 @@ public class LuckyDrawItem : MonoBehaviour
             Name.text = Word.GetLuckDrawRewardName(rewardItem.id);
             Icon.sprite = Resources.Load<Sprite>(string.Format("Props/{0}", rewardItem.id));
         }
-	    if (rewardItem.id == 16)
+	    if (rewardItem.id == ConfigManager.GameConfig.TelephoneFare)
 	    {
 	        Number.text =Utility.ConvertTelephoneFare2String(rewardItem.count);
 	    }

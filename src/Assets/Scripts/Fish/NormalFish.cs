@@ -123,13 +123,13 @@ public class NormalFish : Fish
                     PlayLastWord();
                     switch (FishConfig.DyingWay)
                     {
-                        case 0:
+                        case (int)DyingWayEnum.FadeOut:
                             FadeOut();
                             break;
-                        case 1:
+                        case (int)DyingWayEnum.Struggle:
                             Struggle();
                             break;
-                        case 2:
+                        case (int)DyingWayEnum.Reward:
                             BounsFishDie();
                             break;
 						default:
@@ -268,14 +268,14 @@ public class NormalFish : Fish
         LeanTween.value(gameObject, (v) =>
         {
             SetRenderAlpha(v);
-            Utility.SetRotation(transform, angle + (1 - v) * 120.0f);
+            Utility.SetRotation(transform, angle + (1 - v) * DyingRotateOffset);
         }, 1, 0, 1);
     }
 
     void Struggle()
     {
-        Render.GetComponent<Animator>().speed = 10;
-        Shadow.GetComponent<Animator>().speed = 10;
+        Render.GetComponent<Animator>().speed = StruggleSpeedMulti;
+        Shadow.GetComponent<Animator>().speed = StruggleSpeedMulti;
     }
 
     protected override void ProcessShadow()

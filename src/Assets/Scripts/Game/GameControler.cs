@@ -282,7 +282,7 @@ public class GameControler : CatchFishBehaviour
         if (FishFactory.Instance != null)
             Destroy(FishFactory.Instance.gameObject);
         GameContext context = new GameContext();
-        context.RoomType = 2;
+        context.RoomType = ConfigManager.GameConfig.MiddleRoomType;
         Global.Instance.Context = context;
         SceneControler.Go2GameLoading();
     }
@@ -694,7 +694,7 @@ public class GameControler : CatchFishBehaviour
     protected override void SendChatMessageCallBack(JsonObject json)
     {
         S_CallBackPacketHeader callback = JsonConvert.DeserializeObject<S_CallBackPacketHeader>(json.ToString());
-        if(callback.error && callback.code == 9008)
+        if(callback.error && callback.code == (int)ServerErrorCode.YOU_CAN_NOT_DO_THIS_OP)
         {
             MessageBox.ShowDialog(Word.PleaseTalkLater, MessageBox.StyleEnum.OK, null);
         }
@@ -936,7 +936,7 @@ public class GameControler : CatchFishBehaviour
     {
         S_CallBackPacketHeader callback = JsonConvert.DeserializeObject<S_CallBackPacketHeader>(json.ToString());
         UInt64 id = Convert.ToUInt64(json["clientId"].ToString());
-        if (!callback.error || callback.code != 11005)
+        if (!callback.error || callback.code != (int)ServerErrorCode.FA_ERROR_HAVE_NO_ENTITY_IN_MANAGER)
             BulletFactory.Instance.Discarded(id);
     }
 

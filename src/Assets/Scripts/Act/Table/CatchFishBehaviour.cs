@@ -43,7 +43,7 @@ public abstract class CatchFishBehaviour : MonoBehaviour
                 {
                     MainThreadDispatcher.Post(() =>
                     {
-                        if (code == 10001)
+                        if (code == (int)ServerErrorCode.YOU_ARE_BANED)
                         {
                             MessageBox.ShowDialog(Word.YOU_ARE_BANED,
                                 MessageBox.StyleEnum.OK, delegate(bool isOK)
@@ -168,7 +168,7 @@ public abstract class CatchFishBehaviour : MonoBehaviour
         }
         else
         {
-            if (context.RoomType == 0)
+            if (context.RoomType == ConfigManager.GameConfig.PrivateRoomType)
                 route = "connector.entryPrivateHandler.enter";
             else
                 route = "connector.entryTableHandler.enter";

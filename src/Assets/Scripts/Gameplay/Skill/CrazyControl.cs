@@ -29,7 +29,7 @@ public class CrazyControl : SkillControlBase
         if (!_propButton.IsInProgress)
         {
             SoundControler.Instance.PlaySound (SoundTypeEnum.Click);
-            GameControler.Instance.ReleaseSkill(5, 0, 0);
+            GameControler.Instance.ReleaseSkill((int)SkillTypeEnum.Crazy, 0, 0);
         }
     }
 

@@ -32,7 +32,7 @@ public class FrozenControl : SkillControlBase
         if (!_propButton.IsInProgress)
         {
             SoundControler.Instance.PlaySound (SoundTypeEnum.Click);
-            GameControler.Instance.ReleaseSkill (2, 0, 0);
+            GameControler.Instance.ReleaseSkill ((int)SkillTypeEnum.Frozen, 0, 0);
         }
     }
 
