@@ -134,7 +134,7 @@ public class Cannon : MonoBehaviour
                 }
                 if (IsMe)
                 {
-                    Global.Instance.PlayerInfo.jewel = _roleConfig.jewel = value;
+                    Global.Instance.PlayerInfo.jewel = value;
                 }
             }
             else

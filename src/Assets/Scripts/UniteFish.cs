@@ -188,7 +188,6 @@ public class UniteFish : Fish
         foreach (var renderer in FishRender)
         {
             renderer.GetComponent<Animator>().speed = StruggleSpeedMulti;
-            renderer.GetComponent<Animator>().speed = StruggleSpeedMulti;
         }
     }
 

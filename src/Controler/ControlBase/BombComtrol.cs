@@ -54,7 +54,6 @@ public class BombComtrol: SkillControlBase
     public override bool HandlePointerDown()
     {
         Vector2 mousePos = Camera.main.ScreenToWorldPoint(Input.mousePosition);
-        mousePos = new Vector3(mousePos.x, mousePos.y, 0);
 
         Vector2 serverPos = ScreenCalibration.CalibratPosClient2Server(mousePos);
         serverPos = SelfSeatCalibration.Instance.CalibratePosition2World(serverPos);

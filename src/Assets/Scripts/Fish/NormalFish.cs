@@ -138,7 +138,6 @@ public class NormalFish : Fish
                 }
                 else if (value == FishStatusEnum.Leaving)
                 {
-                    _FishStatus = value;
                     LeanTween.value(gameObject, (v) =>
                     {
                         SetRenderAlpha(v);

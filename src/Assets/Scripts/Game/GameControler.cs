@@ -190,8 +190,6 @@ public class GameControler : CatchFishBehaviour
     {
         Vector3 mouse = Camera.main.ScreenToWorldPoint(Input.mousePosition);
         mouse = new Vector3(mouse.x, mouse.y, 0);
-        Vector2 pos = ScreenCalibration.CalibratPosClient2Server(mouse);
-        pos = SelfSeatCalibration.Instance.CalibratePosition2World(pos);
         FXFactory.Instance.Spwan(FXFactory.FXTypeEnum.Bubble, mouse);
 
         foreach (SkillControlBase handle in PointerDownHandlers)
@@ -706,9 +704,8 @@ public class GameControler : CatchFishBehaviour
         Cannon cannon = _cannonControl.GetCannonByChairID(chairId);
         if(cannon != null)
         {
-            string nickName = cannon.NickName;
             string msg = json["massage"].ToString();
-            ChatData data = new ChatData{ NickName = nickName, Message = msg};
+            ChatData data = new ChatData{ NickName = cannon.NickName, Message = msg};
             _chatHistory.Add(data);
 
             cannon.ShowChatMessage(msg);
@@ -737,7 +734,7 @@ public class GameControler : CatchFishBehaviour
 	private void ShowShopDialog(bool isGoodShop)
     {
         Global.Instance.Context = isGoodShop;
-        Transform shop = DialogFactory.Instance.Spwan(DialogFactory.PrefabTypeEnum.Shop);
+        DialogFactory.Instance.Spwan(DialogFactory.PrefabTypeEnum.Shop);
     }
 
     #endregion
@@ -746,7 +743,7 @@ public class GameControler : CatchFishBehaviour
     
     public void ShowLuckyDraw()
     {
-        Transform drawDialog = DialogFactory.Instance.Spwan(DialogFactory.PrefabTypeEnum.LuckyDraw);
+        DialogFactory.Instance.Spwan(DialogFactory.PrefabTypeEnum.LuckyDraw);
         Me.IsAutoFire = false;
     }
 

@@ -21,7 +21,6 @@ public class Lightning : MonoBehaviour
     public void DrawLine(Vector3 start, Vector3 end)
     {
         Vector3 v = end - start;
-        float angel = Vector3.Angle(v, Vector3.up);
 
         GameObject line = Instantiate(LightningLinePrefab);//画数量多的
         line.transform.SetParent(transform, false);
