@@ -11,7 +11,7 @@ public class DropManager : MonoBehaviour {
 	public void Drop(DropInfo info,Vector2 pos,Vector2 targetPos){
 		Vector2 TotleSize = GetTotleSize (info);
 		Dictionary<GameObject,Vector2> positionDic = new Dictionary<GameObject, Vector2> ();
-		float time = 0;
+		float maxDistance = 0;
 		//Jewel
 		int jewelCount = GetJewelCount (info.jewel);
 		for (int i = 0; i < jewelCount; i++) {
@@ -22,8 +22,8 @@ public class DropManager : MonoBehaviour {
 			}
 			var dropObj = UnityEngine.Object.Instantiate(res, pos,Quaternion.identity) as GameObject;
 			positionDic[dropObj] = GetPos(pos,TotleSize);
-			if(time < Vector2.Distance(positionDic[dropObj],targetPos)){
-				time = Vector2.Distance(positionDic[dropObj],targetPos);
+			if(maxDistance < Vector2.Distance(positionDic[dropObj],targetPos)){
+				maxDistance = Vector2.Distance(positionDic[dropObj],targetPos);
 			}
 
 		}
@@ -33,8 +33,8 @@ public class DropManager : MonoBehaviour {
 			GameObject res = ResourcesManager.LoadDropitemPrefab(DropTypeEnum.Gold);
 			var dropObj = UnityEngine.Object.Instantiate(res, new Vector3(10000,0,0),Quaternion.identity) as GameObject;
 			positionDic[dropObj] = GetPos(pos,TotleSize);
-			if(time < Vector2.Distance(positionDic[dropObj],targetPos)){
-				time = Vector2.Distance(positionDic[dropObj],targetPos);
+			if(maxDistance < Vector2.Distance(positionDic[dropObj],targetPos)){
+				maxDistance = Vector2.Distance(positionDic[dropObj],targetPos);
 			}
 		}
 
@@ -53,8 +53,8 @@ public class DropManager : MonoBehaviour {
 
 				var dropObj = UnityEngine.Object.Instantiate(res, pos,Quaternion.identity) as GameObject;
 				positionDic[dropObj] = GetPos(pos,TotleSize);
-				if(time < Vector2.Distance(positionDic[dropObj],targetPos)){
-					time = Vector2.Distance(positionDic[dropObj],targetPos);
+				if(maxDistance < Vector2.Distance(positionDic[dropObj],targetPos)){
+					maxDistance = Vector2.Distance(positionDic[dropObj],targetPos);
 				}
 
 			}
@@ -63,7 +63,7 @@ public class DropManager : MonoBehaviour {
 
 			var dropObj = item.Key;
 			var dropPos = item.Value;
-			float curTime = Vector2.Distance(dropPos,targetPos)/time*StayTime;
+			float curTime = Vector2.Distance(dropPos,targetPos)/maxDistance*StayTime;
 			StartCoroutine(ApplyAnimation(dropObj,pos,dropPos,targetPos,curTime));
 		}
 

@@ -368,9 +368,9 @@ public class Fish :MonoBehaviour
 	private static MovePoint GetMovePoint(float percent,List<MovePoint> movePoints){
 
 		float per;
-		float temp = percent * movePoints.Count;
-		int index = (int) temp;
-		per = temp - index;
+		float exactIndex = percent * movePoints.Count;
+		int index = (int) exactIndex;
+		per = exactIndex - index;
 		if (index >= movePoints.Count)
 			index = movePoints.Count-1;
 		
@@ -420,7 +420,7 @@ public class Fish :MonoBehaviour
 		_frozen = frozen;
 	}
 
-	public static Vector3 GetPosition(int fishID,int pathID,float speed,long createTime)
+	public static Vector3 GetPosition(int fishType,int pathID,float speed,long createTime)
 	{
 		TrackConfig path = ConfigManager.GetTrackConfig (pathID);
 		float time = (TimeStampManager.Now - createTime) / 1000.0f;
@@ -449,8 +449,8 @@ public class Fish :MonoBehaviour
 	{
 	     if (FishConfig.LastWords != null && FishConfig.LastWords.Count > 0)
         {
-            int rd = UnityEngine.Random.Range(0, FishConfig.LastWords.Count);
-            int lastWord = FishConfig.LastWords[rd];
+            int index = UnityEngine.Random.Range(0, FishConfig.LastWords.Count);
+            int lastWord = FishConfig.LastWords[index];
             switch (lastWord)
             {
                 case 1:
@@ -484,8 +484,8 @@ public class Fish :MonoBehaviour
         var animation = FXFactory.Instance.Spwan(FXFactory.FXTypeEnum.BounsFishDie);
         Vector3 fishPos = transform.position;
         animation.transform.position = fishPos;
-        var temp = VisualTreeHelper.FindChild(animation, "fish_jiaodu");
-       transform.SetParent (temp, false);
+        var angleNode = VisualTreeHelper.FindChild(animation, "fish_jiaodu");
+       transform.SetParent (angleNode, false);
 
         transform.localPosition = Vector3.zero;
 

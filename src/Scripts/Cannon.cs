@@ -353,9 +353,9 @@ public class Cannon : MonoBehaviour
     {
         get 
         {
-            ulong tmp = _localBulletID;
+            ulong id = _localBulletID;
             _localBulletID--;
-            return tmp; 
+            return id; 
         }
     }
 
@@ -480,7 +480,7 @@ public class Cannon : MonoBehaviour
         }
     }
 
-    public void ShowRotaryTable(int Gold, string name)
+    public void ShowRotaryTable(int gold, string name)
     {
         if (_rotaryTable != null)
         {
@@ -491,7 +491,7 @@ public class Cannon : MonoBehaviour
         {
             Utility.SetRotation(_rotaryTable.transform, UPCannonRotation);
         }
-        _rotaryTable.GetComponent<RotaryTable>().Show(Gold, name);
+        _rotaryTable.GetComponent<RotaryTable>().Show(gold, name);
     }
 
     void Update()
@@ -708,16 +708,16 @@ public class Cannon : MonoBehaviour
         }
         else
         {
-            Transform transform = DialogFactory.Instance.Spwan(DialogFactory.PrefabTypeEnum.UserInfo);
-            transform.GetComponent<UserInfo>().SetData(_roleConfig.uid, ChairID, true);
+            Transform userInfo = DialogFactory.Instance.Spwan(DialogFactory.PrefabTypeEnum.UserInfo);
+            userInfo.GetComponent<UserInfo>().SetData(_roleConfig.uid, ChairID, true);
         }
         IsAutoFire = false;
     }
 
     public void ShowDetailInfo()
     {
-        Transform transform = DialogFactory.Instance.Spwan(DialogFactory.PrefabTypeEnum.UserInfo);
-        transform.GetComponent<UserInfo>().SetData(_roleConfig.uid, ChairID, true);
+        Transform userInfo = DialogFactory.Instance.Spwan(DialogFactory.PrefabTypeEnum.UserInfo);
+        userInfo.GetComponent<UserInfo>().SetData(_roleConfig.uid, ChairID, true);
     }
 
     public void OnClickIncreaseButton()
@@ -906,17 +906,17 @@ public class Cannon : MonoBehaviour
             times -= 1;
         }
         FXFactory.Instance.DeSpwan(messageText);
-        int cannon = CurrentEnergyCannon;
+        int energy = CurrentEnergyCannon;
         for (int i = CurrentEnergyCannon; i >= 0; i--)
         {
             if (Gold >= ConfigManager.GetCannonMulti(i))
             {
-                cannon = i;
+                energy = i;
                 break;
             }
         }
 
-        GameControler.Instance.ChangeChairCannon(CannonType, cannon);
+        GameControler.Instance.ChangeChairCannon(CannonType, energy);
         _isCheckingRichEnough = false;
     }
 
@@ -1039,16 +1039,16 @@ public class Cannon : MonoBehaviour
     public void ResetCannonEnergy()
     {
         // user current gold to change cannon             
-        int cannon = 0;
+        int energy = 0;
         for (int i = MaxEnergyCannon; i >= 0; i--)
         {
             if (Gold >= ConfigManager.GetCannonMulti(i))
             {
-                cannon = i;
+                energy = i;
                 break;
             }
         }
-        GameControler.Instance.ChangeChairCannon(CannonType, cannon);
+        GameControler.Instance.ChangeChairCannon(CannonType, energy);
     }
 
     public void UpdateCannonBufferInfo(S_SuddenRewardInfo info)

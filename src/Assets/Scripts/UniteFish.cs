@@ -157,18 +157,18 @@ public class UniteFish : Fish
 
         int renderSortOrder;
         int shadowSortOrder;
-        GetSortOrder(out shadowSortOrder, out renderSortOrder);
+        GetSortOrder(out renderSortOrder, out shadowSortOrder);
         base.InitFish();
         foreach (var renderer in Decoration)
         {
             renderer.sortingLayerName = "Fish";
-            renderer.sortingOrder = renderSortOrder;
+            renderer.sortingOrder = shadowSortOrder;
         }
 
         foreach (var renderer in FishRender)
         {
             renderer.sortingLayerName = "Fish";
-            renderer.sortingOrder = shadowSortOrder;
+            renderer.sortingOrder = renderSortOrder;
         }
 
     }

@@ -68,9 +68,9 @@ public class BombComtrol: SkillControlBase
 
     public void DisplayBombAnimation(S_Bomb bomb)
     {
-        Vector3 mousePos = new Vector2(bomb.position.x, bomb.position.y);
-        mousePos = ScreenCalibration.CalibratPosServer2Client(mousePos);
-        mousePos = SelfSeatCalibration.Instance.CalibratePosition2Local(mousePos);
+        Vector3 bombPos = new Vector2(bomb.position.x, bomb.position.y);
+        bombPos = ScreenCalibration.CalibratPosServer2Client(bombPos);
+        bombPos = SelfSeatCalibration.Instance.CalibratePosition2Local(bombPos);
         _cannonControl.Me.HiddenNote();
         SoundControler.Instance.PlaySound(SoundTypeEnum.Bomb);
         if (_cannonControl.IsChairBelongToMe(bomb.chairId))
@@ -79,18 +79,18 @@ public class BombComtrol: SkillControlBase
         }
 
         var aimAnimation = FXFactory.Instance.Spwan(FXFactory.FXTypeEnum.BombAim);
-        aimAnimation.transform.position = mousePos;
+        aimAnimation.transform.position = bombPos;
         LeanTween.delayedCall(_propButton.gameObject, 1, delegate()
         {
             var animation = FXFactory.Instance.Spwan(FXFactory.FXTypeEnum.Bomb);
-            animation.position = mousePos;
+            animation.position = bombPos;
 
            Transform goldFingerMulti = null;
             LeanTween.delayedCall(_propButton.gameObject, 1, delegate()
             {
                 CameraShake.shakeCamera();
                 goldFingerMulti = FXFactory.Instance.Spwan(FXFactory.FXTypeEnum.GoldFingerMulti);
-                goldFingerMulti.position = mousePos;
+                goldFingerMulti.position = bombPos;
                 goldFingerMulti.GetComponent<GoldFingerAnimation>().Show(bomb.multi);
 
                 if (_cannonControl.IsChairBelongToMe(bomb.chairId))

@@ -17,7 +17,7 @@ public class Bullet : MonoBehaviour
 
     private float BulletSpeed = 0;
     private float? _xMin = null;
-    private float? _xMain = null;
+    private float? _xMax = null;
 
 
     void OnDisable()
@@ -104,11 +104,11 @@ public class Bullet : MonoBehaviour
     {
         get
         {
-            if (_xMain == null)
+            if (_xMax == null)
             {
-                _xMain = ConfigManager.GameConfig.ScreenYMax * Camera.main.aspect;
+                _xMax = ConfigManager.GameConfig.ScreenYMax * Camera.main.aspect;
             }
-            return _xMain.Value;
+            return _xMax.Value;
 
         }
     }
@@ -335,8 +335,8 @@ public class Bullet : MonoBehaviour
     {
         //1 计算主方向
         var rotation = transform.rotation;
-        var t = rotation.eulerAngles;
-        float alpha = t.z * Mathf.Deg2Rad;
+        var eulerAngles = rotation.eulerAngles;
+        float alpha = eulerAngles.z * Mathf.Deg2Rad;
 
         Vector3 p1 = new Vector3(-Mathf.Sin(alpha), Mathf.Cos(alpha), 0);
         Vector3 p2 = new Vector3(Mathf.Sin(alpha), -Mathf.Cos(alpha), 0);
@@ -404,7 +404,7 @@ public class Bullet : MonoBehaviour
     {
         if (GameControler.Instance.Me.ChairID == Config.ChairID)
         {
-            List<int> lockedFishID = new List<int>();
+            List<int> hitFishIDs = new List<int>();
             //2 遍历炮弹
             foreach (var net in netPositions)
             {
@@ -429,16 +429,16 @@ public class Bullet : MonoBehaviour
                         {
                             fish.BeAttcked();
                         }
-                        if (!lockedFishID.Contains(fish.ActionConfig.ID))
+                        if (!hitFishIDs.Contains(fish.ActionConfig.ID))
                         {
-                            lockedFishID.Add(fish.ActionConfig.ID);
+                            hitFishIDs.Add(fish.ActionConfig.ID);
                         }
                     }
                 }
             }
             if (!IsDiscarded)
             {
-                GameControler.Instance.QueryFishLiveOrDie(Config.ID, lockedFishID, new List<int>());
+                GameControler.Instance.QueryFishLiveOrDie(Config.ID, hitFishIDs, new List<int>());
             }
         }
     }

@@ -302,14 +302,14 @@ public class NormalFish : Fish
     {
         if (ForbitType == ForbitTypeEnum.Horizontal)
         {
-            var flipRotation2 = SelfSeatCalibration.Instance.NeedFlipSeat ? 180 : 0;
+            var flipRotation = SelfSeatCalibration.Instance.NeedFlipSeat ? 180 : 0;
             if (angle >= 0)
             {
-                Utility.SetRotation(FishBody, flipRotation2 + 90);
+                Utility.SetRotation(FishBody, flipRotation + 90);
             }
             else
             {
-                Utility.SetRotation(FishBody, flipRotation2 - 90);
+                Utility.SetRotation(FishBody, flipRotation - 90);
             }
         }
         else if (ForbitType == ForbitTypeEnum.NoMatter)

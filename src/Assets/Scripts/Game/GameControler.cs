@@ -939,8 +939,8 @@ public class GameControler : CatchFishBehaviour
 
     public void OnHeaderClicked(int chairID)
     {
-        int clientChairID = SelfSeatCalibration.Instance.GetClientChairID(chairID);
-        Cannon cannon = _cannonControl.GetCannonByChairID(clientChairID);
+        int serverChairID = SelfSeatCalibration.Instance.GetClientChairID(chairID);
+        Cannon cannon = _cannonControl.GetCannonByChairID(serverChairID);
         if(cannon != null)
             cannon.ShowDetailInfo();
     }
@@ -1005,11 +1005,11 @@ public class GameControler : CatchFishBehaviour
     {
         int uid = Convert.ToInt32(json["uid"].ToString());
         long modifyMoney = Convert.ToInt64(json["modify"].ToString());
-        Cannon lockedCannon = _cannonControl.GetCannonByUID(uid);
-        if(lockedCannon != null)
+        Cannon cannon = _cannonControl.GetCannonByUID(uid);
+        if(cannon != null)
         {
-            lockedCannon.Gold += modifyMoney;
-            if(lockedCannon.IsMe)
+            cannon.Gold += modifyMoney;
+            if(cannon.IsMe)
             {
                 GameObject redPacketBox = GameObject.Find(ConfigManager.GameConfig.RedPacketGameObjectName);
                 if(redPacketBox != null)

@@ -174,8 +174,8 @@ public class LockingControler : SkillControlBase
         }
         for (int i = 0; i < _dots.Count; i++)
         {
-            Vector3 targetPosition = Vector3.Lerp(cannonPosition, fishPosition, 1f / (DotCount) * (i + 1));
-            _dots[i].transform.position = targetPosition;
+            Vector3 dotPosition = Vector3.Lerp(cannonPosition, fishPosition, 1f / (DotCount) * (i + 1));
+            _dots[i].transform.position = dotPosition;
         }
     }
 

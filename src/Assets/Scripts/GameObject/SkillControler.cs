@@ -44,10 +44,10 @@ public abstract class SkillControlBase
             float minDistance = float.MaxValue;
             foreach (KeyValuePair<int, Fish> item in FishFactory.Instance.FishPool)
             {
-                float temp = Vector2.Distance(item.Value.transform.position, point);
-                if (temp < minDistance)
+                float distance = Vector2.Distance(item.Value.transform.position, point);
+                if (distance < minDistance)
                 {
-                    minDistance = temp;
+                    minDistance = distance;
                     result = item.Value;
                 }
             }

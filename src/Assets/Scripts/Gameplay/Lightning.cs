@@ -20,18 +20,18 @@ public class Lightning : MonoBehaviour
 
     public void DrawLine(Vector3 start, Vector3 end)
     {
-        Vector3 v = end - start;
+        Vector3 direction = end - start;
 
         GameObject line = Instantiate(LightningLinePrefab);//画数量多的
         line.transform.SetParent(transform, false);
         line.transform.localPosition = start;
 
-        var d = Vector3.Distance(start, end);
-        var s = d / LineLength;
+        var distance = Vector3.Distance(start, end);
+        var scale = distance / LineLength;
 
-        line.transform.localScale = new Vector3(0.3f,s, 1);
+        line.transform.localScale = new Vector3(0.3f,scale, 1);
 
-        line.transform.eulerAngles = Quaternion.FromToRotation(Vector3.up,v).eulerAngles;
+        line.transform.eulerAngles = Quaternion.FromToRotation(Vector3.up,direction).eulerAngles;
         GameObject potStart = Instantiate(LightningPotPrefab);
         GameObject potEnd = Instantiate(LightningPotPrefab);
 

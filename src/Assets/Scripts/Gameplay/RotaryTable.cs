@@ -12,14 +12,14 @@ public class RotaryTable : MonoBehaviour {
 
 	public void Show(int gold,string name)
     {
-        var go = GameObject.Find("RootCanvas");
+        var rootCanvas = GameObject.Find("RootCanvas");
 
         _num = Instantiate(RotaryPrefab, transform.position, Quaternion.identity) as GameObject;
-        _num.transform.SetParent(go.transform,true);
+        _num.transform.SetParent(rootCanvas.transform,true);
         _num.GetComponent<Text>().text = gold.ToString();
 
         _text = Instantiate(RotaryTextPrefab, TextLocation.position, Quaternion.identity) as GameObject;
-        _text.transform.SetParent(go.transform, true);
+        _text.transform.SetParent(rootCanvas.transform, true);
         _text.GetComponent<Text>().text = name;
     }
 

@@ -447,8 +447,8 @@ public abstract class CatchFishBehaviour : MonoBehaviour
     public void GetPVPRank()
     {
         string route = "table.tableHandler.onGetPlayerCheckRank";
-        JsonObject json = new JsonObject();
-        ServerProxy.Proxy.request(route, json, (Json) => { MainThreadDispatcher.Post(() => { Utility.HandlerError(Json, json); }); });
+        JsonObject input = new JsonObject();
+        ServerProxy.Proxy.request(route, input, (Json) => { MainThreadDispatcher.Post(() => { Utility.HandlerError(Json, input); }); });
     }
 
     protected virtual void onLockFishNotify() { }

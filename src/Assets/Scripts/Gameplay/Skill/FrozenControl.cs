@@ -68,17 +68,17 @@ public class FrozenControl : SkillControlBase
         }
 
         // calculate fish delay
-        float startTime = frozen.endTime - TimeStampManager.Now;
+        float extraDelay = frozen.endTime - TimeStampManager.Now;
         if (_frozens.Count != 0) {
-            startTime -= _frozens [_frozens.Count - 1].endTime - TimeStampManager.Now;
+            extraDelay -= _frozens [_frozens.Count - 1].endTime - TimeStampManager.Now;
         }
         foreach (KeyValuePair<int, Fish> kvp in FishFactory.Instance.FishPool)
         {
-            kvp.Value.ActionConfig.Delay += (long)startTime;
+            kvp.Value.ActionConfig.Delay += (long)extraDelay;
         }
         foreach (FishActionConfig serverFish in FishFactory.Instance.SpwanBuffer)
         {
-            serverFish.Delay += (long)startTime;
+            serverFish.Delay += (long)extraDelay;
         }
 
         _frozens.Add (frozen);

@@ -4,17 +4,17 @@ public class test_uv : MonoBehaviour
 {
     public float x1speed;
     public float y1speed;
-    private Vector2 v1;
+    private Vector2 offset;
 
     void Start()
     {
-        v1 = Vector2.zero;
+        offset = Vector2.zero;
     }
 
     void Update()
     {
-        v1.x += Time.deltaTime * x1speed;
-        v1.y += Time.deltaTime * y1speed;
-        GetComponent<Renderer>().materials[0].mainTextureOffset = v1;
+        offset.x += Time.deltaTime * x1speed;
+        offset.y += Time.deltaTime * y1speed;
+        GetComponent<Renderer>().materials[0].mainTextureOffset = offset;
     }
 }
