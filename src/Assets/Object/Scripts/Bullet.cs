@@ -334,8 +334,7 @@ public class Bullet : MonoBehaviour
     List<Transform> CreateDoubleNet()
     {
         //1 计算主方向
-        var rotation = transform.rotation;
-        var eulerAngles = rotation.eulerAngles;
+        var eulerAngles = transform.rotation.eulerAngles;
         float alpha = eulerAngles.z * Mathf.Deg2Rad;
 
         Vector3 p1 = new Vector3(-Mathf.Sin(alpha), Mathf.Cos(alpha), 0);
