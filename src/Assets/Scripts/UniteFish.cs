@@ -25,13 +25,13 @@ public class UniteFish : Fish
                     PlayLastWord();
                     switch (FishConfig.DyingWay)
                     {
-                        case 0:
+                        case (int)DyingWayEnum.FadeOut:
                             FadeOut();
                             break;
-                        case 1:
+                        case (int)DyingWayEnum.Struggle:
                             Struggle();
                             break;
-                        case 2:
+                        case (int)DyingWayEnum.Reward:
                             BounsFishDie();
                             break;
 						default:
@@ -157,18 +157,18 @@ public class UniteFish : Fish
 
         int renderSortOrder;
         int shadowSortOrder;
-        GetSortOrder(out shadowSortOrder, out renderSortOrder);
+        GetSortOrder(out renderSortOrder, out shadowSortOrder);
         base.InitFish();
         foreach (var renderer in Decoration)
         {
             renderer.sortingLayerName = "Fish";
-            renderer.sortingOrder = renderSortOrder;
+            renderer.sortingOrder = shadowSortOrder;
         }
 
         foreach (var renderer in FishRender)
         {
             renderer.sortingLayerName = "Fish";
-            renderer.sortingOrder = shadowSortOrder;
+            renderer.sortingOrder = renderSortOrder;
         }
 
     }
@@ -179,7 +179,7 @@ public class UniteFish : Fish
         LeanTween.value(gameObject, (v) =>
         { 
             SetRenderAlpha(v);
-            Utility.SetRotation(transform, angle + (1 - v) * 120.0f);
+            Utility.SetRotation(transform, angle + (1 - v) * DyingRotateOffset);
         }, 1, 0, 1);
     }
 
@@ -187,8 +187,7 @@ public class UniteFish : Fish
     {
         foreach (var renderer in FishRender)
         {
-            renderer.GetComponent<Animator>().speed = 10;
-            renderer.GetComponent<Animator>().speed = 10;
+            renderer.GetComponent<Animator>().speed = StruggleSpeedMulti;
         }
     }
 

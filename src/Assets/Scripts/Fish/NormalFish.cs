@@ -75,7 +75,7 @@ public class NormalFish : Fish
         {
             if (_OneNet == null)
             {
-                _OneNet = FXFactory.Instance.Spwan(FXFactory.FXTypeEnum.OneNet) as Transform;
+                _OneNet = FXFactory.Instance.Spwan(FXFactory.FXTypeEnum.OneNet);
             }
             _OneNet.gameObject.SetActive(true);
             _OneNet.transform.SetParent(transform, false);
@@ -123,13 +123,13 @@ public class NormalFish : Fish
                     PlayLastWord();
                     switch (FishConfig.DyingWay)
                     {
-                        case 0:
+                        case (int)DyingWayEnum.FadeOut:
                             FadeOut();
                             break;
-                        case 1:
+                        case (int)DyingWayEnum.Struggle:
                             Struggle();
                             break;
-                        case 2:
+                        case (int)DyingWayEnum.Reward:
                             BounsFishDie();
                             break;
 						default:
@@ -138,7 +138,6 @@ public class NormalFish : Fish
                 }
                 else if (value == FishStatusEnum.Leaving)
                 {
-                    _FishStatus = value;
                     LeanTween.value(gameObject, (v) =>
                     {
                         SetRenderAlpha(v);
@@ -268,14 +267,14 @@ public class NormalFish : Fish
         LeanTween.value(gameObject, (v) =>
         {
             SetRenderAlpha(v);
-            Utility.SetRotation(transform, angle + (1 - v) * 120.0f);
+            Utility.SetRotation(transform, angle + (1 - v) * DyingRotateOffset);
         }, 1, 0, 1);
     }
 
     void Struggle()
     {
-        Render.GetComponent<Animator>().speed = 10;
-        Shadow.GetComponent<Animator>().speed = 10;
+        Render.GetComponent<Animator>().speed = StruggleSpeedMulti;
+        Shadow.GetComponent<Animator>().speed = StruggleSpeedMulti;
     }
 
     protected override void ProcessShadow()
@@ -303,14 +302,14 @@ public class NormalFish : Fish
     {
         if (ForbitType == ForbitTypeEnum.Horizontal)
         {
-            var flipRotation2 = SelfSeatCalibration.Instance.NeedFlipSeat ? 180 : 0;
+            var flipRotation = SelfSeatCalibration.Instance.NeedFlipSeat ? 180 : 0;
             if (angle >= 0)
             {
-                Utility.SetRotation(FishBody, flipRotation2 + 90);
+                Utility.SetRotation(FishBody, flipRotation + 90);
             }
             else
             {
-                Utility.SetRotation(FishBody, flipRotation2 - 90);
+                Utility.SetRotation(FishBody, flipRotation - 90);
             }
         }
         else if (ForbitType == ForbitTypeEnum.NoMatter)

@@ -190,8 +190,6 @@ public class GameControler : CatchFishBehaviour
     {
         Vector3 mouse = Camera.main.ScreenToWorldPoint(Input.mousePosition);
         mouse = new Vector3(mouse.x, mouse.y, 0);
-        Vector2 pos = ScreenCalibration.CalibratPosClient2Server(mouse);
-        pos = SelfSeatCalibration.Instance.CalibratePosition2World(pos);
         FXFactory.Instance.Spwan(FXFactory.FXTypeEnum.Bubble, mouse);
 
         foreach (SkillControlBase handle in PointerDownHandlers)
@@ -282,8 +280,8 @@ public class GameControler : CatchFishBehaviour
         if (FishFactory.Instance != null)
             Destroy(FishFactory.Instance.gameObject);
         GameContext context = new GameContext();
-        context.RoomType = 2;
-        Global.Instance.Context = (object)context;
+        context.RoomType = ConfigManager.GameConfig.MiddleRoomType;
+        Global.Instance.Context = context;
         SceneControler.Go2GameLoading();
     }
 
@@ -694,7 +692,7 @@ public class GameControler : CatchFishBehaviour
     protected override void SendChatMessageCallBack(JsonObject json)
     {
         S_CallBackPacketHeader callback = JsonConvert.DeserializeObject<S_CallBackPacketHeader>(json.ToString());
-        if(callback.error && callback.code == 9008)
+        if(callback.error && callback.code == (int)ServerErrorCode.YOU_CAN_NOT_DO_THIS_OP)
         {
             MessageBox.ShowDialog(Word.PleaseTalkLater, MessageBox.StyleEnum.OK, null);
         }
@@ -706,9 +704,8 @@ public class GameControler : CatchFishBehaviour
         Cannon cannon = _cannonControl.GetCannonByChairID(chairId);
         if(cannon != null)
         {
-            string nickName = cannon.NickName;
             string msg = json["massage"].ToString();
-            ChatData data = new ChatData{ NickName = nickName, Message = msg};
+            ChatData data = new ChatData{ NickName = cannon.NickName, Message = msg};
             _chatHistory.Add(data);
 
             cannon.ShowChatMessage(msg);
@@ -737,7 +734,7 @@ public class GameControler : CatchFishBehaviour
 	private void ShowShopDialog(bool isGoodShop)
     {
         Global.Instance.Context = isGoodShop;
-        Transform shop = DialogFactory.Instance.Spwan(DialogFactory.PrefabTypeEnum.Shop);
+        DialogFactory.Instance.Spwan(DialogFactory.PrefabTypeEnum.Shop);
     }
 
     #endregion
@@ -746,7 +743,7 @@ public class GameControler : CatchFishBehaviour
     
     public void ShowLuckyDraw()
     {
-        Transform drawDialog = DialogFactory.Instance.Spwan(DialogFactory.PrefabTypeEnum.LuckyDraw);
+        DialogFactory.Instance.Spwan(DialogFactory.PrefabTypeEnum.LuckyDraw);
         Me.IsAutoFire = false;
     }
 
@@ -924,7 +921,7 @@ public class GameControler : CatchFishBehaviour
         {
             GameObject winAnimationPrefeb = Resources.Load("Parts/LotteryWinAnimation") as GameObject;
             winAnimationPrefeb.GetComponent<Canvas>().worldCamera = Camera.main;
-            GameObject winAnimation = Instantiate(winAnimationPrefeb) as GameObject;
+            GameObject winAnimation = Instantiate(winAnimationPrefeb);
 
             yield return StartCoroutine(winAnimation.GetComponent<LotteryWinAnimation>().Show(Utility.ConvertNumber2String(reward)));
 
@@ -936,14 +933,14 @@ public class GameControler : CatchFishBehaviour
     {
         S_CallBackPacketHeader callback = JsonConvert.DeserializeObject<S_CallBackPacketHeader>(json.ToString());
         UInt64 id = Convert.ToUInt64(json["clientId"].ToString());
-        if (!callback.error || callback.code != 11005)
+        if (!callback.error || callback.code != (int)ServerErrorCode.FA_ERROR_HAVE_NO_ENTITY_IN_MANAGER)
             BulletFactory.Instance.Discarded(id);
     }
 
     public void OnHeaderClicked(int chairID)
     {
-        int clientChairID = SelfSeatCalibration.Instance.GetClientChairID(chairID);
-        Cannon cannon = _cannonControl.GetCannonByChairID(clientChairID);
+        int serverChairID = SelfSeatCalibration.Instance.GetClientChairID(chairID);
+        Cannon cannon = _cannonControl.GetCannonByChairID(serverChairID);
         if(cannon != null)
             cannon.ShowDetailInfo();
     }
@@ -1008,11 +1005,11 @@ public class GameControler : CatchFishBehaviour
     {
         int uid = Convert.ToInt32(json["uid"].ToString());
         long modifyMoney = Convert.ToInt64(json["modify"].ToString());
-        Cannon lockedCannon = _cannonControl.GetCannonByUID(uid);
-        if(lockedCannon != null)
+        Cannon cannon = _cannonControl.GetCannonByUID(uid);
+        if(cannon != null)
         {
-            lockedCannon.Gold += modifyMoney;
-            if(lockedCannon.IsMe)
+            cannon.Gold += modifyMoney;
+            if(cannon.IsMe)
             {
                 GameObject redPacketBox = GameObject.Find(ConfigManager.GameConfig.RedPacketGameObjectName);
                 if(redPacketBox != null)
