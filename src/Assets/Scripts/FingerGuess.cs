@@ -118,7 +118,7 @@ public class FingerGuess : MonoBehaviour
 
 		yield return new WaitForSeconds (0.5f);
 
-		if (result.psrCounter == 2 || result.winLostStatus == 1) {
+		if (result.psrCounter == MaxGuessRound || result.winLostStatus == (int)PKResultEnum.Lose) {
 			ShowButtonLayout (ButtonLayoutTypeEnum.OnlyBalance);
 		} else {
 			ShowButtonLayout (ButtonLayoutTypeEnum.Both);	
@@ -217,9 +217,9 @@ public class FingerGuess : MonoBehaviour
 
 	private bool CheckCanGoOnByIntervle ()
 	{
-		var results = Time.realtimeSinceStartup - _preCheckTime;
+		var interval = Time.realtimeSinceStartup - _preCheckTime;
 		_preCheckTime = Time.realtimeSinceStartup;
 
-		return results > 0.5f;
+		return interval > 0.5f;
 	}
 }
