@@ -114,7 +114,7 @@ public class PVPGameControler : GameControler
         if (_WaitPVPCompleted == null && !_hasBalanceAlready)
         {
             S_SendBulletResult result = JsonConvert.DeserializeObject<S_SendBulletResult>(json.ToString());
-            if (result.error && result.code == 11003)//当前炮台正处于升级状态
+            if (result.error && result.code == (int)ServerErrorCode.FA_NOT_ENOUGH_MONEY)//当前炮台正处于升级状态
             {
                 Cannon cannon = GetCannonByChairID(result.chairId);
                 if (cannon != null && cannon.IsMe)
@@ -147,6 +147,6 @@ public class PVPGameControler : GameControler
     {
         SoundControler.Instance.PlaySound(SoundTypeEnum.Click);
         Global.Instance.Context = false;
-        Transform clone = DialogFactory.Instance.Spwan(DialogFactory.PrefabTypeEnum.Shop);
+        DialogFactory.Instance.Spwan(DialogFactory.PrefabTypeEnum.Shop);
     }
 }

@@ -81,8 +81,8 @@ public class Competitive : DialogBase
     /// </summary>
     public void OnRuleButtonClicked()
     {
-        Transform selListDi = DialogFactory.Instance.Spwan(DialogFactory.PrefabTypeEnum.CompetitiveRule);
-        selListDi.GetComponent<DialogBase>().Parent = DialogFactory.PrefabTypeEnum.Competitive;
+        Transform ruleDialog = DialogFactory.Instance.Spwan(DialogFactory.PrefabTypeEnum.CompetitiveRule);
+        ruleDialog.GetComponent<DialogBase>().Parent = DialogFactory.PrefabTypeEnum.Competitive;
 
         Close();
     }
@@ -130,12 +130,12 @@ public class Competitive : DialogBase
         string result = string.Empty;
         foreach(S_PVPTime time in openTime)
         {
-            string temp = string.Format(
+            string period = string.Format(
                 " {0}:{1}-{2}:{3}", time.start.hour,
                 GetMinTimeString(time.start.min), 
                 time.end.hour, 
                 GetMinTimeString(time.end.min));
-            result += temp;
+            result += period;
         }
 
         return result;

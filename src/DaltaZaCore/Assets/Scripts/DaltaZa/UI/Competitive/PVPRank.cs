@@ -52,33 +52,33 @@ public class PVPRank : MonoBehaviour
     {
         List<S_PVPRankItem> result = new List<S_PVPRankItem>();
 
-        int selfIndex = 0;
+        int selfRank = 0;
         for (int i = 0; i < data.Count; ++i)
         {
             data[i].rank = i + 1;
 
             if(data[i].uid == Global.Instance.UID)
             {
-                selfIndex = i + 1;
+                selfRank = i + 1;
             }
         }
 
-        if(selfIndex < 6)
+        if(selfRank < 6)
         {
             return data;
         }
 
         result.AddRange(data.GetRange(0, 4));
 
-        switch(selfIndex)
+        switch(selfRank)
         {
             case 6:
             case 7:
-                result.AddRange(data.GetRange(selfIndex - 1, Mathf.Min(2, data.Count - selfIndex + 1)));
+                result.AddRange(data.GetRange(selfRank - 1, Mathf.Min(2, data.Count - selfRank + 1)));
                 break;
 
            case 8:
-                result.AddRange(data.GetRange(selfIndex - 2, 2));
+                result.AddRange(data.GetRange(selfRank - 2, 2));
                 break;
 
            default:
