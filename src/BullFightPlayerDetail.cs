@@ -65,16 +65,16 @@ public class BullFightPlayerDetail : DialogBase
             string errorMessage = null;
             switch (code)
             {
-                case 50000:
+                case (int)ServerErrorCode.HAS_SOCIAL_ALREADY:
                     errorMessage = Word.HAS_SOCIAL_ALREADY;
                     break;
-                case 50002:
+                case (int)ServerErrorCode.SOCIAL_STATUS_NO_ALLOW_THIS:
                     errorMessage = Word.SOCIAL_STATUS_NO_ALLOW_THIS;
                     break;
-                case 50004:
+                case (int)ServerErrorCode.YOU_CAN_NOT_OP_SELF:
                     errorMessage = Word.YOU_CAN_NOT_OP_SELF;
                     break;
-                case 50005:
+                case (int)ServerErrorCode.CAN_FIND_SUCH_PLAYER:
                     errorMessage = Word.CAN_FIND_SUCH_PLAYER;
                     break;
                 default:

@@ -355,16 +355,16 @@ public class BullFight : BullFightBehaver
         S_TakeSeatCallBack packet = Newtonsoft.Json.JsonConvert.DeserializeObject<S_TakeSeatCallBack>(json.ToString());
         if(packet.error)
         {
-            if(packet.code == 9004)
+            if(packet.code == (int)ServerErrorCode.NOT_ENOUGH_MONEY)
             {
                 string message = string.Format(Word.TakeSeatMoneyRule, BullFightUtility.ConvertNumber2String(packet.rule));
                 ShowPupupTextOnChairID(packet.chairId, message);
             }  
-            else if(packet.code == 9015)
+            else if(packet.code == (int)ServerErrorCode.YOU_VIP_LEVEL_TOO_LOW)
             {
                 string message = string.Format(Word.TakeSeatVIPRule, packet.rule);
                 ShowPupupTextOnChairID(packet.chairId, message);
-            } else if(packet.code == 9023)
+            } else if(packet.code == (int)ServerErrorCode.YOU_CAN_NOT_MULTI_ENOUGH)
             {
                 int roleMulti = Convert.ToInt32(json["roleMulti"].ToString());
                 string message = string.Format(Word.YOU_CAN_NOT_MULTI_ENOUGH, Utility.ConvertNumber2String(roleMulti));
@@ -852,11 +852,11 @@ public class BullFight : BullFightBehaver
     protected override void onTableMsgChatCallBack(SimpleJson.JsonObject json)
     {
         S_CallBackPacketHeader callback = Newtonsoft.Json.JsonConvert.DeserializeObject<S_CallBackPacketHeader>(json.ToString());
-        if (callback.error && callback.code == 11009)
+        if (callback.error && callback.code == (int)ServerErrorCode.FA_OUT_RANGE_ROOM_RULE)
         {
             ShowMessageText(Word.LEVEL_TOO_LOW_TO_TALK);
         }
-        else if (callback.error && callback.code == 9008) {
+        else if (callback.error && callback.code == (int)ServerErrorCode.YOU_CAN_NOT_DO_THIS_OP) {
             ShowMessageText(Word.PleaseTalkLater);
         }
     }
@@ -1146,7 +1146,7 @@ public class BullFight : BullFightBehaver
         {
             trans = BullFightFactory.Instance.Spwan(BullFightFactory.PrefabTypeEnum.RightChatPopup);
         }
-        else if (chairID == 0)
+        else if (chairID == MasterChaidID)
         {
             trans = BullFightFactory.Instance.Spwan(BullFightFactory.PrefabTypeEnum.TopChatPopup);
         }
@@ -1157,7 +1157,7 @@ public class BullFight : BullFightBehaver
             {
                 trans.transform.position = TalkTransform.position;
             }
-            else if (chairID == 0)
+            else if (chairID == MasterChaidID)
             {
                 trans.transform.position = MasterSeat.Location;
             }
