@@ -163,21 +163,9 @@ public class CoinFlyManager : MonoBehaviour
         SoundControler.Instance.PlaySound(SoundTypeEnum.CoinFly);
 
         float totleTime = 0f;
-        float maxLength = 0f;
-        float minLength = float.MaxValue;
         foreach (var item in pool)
         {
-            float l2 = Vector3.Distance(item.transform.position, to);
-            maxLength = l2 > maxLength ? l2 : maxLength;
-            minLength = l2 < minLength ? l2 : minLength;
-        }
-
-        int c = 0;
-        foreach (var item in pool)
-        {
-            float l = Vector3.Distance(item.transform.position, to);
-            float delayTime = 0;
-            delayTime = UnityEngine.Random.Range(0, 50) * 0.01f;
+            float delayTime = UnityEngine.Random.Range(0, 50) * 0.01f;
 
             if (FlyBaseTime + delayTime > totleTime)
             {

@@ -1235,7 +1235,7 @@ public class BullFight : BullFightBehaver
             Global.Instance.OnPlayerInfoChanged();
             GameObject winAnimationPrefeb = Resources.Load("Parts/LotteryWinAnimation") as GameObject;
             winAnimationPrefeb.GetComponent<Canvas>().worldCamera = Camera.main;
-            GameObject winAnimation = Instantiate(winAnimationPrefeb) as GameObject;
+            GameObject winAnimation = Instantiate(winAnimationPrefeb);
             yield return StartCoroutine(winAnimation.GetComponent<LotteryWinAnimation>().Show(Utility.ConvertNumber2String(reward)));
             Destroy(winAnimation);
         }

@@ -12,7 +12,7 @@ public class BullFightBehaver : WorldBehaviour
 
     public void Enter() 
     {
-        string route = "connector.entryBullTableHandler.enter"; ;
+        string route = "connector.entryBullTableHandler.enter";
 
         JsonObject json = new JsonObject();
 
