@@ -47,12 +47,12 @@ public class BullFightHeroCache
         }
         else
         {
-            S_MultiCache temp = new S_MultiCache();
-            temp.chairId = chairID;
-            temp.modify = info.modify;
-            temp.money = info.money;
-            temp.type = info.type;
-            multiCache.Add(temp);
+            S_MultiCache newCache = new S_MultiCache();
+            newCache.chairId = chairID;
+            newCache.modify = info.modify;
+            newCache.money = info.money;
+            newCache.type = info.type;
+            multiCache.Add(newCache);
         }
 
         foreach (S_MultiCache multi in multiCache)

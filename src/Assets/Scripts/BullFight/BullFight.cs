@@ -151,11 +151,11 @@ public class BullFight : BullFightBehaver
     protected override void OnEnterRoomCallBack(SimpleJson.JsonObject json)
     {
         Debug.Log(json.ToString());
-        S_CallBackPacketHeader Header = Newtonsoft.Json.JsonConvert.DeserializeObject<S_CallBackPacketHeader>(json.ToString());
-        if (Header.error)
+        S_CallBackPacketHeader callback = Newtonsoft.Json.JsonConvert.DeserializeObject<S_CallBackPacketHeader>(json.ToString());
+        if (callback.error)
         {
-            string errorMessage = string.Format(Word.UNKNOWN_ERROR, Header.code);
-            switch (Header.code)
+            string errorMessage = string.Format(Word.UNKNOWN_ERROR, callback.code);
+            switch (callback.code)
             {
                 case (int)ServerErrorCode.FA_USER_NOT_EXIST:
                     errorMessage = Word.BULL_FA_USER_NOT_EXIST;
@@ -499,8 +499,8 @@ public class BullFight : BullFightBehaver
         BackCards.Clear();
         for (int i = 0; i < CardCount; i++)
         {
-            Transform cards = BullFightFactory.Instance.Spwan(BullFightFactory.PrefabTypeEnum.Back1 + i);
-            BackCards.Add(cards);
+            Transform card = BullFightFactory.Instance.Spwan(BullFightFactory.PrefabTypeEnum.Back1 + i);
+            BackCards.Add(card);
             yield return new WaitForSeconds(0.3f);
         }
         yield return new WaitForSeconds(0.5f);
@@ -1285,8 +1285,8 @@ public class BullFight : BullFightBehaver
 
     public void OnRankButtonClicked()
     {
-        var BullFightRankTransform = BullFightFactory.Instance.Spwan(BullFightFactory.PrefabTypeEnum.BullFightRank);
-        _bullFightRank = BullFightRankTransform.GetComponent<BullFightRank>();
+        var rankTransform = BullFightFactory.Instance.Spwan(BullFightFactory.PrefabTypeEnum.BullFightRank);
+        _bullFightRank = rankTransform.GetComponent<BullFightRank>();
         _bullFightRank.OnCreate();
     }
 

@@ -142,8 +142,8 @@ public class BullFightFactory: MonoBehaviour
     }
     public void DisposeAllCards()
     {
-        List<Transform> _coins = new List<Transform>(FXPool.Spwaned);
-        foreach (Transform info in _coins)
+        List<Transform> _cards = new List<Transform>(FXPool.Spwaned);
+        foreach (Transform info in _cards)
         {
             if (info.gameObject.activeSelf)
                 FXPool.Despawn(info);
