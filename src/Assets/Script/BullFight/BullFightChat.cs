@@ -23,14 +23,14 @@ public class BullFightChat : MonoBehaviour
 
     public void ShowHistory(List<S_BullFightChat> history)
     {
-        string t = string.Empty;
+        string historyText = string.Empty;
         //为了适应U3D的UI层级放置方式
         List<S_BullFightChat> reverseHistory = new List<S_BullFightChat>(history);
         reverseHistory.Reverse();
         foreach (var item in reverseHistory)
         {
-            t += string.Format("<color=red>[V{0}]</color> <color=blue>{1}:</color>{2}\n", item.player.vip, item.player.nickName, item.massage);
+            historyText += string.Format("<color=red>[V{0}]</color> <color=blue>{1}:</color>{2}\n", item.player.vip, item.player.nickName, item.massage);
         }
-        ChatHistory.text = t;
+        ChatHistory.text = historyText;
     }
 }
