@@ -151,11 +151,11 @@ public class BullFight : BullFightBehaver
     protected override void OnEnterRoomCallBack(SimpleJson.JsonObject json)
     {
         Debug.Log(json.ToString());
-        S_CallBackPacketHeader Header = Newtonsoft.Json.JsonConvert.DeserializeObject<S_CallBackPacketHeader>(json.ToString());
-        if (Header.error)
+        S_CallBackPacketHeader callback = Newtonsoft.Json.JsonConvert.DeserializeObject<S_CallBackPacketHeader>(json.ToString());
+        if (callback.error)
         {
-            string errorMessage = string.Format(Word.UNKNOWN_ERROR, Header.code);
-            switch (Header.code)
+            string errorMessage = string.Format(Word.UNKNOWN_ERROR, callback.code);
+            switch (callback.code)
             {
                 case (int)ServerErrorCode.FA_USER_NOT_EXIST:
                     errorMessage = Word.BULL_FA_USER_NOT_EXIST;
@@ -355,16 +355,16 @@ public class BullFight : BullFightBehaver
         S_TakeSeatCallBack packet = Newtonsoft.Json.JsonConvert.DeserializeObject<S_TakeSeatCallBack>(json.ToString());
         if(packet.error)
         {
-            if(packet.code == 9004)
+            if(packet.code == (int)ServerErrorCode.NOT_ENOUGH_MONEY)
             {
                 string message = string.Format(Word.TakeSeatMoneyRule, BullFightUtility.ConvertNumber2String(packet.rule));
                 ShowPupupTextOnChairID(packet.chairId, message);
             }  
-            else if(packet.code == 9015)
+            else if(packet.code == (int)ServerErrorCode.YOU_VIP_LEVEL_TOO_LOW)
             {
                 string message = string.Format(Word.TakeSeatVIPRule, packet.rule);
                 ShowPupupTextOnChairID(packet.chairId, message);
-            } else if(packet.code == 9023)
+            } else if(packet.code == (int)ServerErrorCode.YOU_CAN_NOT_MULTI_ENOUGH)
             {
                 int roleMulti = Convert.ToInt32(json["roleMulti"].ToString());
                 string message = string.Format(Word.YOU_CAN_NOT_MULTI_ENOUGH, Utility.ConvertNumber2String(roleMulti));
@@ -499,8 +499,8 @@ public class BullFight : BullFightBehaver
         BackCards.Clear();
         for (int i = 0; i < CardCount; i++)
         {
-            Transform cards = BullFightFactory.Instance.Spwan(BullFightFactory.PrefabTypeEnum.Back1 + i);
-            BackCards.Add(cards);
+            Transform card = BullFightFactory.Instance.Spwan(BullFightFactory.PrefabTypeEnum.Back1 + i);
+            BackCards.Add(card);
             yield return new WaitForSeconds(0.3f);
         }
         yield return new WaitForSeconds(0.5f);
@@ -852,11 +852,11 @@ public class BullFight : BullFightBehaver
     protected override void onTableMsgChatCallBack(SimpleJson.JsonObject json)
     {
         S_CallBackPacketHeader callback = Newtonsoft.Json.JsonConvert.DeserializeObject<S_CallBackPacketHeader>(json.ToString());
-        if (callback.error && callback.code == 11009)
+        if (callback.error && callback.code == (int)ServerErrorCode.FA_OUT_RANGE_ROOM_RULE)
         {
             ShowMessageText(Word.LEVEL_TOO_LOW_TO_TALK);
         }
-        else if (callback.error && callback.code == 9008) {
+        else if (callback.error && callback.code == (int)ServerErrorCode.YOU_CAN_NOT_DO_THIS_OP) {
             ShowMessageText(Word.PleaseTalkLater);
         }
     }
@@ -1144,7 +1144,7 @@ public class BullFight : BullFightBehaver
         {
             trans = BullFightFactory.Instance.Spwan(BullFightFactory.PrefabTypeEnum.RightChatPopup);
         }
-        else if (chairID == 0)
+        else if (chairID == MasterChaidID)
         {
             trans = BullFightFactory.Instance.Spwan(BullFightFactory.PrefabTypeEnum.TopChatPopup);
         }
@@ -1155,7 +1155,7 @@ public class BullFight : BullFightBehaver
             {
                 trans.transform.position = TalkTransform.position;
             }
-            else if (chairID == 0)
+            else if (chairID == MasterChaidID)
             {
                 trans.transform.position = MasterSeat.Location;
             }
@@ -1233,7 +1233,7 @@ public class BullFight : BullFightBehaver
             Global.Instance.OnPlayerInfoChanged();
             GameObject winAnimationPrefeb = Resources.Load("Parts/LotteryWinAnimation") as GameObject;
             winAnimationPrefeb.GetComponent<Canvas>().worldCamera = Camera.main;
-            GameObject winAnimation = Instantiate(winAnimationPrefeb) as GameObject;
+            GameObject winAnimation = Instantiate(winAnimationPrefeb);
             yield return StartCoroutine(winAnimation.GetComponent<LotteryWinAnimation>().Show(Utility.ConvertNumber2String(reward)));
             Destroy(winAnimation);
         }
@@ -1283,8 +1283,8 @@ public class BullFight : BullFightBehaver
 
     public void OnRankButtonClicked()
     {
-        var BullFightRankTransform = BullFightFactory.Instance.Spwan(BullFightFactory.PrefabTypeEnum.BullFightRank);
-        _bullFightRank = BullFightRankTransform.GetComponent<BullFightRank>();
+        var rankTransform = BullFightFactory.Instance.Spwan(BullFightFactory.PrefabTypeEnum.BullFightRank);
+        _bullFightRank = rankTransform.GetComponent<BullFightRank>();
         _bullFightRank.OnCreate();
     }
 
