@@ -98,13 +98,12 @@ public class LotteryTrend : DialogBase
     {
         Vector3 direction=endPosition -startPosition;
 
-        GameObject go=Instantiate(LinePrefab) as GameObject;
+        GameObject go=Instantiate(LinePrefab);
         go.transform.SetParent(transform,false);
         go.transform.position = startPosition;
         
         float distance=Vector3.Distance(startPosition,endPosition);
-        float scale = distance;
-        go.transform.localScale=new Vector3(1,scale,1);
+        go.transform.localScale=new Vector3(1,distance,1);
         go.transform.eulerAngles=Quaternion.FromToRotation(Vector3.up, direction).eulerAngles;
 
         Lines.Add(go);
@@ -112,7 +111,7 @@ public class LotteryTrend : DialogBase
 
     private void DrawDot(Vector3 position)
     {
-        GameObject go=Instantiate(DotPrefab) as GameObject;
+        GameObject go=Instantiate(DotPrefab);
         go.transform.SetParent(transform,false);
         Dots.Add(go);
         go.transform.position = position;

@@ -38,7 +38,7 @@ public class RandomCard : MonoBehaviour
         }
         SoundControler.Instance.PlaySound(SoundTypeEnum.Success);
         CardImage.sprite = CardSprites[card];
-        GameObject fx = Instantiate(LightFXPrefab) as GameObject;
+        GameObject fx = Instantiate(LightFXPrefab);
         fx.transform.position=transform.position;
         yield return new WaitForSeconds(1.5f);
         Destroy(fx);

@@ -255,14 +255,14 @@ public class Lottery : DialogBase
 
         if (HasBetHistory)
         {
-            var beComeString = JsonConvert.SerializeObject(Lottery_BetHistory);
+            var betHistoryJson = JsonConvert.SerializeObject(Lottery_BetHistory);
             if (_isInRoom)
             {
-                ContinueBetInRoom(beComeString);
+                ContinueBetInRoom(betHistoryJson);
             }
             else 
             {
-                ContinueBetOutOfRoom(beComeString);
+                ContinueBetOutOfRoom(betHistoryJson);
             }
         }
     }
@@ -300,7 +300,7 @@ public class Lottery : DialogBase
 
             winAnimationPrefeb.GetComponent<Canvas>().worldCamera = Camera.main;
 
-            _winAnimation = Instantiate(winAnimationPrefeb) as GameObject;
+            _winAnimation = Instantiate(winAnimationPrefeb);
 
             yield return StartCoroutine(_winAnimation.GetComponent<LotteryWinAnimation>().Show(_reward.Value.ToString()));
 
@@ -362,13 +362,13 @@ public class Lottery : DialogBase
 
             if (string.IsNullOrEmpty(CountDownText.text))
             {
-                var tmpTotalCoin = 0;
+                var totalMulti = 0;
                 for(int i = 1; i < everyCache.colorMulti.Count; ++i)
                 {
                     DisplayNumbers[i - 1].Number = everyCache.colorMulti[i];
-                    tmpTotalCoin += everyCache.colorMulti[i];
+                    totalMulti += everyCache.colorMulti[i];
                 }
-                CurrentBet = tmpTotalCoin * 20000;
+                CurrentBet = totalMulti * 20000;
                 CountDown(everyCache.timer);
             }
         }
@@ -454,11 +454,11 @@ public class Lottery : DialogBase
         S_CallBackPacketHeader result = JsonConvert.DeserializeObject<S_CallBackPacketHeader>(json.ToString());
         if (result.error)
         {
-            if (result.error && result.code == 1006)
+            if (result.error && result.code == (int)ServerErrorCode.FA_MONEY_TOO_LESS)
             {
                 LotteryDialog.Instance.Spwan(LotteryDialog.PrefabTypeEnum.GoldQuickPay);
             }
-            else if (result.error && result.code == 1013)
+            else if (result.error && result.code == (int)ServerErrorCode.CASION_VIP_TOO_LOW)
             {
                 LotteryDialog.Instance.Spwan(LotteryDialog.PrefabTypeEnum.VIPQuickPay);
                
@@ -496,8 +496,7 @@ public class Lottery : DialogBase
             ContinueButton.interactable = false;
             for(int i = 1 ; i < userColorMultiInfo.multiArray.Count; ++i)
             {
-                var num = userColorMultiInfo.multiArray[i];
-                DisplayNumbers[i - 1].Number = num;
+                DisplayNumbers[i - 1].Number = userColorMultiInfo.multiArray[i];
             }
             
         }
