@@ -15,7 +15,7 @@ public class ScoreNumber : MonoBehaviour
     {
         gameObject.SetActive(true);
 
-        List<int> arr = new List<int>();
+        List<int> digits = new List<int>();
 
         //从右往左取出1-8位数字
         for (int i = 0; i < 8; i++)
@@ -24,24 +24,24 @@ public class ScoreNumber : MonoBehaviour
 
             if (tempNumber == 0 && i > 0)
             {
-                arr.Add(-1);
+                digits.Add(-1);
             }
             else
             {
-                arr.Add(tempNumber % 10);
+                digits.Add(tempNumber % 10);
             }
         }
 
         for (int i = 0; i < 8; i++)
         {
-            if (arr[i] < 0)
+            if (digits[i] < 0)
             {
                 Numbers[i].gameObject.SetActive(false);
             }
             else
             {
                 Numbers[i].gameObject.SetActive(true);
-                Numbers[i].sprite = NumberSprites[arr[i]];
+                Numbers[i].sprite = NumberSprites[digits[i]];
             }
 
         }

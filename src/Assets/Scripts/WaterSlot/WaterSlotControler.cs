@@ -526,12 +526,12 @@ public class WaterSlotControler : WorldBehaviour
         {
             return;
         }
-        if (code == 1013)
+        if (code == (int)ServerErrorCode.CASION_VIP_TOO_LOW)
         {
             LotteryDialog.Instance.Spwan(LotteryDialog.PrefabTypeEnum.VIPQuickPay);
             CurrentState = StateEnum.Completed;
         }
-        else if (code == 9004)
+        else if (code == (int)ServerErrorCode.NOT_ENOUGH_MONEY)
         {
             LotteryDialog.Instance.Spwan(LotteryDialog.PrefabTypeEnum.GoldQuickPay);
             CurrentState = StateEnum.Completed;
@@ -582,7 +582,7 @@ public class WaterSlotControler : WorldBehaviour
         {
             GameObject winAnimationPrefeb = Resources.Load("Parts/LotteryWinAnimation") as GameObject;
             winAnimationPrefeb.GetComponent<Canvas>().worldCamera = Camera.main;
-            GameObject winAnimation = Instantiate(winAnimationPrefeb) as GameObject;
+            GameObject winAnimation = Instantiate(winAnimationPrefeb);
             yield return StartCoroutine(winAnimation.GetComponent<LotteryWinAnimation>().Show(Utility.ConvertNumber2String(reward)));
             Destroy(winAnimation);
             CurrentMoney += reward;
