@@ -511,7 +511,7 @@ public class Dice : DiceBehavior
             Global.Instance.OnPlayerInfoChanged();
             var winAnimationPrefeb = Resources.Load("Parts/LotteryWinAnimation") as GameObject;
             winAnimationPrefeb.GetComponent<Canvas>().worldCamera = Camera.main;
-            var winAnimation = Instantiate(winAnimationPrefeb) as GameObject;
+            var winAnimation = Instantiate(winAnimationPrefeb);
             yield return StartCoroutine(winAnimation.GetComponent<LotteryWinAnimation>().Show(Utility.ConvertNumber2String(reward)));
             Destroy(winAnimation);
         }
