@@ -65,7 +65,7 @@ public class PrivateRoom : DialogBase {
             if (code == 9004) {
                 MessageBox.ShowDialog(Word.BAG_NOT_ENOUGH_DIAMON,MessageBox.StyleEnum.OK,delegate(bool isOK) {
                     Global.Instance.Context = false;
-                    var tf = DialogFactory.Instance.Spwan(DialogFactory.PrefabTypeEnum.Shop);
+                    DialogFactory.Instance.Spwan(DialogFactory.PrefabTypeEnum.Shop);
                 });
             } else  if (code == 9009) {
                 MessageBox.ShowDialog(Word.PrivateOutOfBuyTimes, MessageBox.StyleEnum.OK);

@@ -170,7 +170,7 @@ public class Bag : DialogBase
         }
         foreach (S_BagItem item in result)
         {
-            GameObject obj = Instantiate(ResourcesManager.BagItemPrefab) as GameObject;
+            GameObject obj = Instantiate(ResourcesManager.BagItemPrefab);
             obj.GetComponent<BagItem>().SetData(item);
             obj.transform.SetParent(Layout, false);
             if (frstSelect && SelectedID == 0)

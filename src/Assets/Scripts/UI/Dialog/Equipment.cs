@@ -13,7 +13,7 @@ public class Equipment : DialogBase
 	{
 		if (Items.Count == 0) {
 			for (int i = 0; i < 10; i++) {
-				var item = Instantiate (EquipmentItemPrefab) as GameObject;
+				var item = Instantiate (EquipmentItemPrefab);
 				item.transform.SetParent (GridLayout, false);
 				var equip = item.GetComponent<EquipmentItem> ();
 				Items.Add (equip);

@@ -97,7 +97,7 @@ public class Converter : DialogBase
         TicketCountText.text = Utility.ConvertTelephoneFare2String(_config.ticketCount);
         foreach (S_ExchangeConfigItem item in _config.exchange)
         {
-            GameObject go = Instantiate(ConverterItemPrefab) as GameObject;
+            GameObject go = Instantiate(ConverterItemPrefab);
             go.GetComponent<ConverterItem>().SetData(item);
             go.transform.SetParent(ItemsContainer, false);
         }
@@ -135,7 +135,7 @@ public class Converter : DialogBase
 
         if(item.type == 2)
         {
-            GameObject go = Instantiate(PhoneNumPrefab) as GameObject;
+            GameObject go = Instantiate(PhoneNumPrefab);
             go.transform.SetParent(transform, false);
             go.GetComponent<PhoneNum>().Controler = this;
             go.GetComponent<PhoneNum>().ID = item.id;
