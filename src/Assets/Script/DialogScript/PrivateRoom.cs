@@ -62,12 +62,12 @@ public class PrivateRoom : DialogBase {
         if (errorCode) {
             Loading.Hidden();
             int code = System.Convert.ToInt32(json["code"].ToString());
-            if (code == 9004) {
+            if (code == (int)ServerErrorCode.NOT_ENOUGH_MONEY) {
                 MessageBox.ShowDialog(Word.BAG_NOT_ENOUGH_DIAMON,MessageBox.StyleEnum.OK,delegate(bool isOK) {
                     Global.Instance.Context = false;
                     DialogFactory.Instance.Spwan(DialogFactory.PrefabTypeEnum.Shop);
                 });
-            } else  if (code == 9009) {
+            } else  if (code == (int)ServerErrorCode.YOU_CAN_NOT_DO_THIS_YET) {
                 MessageBox.ShowDialog(Word.PrivateOutOfBuyTimes, MessageBox.StyleEnum.OK);
             }  else {
                 MessageBox.ShowDialog(Word.UNKNOWNERROR,MessageBox.StyleEnum.OK);

@@ -101,9 +101,9 @@ public class Forging : DialogBase {
 
     protected override void GetUnlockEnergyInfoCallBack(JsonObject json) {
         S_CallBackPacketHeader packetHeader = Newtonsoft.Json.JsonConvert.DeserializeObject<S_CallBackPacketHeader>(json.ToString());
-        if (packetHeader.error && packetHeader.code == 9012) {
+        if (packetHeader.error && packetHeader.code == (int)ServerErrorCode.IS_MAX_TYPE_ALREADY) {
             MultiInfoText.text = Word.MaxCannon;
-            DisplyCannon.InitDisplayModel(10000);
+            DisplyCannon.InitDisplayModel(ConfigManager.GameConfig.ForgingMaxMulti);
             for (int i = 0; i < MaterialCountTexts.Count; i++) {
                 MaterialCountTexts[i].text = string.Empty;
             }

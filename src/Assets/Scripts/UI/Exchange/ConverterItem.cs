@@ -19,11 +19,11 @@ public class ConverterItem : MonoBehaviour
         {
             if(data.Id == 0)
             {
-                IconImage.sprite = ResourcesManager.LoadPropsSprite(1001);
+                IconImage.sprite = ResourcesManager.LoadPropsSprite(ConfigManager.GameConfig.DiamondDropID);
             }
             else
             {
-                IconImage.sprite = ResourcesManager.LoadPropsSprite(1000);
+                IconImage.sprite = ResourcesManager.LoadPropsSprite(ConfigManager.GameConfig.GoldDropID);
             }
         }
         else if(data.type == 1)
