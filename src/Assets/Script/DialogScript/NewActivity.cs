@@ -99,16 +99,16 @@ public class NewActivity : DialogBase {
             }
         }
         if (ActivityList!=null && ActivityList.Count>0) {
-            int i = 0;
+            int selectedIndex = 0;
             for (int j = 0; j < ActivityList.Count; j++) {
                 if (ActivityList[j].ID == _activityID) {
-                    i = j;
+                    selectedIndex = j;
                     break;
                 }
             }
-            ActivityList[i].IsSelected = true;
+            ActivityList[selectedIndex].IsSelected = true;
             Scroller.Refresh(ActivityList.ToObjects(), ITEMS_SIZE);
-            Scroller.JumpToIndex(i);
+            Scroller.JumpToIndex(selectedIndex);
         }
     }
 
@@ -127,8 +127,8 @@ public class NewActivity : DialogBase {
             }
             DialogFactory.Instance.DeSpwan(transform);
             Global.Instance.Context = true;
-            var r = DialogFactory.Instance.Spwan(DialogFactory.PrefabTypeEnum.Shop);
-            r.GetComponent<DialogBase>().Parent = DialogFactory.PrefabTypeEnum.NewActivity;
+            var shop = DialogFactory.Instance.Spwan(DialogFactory.PrefabTypeEnum.Shop);
+            shop.GetComponent<DialogBase>().Parent = DialogFactory.PrefabTypeEnum.NewActivity;
         } else if (SelectedItem.ItemData.Jump.Value == (int)GoButtonMeaning.GoGame) {
             MainPageControler.Instance.QuicklyStart();
         } else if (SelectedItem.ItemData.Jump.Value == (int)GoButtonMeaning.GoBullFight) {

@@ -28,18 +28,18 @@ public class PawnItem : ListItemBase {
     }
 
     public void OnIncreaseButtonClicked() {
-        int AccountOld;
-        int.TryParse(AccountInput.text, out AccountOld);
-        AccountOld++;
-        AccountOld = Mathf.Clamp(AccountOld, 1, _itemData.count);
-        AccountInput.text = AccountOld.ToString();
+        int count;
+        int.TryParse(AccountInput.text, out count);
+        count++;
+        count = Mathf.Clamp(count, 1, _itemData.count);
+        AccountInput.text = count.ToString();
     }
 
     public void OnDecreaseButtonClicked() {
-        int AccountOld;
-        int.TryParse(AccountInput.text, out AccountOld);
-        AccountOld--;
-        AccountOld = Mathf.Clamp(AccountOld, 1, _itemData.count);
-        AccountInput.text = AccountOld.ToString();
+        int count;
+        int.TryParse(AccountInput.text, out count);
+        count--;
+        count = Mathf.Clamp(count, 1, _itemData.count);
+        AccountInput.text = count.ToString();
     }
 }

@@ -58,8 +58,8 @@ public class PrivateRoom : DialogBase {
     }
 
     protected override void OnBuyPrivateCountCallBack(JsonObject json) {
-        bool errorCode = System.Convert.ToBoolean(json["error"].ToString());
-        if (errorCode) {
+        bool isError = System.Convert.ToBoolean(json["error"].ToString());
+        if (isError) {
             Loading.Hidden();
             int code = System.Convert.ToInt32(json["code"].ToString());
             if (code == (int)ServerErrorCode.NOT_ENOUGH_MONEY) {

@@ -128,8 +128,8 @@ public class Activity : DialogBase
 
             Global.Instance.Context = false;
 
-            var temp = DialogFactory.Instance.Spwan(DialogFactory.PrefabTypeEnum.Shop);
-            temp.GetComponent<DialogBase>().Parent = DialogFactory.PrefabTypeEnum.Activity; 
+            var shop = DialogFactory.Instance.Spwan(DialogFactory.PrefabTypeEnum.Shop);
+            shop.GetComponent<DialogBase>().Parent = DialogFactory.PrefabTypeEnum.Activity; 
         }
         else if (SelectedItem.ItemData.Jump == (int)GoButtonMeaning.GoGame)
         {
