@@ -102,12 +102,12 @@ public class BagSellBuy : WorldBehaviour, IDialog
             }
             else
             {
-                CurrentCount = Mathf.Min(SellMaxCount, ++CurrentCount);
+                CurrentCount = Mathf.Min(SellMaxCount, CurrentCount + 1);
             }
         }
         else
         {
-            CurrentCount = Mathf.Max(1, --CurrentCount);
+            CurrentCount = Mathf.Max(1, CurrentCount - 1);
         }
         yield return new WaitForSeconds(0.5f);
         while (IsButtonDown)
@@ -120,12 +120,12 @@ public class BagSellBuy : WorldBehaviour, IDialog
                 }
                 else
                 {
-                    CurrentCount = Mathf.Min(SellMaxCount, ++CurrentCount);
+                    CurrentCount = Mathf.Min(SellMaxCount, CurrentCount + 1);
                 }
             }
             else
             {
-                CurrentCount = Mathf.Max(1, --CurrentCount);
+                CurrentCount = Mathf.Max(1, CurrentCount - 1);
             }
             yield return new WaitForSeconds(0.1f);
         }
