@@ -58,16 +58,16 @@ public class PrivateRoom : DialogBase {
     }
 
     protected override void OnBuyPrivateCountCallBack(JsonObject json) {
-        bool errorCode = System.Convert.ToBoolean(json["error"].ToString());
-        if (errorCode) {
+        bool isError = System.Convert.ToBoolean(json["error"].ToString());
+        if (isError) {
             Loading.Hidden();
             int code = System.Convert.ToInt32(json["code"].ToString());
-            if (code == 9004) {
+            if (code == (int)ServerErrorCode.NOT_ENOUGH_MONEY) {
                 MessageBox.ShowDialog(Word.BAG_NOT_ENOUGH_DIAMON,MessageBox.StyleEnum.OK,delegate(bool isOK) {
                     Global.Instance.Context = false;
-                    var tf = DialogFactory.Instance.Spwan(DialogFactory.PrefabTypeEnum.Shop);
+                    DialogFactory.Instance.Spwan(DialogFactory.PrefabTypeEnum.Shop);
                 });
-            } else  if (code == 9009) {
+            } else  if (code == (int)ServerErrorCode.YOU_CAN_NOT_DO_THIS_YET) {
                 MessageBox.ShowDialog(Word.PrivateOutOfBuyTimes, MessageBox.StyleEnum.OK);
             }  else {
                 MessageBox.ShowDialog(Word.UNKNOWNERROR,MessageBox.StyleEnum.OK);
